@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class CPushNotification
+{
+	// external file that will be bound to this class
+	private const string m_ExternalFileName = "ngserv";
+
+	static private bool PushNotification_Register(string key, string authentication)
+	{ return false;	}
+	
+	static private bool PushNotification_IsEnabled()
+	{ return false;	}
+	
+	static public string PushNotification_GetPayLoad()
+	{ return string.Empty;	}
+	
+	static public void PushNotification_ToggleEnable(bool enable)
+	{	}
+	
+	// for exposing to the outside world
+	static public bool Register(string key, string authentication)
+	{ return PushNotification_Register(key, authentication);	}
+	
+	static public bool IsEnabled()
+	{ return PushNotification_IsEnabled();	}
+	
+	static public void ToggleEnable(bool enable)
+	{ PushNotification_ToggleEnable(enable);	}
+};

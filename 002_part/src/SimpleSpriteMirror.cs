@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class SimpleSpriteMirror : SpriteRootMirror {
+	public Vector2 			lowerLeftPixel;
+	public Vector2			pixelDimensions;
+
+
+	public override void Mirror( SpriteRoot sr ) {
+		base.Mirror( sr );
+		var s = (SimpleSprite)sr;
+		this.lowerLeftPixel = s.lowerLeftPixel;
+		this.pixelDimensions = s.pixelDimensions;
+	}
+
+	public override bool DidChange( SpriteRoot sr ) {
+		if( base.DidChange( sr ) ) {
+			return true;
+		}
+
+		var s = (SimpleSprite)sr;
+		if( s.lowerLeftPixel != this.lowerLeftPixel ) {
+			return true;
+		}
+
+		if( s.pixelDimensions != this.pixelDimensions ) {
+			return true;
+		}
+
+		return false;
+	}
+
+	
+}
