@@ -30,7 +30,8 @@ public class CAdManager
 
     public enum AdType
     {
-        AdMarvel = 0
+        AdMarvel = 0,
+        AD_BANNER = AdMarvel
     }
 
     // Function Prototypes

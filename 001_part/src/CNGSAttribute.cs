@@ -52,6 +52,7 @@ public class CNGSAttribute {
 		NGS_INT32 = 7,
 		NGS_INT64 = 8,
 		NGS_BASE64 = 9,
+		INT32 = NGS_INT32,
 	};
 	
 	public System.IntPtr m_ptr;

@@ -12,7 +12,13 @@ public class CNGSConst {
 		TWITTER,		//exname: TWITTER, windows twitter profile
 		MYSPACE,		//exname: MYSPACE, windows myspace profile
 		GAMECENTER,		//exname: GCENTER, apple gamecenter profile
-		COUNT
+		COUNT,
+		Facebook = FACEBOOK,
+		Twitter = TWITTER,
+		MySpace = MYSPACE,
+		GameCenter = GAMECENTER,
+		GAME_CENTER = GAMECENTER,
+		GAMECENTER_APP = GAMECENTER
 	};
 	
 	public enum SocialConnectionState : int
@@ -30,7 +36,8 @@ public class CNGSConst {
 		BST_ATTRIBUTE = 1,
 		BST_FILE = 2,
 		NUM_BST = 3,
-		BST_UNKNOWN = 4
+		BST_UNKNOWN = 4,
+		FILE_SYSTEM = BST_FILE
 	};
 	
 	public enum AttributeCollectionTypes : int
@@ -81,6 +88,8 @@ public class CNGSConst {
 	public static int NETWORK_ERROR_ATTRIBUTE_USED = 1010;
 	public static int NETWORK_ERROR_ATTRIBUTE_DUPLICATE = 1011;
 	public static int NETWORK_ERROR_FILE_NOT_FOUND = 1017;
+	public const int CP_PROFILE_COLLECTION_FLAG_A = 'A';
+	public const int CP_PROFILE_COLLECTION_FLAG_B = 'B';
 	
 	public enum GOfferErrorCode : int
 	{
@@ -97,6 +106,10 @@ public class CNGSConst {
 		GOFFER_ERROR_UNEXPECTED_REQUEST,
 		GOFFER_ERROR_SERVER_ERROR,
 		GOFFER_ERROR_MAX_QUEUED_INVITATIONS_REACHED,
-		GOFFER_ERROR_UNKNOWN	//last value in the enum used as error checking
+		GOFFER_ERROR_UNKNOWN,	//last value in the enum used as error checking
+		SUCCESS = GOFFER_SUCCESS
 	};
 }
+
+// 002 writes `using CNGSDefines;`; a namespace reaches another assembly only through a type in it.
+namespace CNGSDefines { internal static class Namespace {} }

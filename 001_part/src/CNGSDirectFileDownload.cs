@@ -13,18 +13,24 @@ public class CNGSDirectFileDownload
 		CNGSDFD_TYPE_JSON_DATA = 1, 	// JSON request with wrapped data
 		CNGSDFD_TYPE_DATA = 2,			// Binary, textual etc. file request with data returned as is
 		CNGSDFD_TYPE_ENCODED_DATA = 3,  // Binary, textual etc. encoded file request with data returned as is
-		CNGSDFD_TYPE_JSON = 4			// JSON request with data wrapped in a json header/footer
+		CNGSDFD_TYPE_JSON = 4,			// JSON request with data wrapped in a json header/footer
+		REQUEST_TYPE_DIRECT_SERVER = CNGSDFD_TYPE_DATA,
+		REQUEST_TYPE_MANAGED_DOWNLOAD = CNGSDFD_TYPE_JSON_BATCH,
+		REQUEST_TYPE_CONTENT_SERVER = CNGSDFD_TYPE_ENCODED_DATA
 	};
 
 	public enum DownloadControl {
 		CNGSDFD_CACHE_ABSENTFROMCACHE = 0,
 		CNGSDFD_CACHE_IFMODIFIED = 1,
-		CNGSDFD_CACHE_FORCE = 2
+		CNGSDFD_CACHE_FORCE = 2,
+		DOWNLOAD_CONTROL_ASYNCHRONOUS = CNGSDFD_CACHE_ABSENTFROMCACHE
 	};
 
 	public enum RequestList {
 		Completed = 0,
-		Queued = 1
+		Queued = 1,
+		REQUEST_LIST_COMPLETED = Completed,
+		REQUEST_LIST_QUEUED = Queued
 	};
 
 	[DllImport (m_ExternalFileName)]

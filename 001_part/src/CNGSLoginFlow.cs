@@ -29,7 +29,20 @@ public class CNGSLoginFlow
 		NetworkConnectionError,
 		AccountConflict,
 
-		PrimaryUserChanged
+		PrimaryUserChanged,
+
+		LOGOUT_EVENT,
+		TIMEOUT_EVENT,
+		RESPONSE_ERROR_EVENT,
+		FRIENDS_LIST_UPDATED_EVENT,
+		PROFILE_LOAD_COMPLETED_EVENT,
+
+		PROFILE_LOADED = PROFILE_LOAD_COMPLETED_EVENT,
+		LOGIN_EVENT = Success,
+		CANCEL_EVENT = Cancel,
+		VERSION_VALID_EVENT = VersionSuccess,
+		VERSION_INVALID_EVENT = VersionInvalid,
+		ACCOUNT_CONFLICT_EVENT = AccountConflict
 	};
 	
 	[DllImport (m_ExternalFileName)]

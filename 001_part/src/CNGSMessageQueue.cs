@@ -29,7 +29,15 @@ public class CNGSMessageQueue : CNGSServerObject
 		BONUS_SKU,
 		JSON = 100,
 		PROMPT = 300,
-		CUSTOM_START = 1000
+		CUSTOM_START = 1000,
+		CLIENT_ENVELOPE_TYPE = CUSTOM_START
+	};
+
+	public enum MsgType
+	{
+		SYSTEM_MSG = EnvelopeType.JSON,
+		GIFT = EnvelopeType.GIFT,
+		REWARD = EnvelopeType.GLUGIFT
 	};
 	
 	[DllImport (m_ExternalFileName)]
@@ -63,7 +71,13 @@ public class CNGSMessageQueue : CNGSServerObject
 		GIFT,
 		LAUNCH_URL,
 		PROMPT,
-		MSG_MULTIPLE
+		MSG_MULTIPLE,
+		NULL_MESSAGE,
+		COINPUSH,
+		SUPPORT_SC_MESSAGE,
+		goldenTicket,
+		kMsgText = TEXT,
+		GIFT_SC_MESSAGE = GIFT
 	};
 
 	[DllImport(m_ExternalFileName)]

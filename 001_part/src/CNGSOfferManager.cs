@@ -16,6 +16,7 @@ public class CNGSOfferManager
         FRIENDINVITE = 0x1, // Friend-To-Friend(Direct Reward To User)(Send Invite)
       FRIENDINSTALL = 0x2, // Friend-To-Friend(Friend Gets Reward)(Finished)
       FEATUREDINSTALL = 0x3, // Featured Offer(Install)(Finished)
+      INVITE = FRIENDINVITE,
    }
    
    #region Imported Functions

@@ -63,6 +63,8 @@ public class CProfileManager : CNGSServerObject
 		GDS_MEMORY,
 		GDS_LOCAL,
 		GDS_SERVER,
+		Local = GDS_LOCAL,
+		Server = GDS_SERVER,
 	};
 	
 	private Hashtable m_gameData;

@@ -8,6 +8,8 @@ public class ICInAppPurchaseDelegate
     {
         ST_COMPLETE,		///< complete the operation
         ST_FAILED,			///< failed
+        STS_SUCCEEDED = ST_COMPLETE,
+        STS_FAILURE = ST_FAILED,
     };  // enum SyncTransactionsState
 
     /// <summary>
@@ -24,6 +26,9 @@ public class ICInAppPurchaseDelegate
         RPD_COMPLETE,		///< complete to get product data
         RPD_TIMEDOUT,		///< given time is out without a response
         RPD_FAILED,			///< failed
+        RPDS_SUCCEEDED = RPD_COMPLETE,
+        RPDS_TIMEOUT = RPD_TIMEDOUT,
+        RPDS_FAILURE = RPD_FAILED,
     };  // enum RequestProductDataState
 
     /// <summary>
@@ -40,6 +45,9 @@ public class ICInAppPurchaseDelegate
         BP_COMPLETE,		///< complete to buy a product
         BP_CANCELLED,		///< customer cancelled to buy
         BP_FAILED,			///< failed
+        BPS_SUCCEEDED = BP_COMPLETE,
+        BPS_CANCELLED = BP_CANCELLED,
+        BPS_FAILURE = BP_FAILED,
     };  // enum BuyProductState
 
     /// <summary>

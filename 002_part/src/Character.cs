@@ -168,7 +168,8 @@ public class Character : MonoBehaviour
                 yield break;
             }
 
-            GridPathfinder.Search(_grid.Tiles, _transform.position, destinyTile.WorldCenterPosition(), true, OnSearchResult);
+            Tile startTile = _grid.GetTileAtWorldPosition(_transform.position);
+            SceneManager.Instance.Pathfinder.SearchAsync(startTile.X, startTile.Y, destinyTile.X, destinyTile.Y, GridPathfinder.SearchOptions.Default, GridPathfinder.SearchDirections.Eight, OnSearchResult);
 
             while (_searchResult == null)
             {
@@ -178,9 +179,10 @@ public class Character : MonoBehaviour
             GridPathfinder.SearchResult searchResult = _searchResult;
             _searchResult = null;
 
-            if (searchResult.Success)
+            if (searchResult.ReachedTarget)
             {
-                var pathEnumerator = searchResult.path.GetEnumerator();
+                searchResult.Path.AddLast(destinyTile); // the path stops before the target
+                var pathEnumerator = searchResult.Path.GetEnumerator();
                 pathEnumerator.MoveNext(); // the 1st tile is redundant
  
                 Tile oldTile = _grid.GetTileAtWorldPosition(_transform.position);
@@ -202,8 +204,8 @@ public class Character : MonoBehaviour
 
                 while (pathEnumerator.MoveNext())
                 {
-                    newTile = _grid.Tiles[pathEnumerator.Current.Col, pathEnumerator.Current.Row];
-                    distance = ((oldTile.row == newTile.row) || (oldTile.col == newTile.col)) ? _grid.TileSizeWorld : _grid.TileSizeWorld * Constants.GridOrthogonalDiagonalDistanceRate;
+                    newTile = (Tile)pathEnumerator.Current;
+                    distance = ((oldTile.Y == newTile.Y) || (oldTile.X == newTile.X)) ? _grid.TileWorldSize.x : _grid.TileWorldSize.x * Constants.GridOrthogonalDiagonalDistanceRate;
                     time = distance / _walkSpeed;
 
                     if (firstTime)
@@ -213,16 +215,15 @@ public class Character : MonoBehaviour
                     }
                     else
                     {
-                        start = _grid.Tiles[oldTile.col, oldTile.row].WorldCenterPosition();
+                        start = _grid.Tiles[oldTile.X, oldTile.Y].WorldCenterPosition();
                     }
 
                     oldTile = newTile;
 
-                    if (pathEnumerator.MoveNext())
                     {
-                        end = _grid.Tiles[pathEnumerator.Current.Col, pathEnumerator.Current.Row].WorldCenterPosition();
-                        start = plane.ClosestPointOnPlane(start);
-                        end = plane.ClosestPointOnPlane(end);
+                        end = newTile.WorldCenterPosition();
+                        start -= plane.normal * plane.GetDistanceToPoint(start);
+                        end -= plane.normal * plane.GetDistanceToPoint(end);
 
                         distanceCovered = 0.0f;
                         do
@@ -230,7 +231,7 @@ public class Character : MonoBehaviour
                             distanceCovered += Time.deltaTime;
                             fractionOfJourney = distanceCovered / time;
                             position = Vector3.Lerp(start, end, fractionOfJourney); ;
-                            position = plane.ClosestPointOnPlane(position);
+                            position -= plane.normal * plane.GetDistanceToPoint(position);
 
                             newDirection = Vector3.right;
                             if (direction != Vector3.zero)

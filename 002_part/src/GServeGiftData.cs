@@ -1,5 +1,6 @@
 public class GServeGiftData {
     private bool accepted;
+    public long    messageId;
     public long    senderId;
     public string  nickName;
     public CNGSMessageQueue.MsgSubType msgType;
@@ -37,7 +38,7 @@ public class GServeGiftData {
             return false;
         }
         CNGSMessageQueue queue = GServeManager.Instance.LocalUser.GetMessageQueue();
-        queue.MarkMessageForAck(index);
+        queue.MarkMessageForAck(messageId);
         accepted = true;
         return true;
     }

@@ -10,7 +10,7 @@ public class GServeLocalUserData : CSaveRestoreInterface {
     private static string XP              = "XP";
     private static string BIGTOPTENTID    = "BIGTOPTENTID";
 
-    private static int COLLECTION_TYPE = 1; // must be > 0
+    private static int COLLECTION_TYPE = 1000; // must be >= 1000 (below is a descriptor type)
     private static int LOCALUSERDATA_CURRENT_VERSION = 1;
 
     public string _deviceID;

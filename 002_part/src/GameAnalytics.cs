@@ -301,7 +301,7 @@ public static class GameAnalytics {
 	
 	public static void DispatchFlurryEvents()
 	{
-		if(_events.Count > 0 && GameManager.Instance.SynchResult != SynchResult.NoInternet)
+		if(_events.Count > 0 && GameManager.Instance.SynchResult != GServeBootstrapFlow.SynchResult.NoInternet)
 		{
 			string[] controlKeys = { "PlayerID", "Count" };
 			string[] controlValues= { _playerID.ToString(), string.Empty };

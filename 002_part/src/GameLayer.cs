@@ -119,7 +119,7 @@ public class GameLayer : SimpleGuiLayer
 			GUI.Label( new Rect(0, 330, Screen.width, 30), "[Memory Data] name:" + gameData.m_name + ",level:" + gameData.m_level + ",score:" + gameData.m_score + ", status:" + (gameData.getDataSaveStatus()) );
 			GUI.Label( new Rect(0, 350, Screen.width, 30), "[Local Temp] name:" + gameDataLocal.m_name + ",level:" + gameDataLocal.m_level + ",score:" + gameDataLocal.m_score + ", status:" + (gameDataLocal.getDataSaveStatus()) );
 			GUI.Label( new Rect(0, 370, Screen.width, 30), "[Server Temp] name:" + gameDataServer.m_name + ",level:" + gameDataServer.m_level + ",score:" + gameDataServer.m_score + ", status:" + (gameDataServer.getDataSaveStatus()) );
-			GUI.Label( new Rect(0, 390, Screen.width, 30), "[File Data]: " + (char)(fileData.getDescriptor( ).getAB()) + " ,status:" + fileData.getDataSaveStatus() + ", localTemp:"+ fileDataLocal.getDataSaveStatus() + ", ServerTemp:"+ fileDataServer.getDataSaveStatus());
+			GUI.Label( new Rect(0, 390, Screen.width, 30), "[File Data]: " + (char)(((CProfileDataDescriptor)fileData.getDescriptor( )).getAB()) + " ,status:" + fileData.getDataSaveStatus() + ", localTemp:"+ fileDataLocal.getDataSaveStatus() + ", ServerTemp:"+ fileDataServer.getDataSaveStatus());
 			
 			if ( GUI.Button( new Rect( width + 100, 420, 150, 40),  "Save Data" )  )
 			{

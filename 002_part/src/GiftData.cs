@@ -1,3 +1,5 @@
+using WELBELIXMessageQueue = CNGSMessageQueue;
+
 public class GiftData 
 {
 

@@ -144,7 +144,7 @@ public class HarvestBehaviorControl : BehaviorBaseControl
 				uiPrefab.transform.localPosition = Vector3.zero;
 				Utils.SetParent(uiPrefab.transform, buttonHandler.ImageSpritePos.transform);
 				
-				if(GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) ==LocalPlayer.RequirementChecks.Pass &&
+				if(GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) ==Requirements.CheckResult.Success &&
 					TutorialManager.Instance.RunningTutorial == false)
 				{
 					Utils.RecurseComponents<SpriteRoot>(buttonHandler.InfoLocked.gameObject, (sprite) =>
@@ -249,7 +249,7 @@ public class HarvestBehaviorControl : BehaviorBaseControl
 					return;
 				}
 				
-				if (GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) != LocalPlayer.RequirementChecks.Pass)
+				if (GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) != Requirements.CheckResult.Success)
 				{
 					ShopMenu.Instance.ShowPopupNeedLevel();
 				}

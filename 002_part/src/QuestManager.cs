@@ -584,7 +584,7 @@ public class QuestManager : MonoBehaviour
 		Cost cost = new Cost();
 		cost._hardCurrency = 1;
 		cost._softCurrency = 0;
-		if (GameManager.Instance.LocalPlayer.CheckCost(cost) == CheckCostResult.Ok)  
+		if (GameManager.Instance.LocalPlayer.CheckCost(cost) == Cost.CheckResult.Success)  
 		{
 			DirectlyFinishSendQuest();
 		}else{

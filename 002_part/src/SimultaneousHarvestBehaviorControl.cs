@@ -605,7 +605,7 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 			}
 		
 				// check to see if this recipe is activated and unlocked
-				if (GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) == Requirements.CheckResult.Fulfilled && TutorialManager.Instance.RunningTutorial == false)
+				if (GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) == Requirements.CheckResult.Success && TutorialManager.Instance.RunningTutorial == false)
 				{					
 					Utils.RecurseComponents<SpriteRoot>(participantListItemHandler.LockedInfo.gameObject, delegate(SpriteRoot sprite){
 						sprite.SetColor(new Color(1,1,1,0));

@@ -118,6 +118,7 @@ public class TESTAttributeData : CSaveRestoreInterface
 
 public class TESTFriendAttributeData : CProfileFriendInterface
 {
+	public enum ProccessState { STATE_PROCESSING = 1, STATE_LOADED = 2, STATE_PROCESS_FAILED = 3 }
 	public TESTAttributeData	m_data1;
 	public int state = 0;
 	

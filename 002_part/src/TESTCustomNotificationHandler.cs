@@ -10,8 +10,8 @@ public class TESTCustomNotificationHandler : CNotificationHandler
     public bool loadAllFriendsData;
     public bool contentProccessing;
 
-    public bool[] loginState = new bool[5];
-    public string[] loginMessage = new string[] { "idle","idle","idle","idle","idle"}; 
+    public bool[] loginState = new bool[6];
+    public string[] loginMessage = new string[] { "idle","idle","idle","idle","idle","idle"}; 
 
     public string[] notifyMessage =  new string[10] {"","","","","","","","","",""};
     public int notifyMessageCount = 10;

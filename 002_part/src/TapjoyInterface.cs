@@ -388,7 +388,7 @@ public class TapjoyInterface : MonoBehaviour
 			values[0] = "0";
 		}
 		values[1] = tapJoyID;
-		GameAnalytics.LogEvent("TAPJOY_ID", keys, values);
+		GameAnalytics.LogEvent("TAPJOY_ID", keys, values, keys.Length);
     }
 
     public void Initialize ( string loResId, string hiResId )

@@ -222,7 +222,7 @@ public class TESTNotificationHandler : CNotificationHandler
 	}
 	#endregion
 	
-	public override bool HandleInitializeGluOffers( bool success, int errorCode ){
+	public override bool HandleInitializeZenmetorOffers( bool success, int errorCode ){
 		// Offer setup also advances the login flow with PROFILE_LOADED, whatever the success flag
 		// or errorCode.
 		CNGSLoginFlow.OnEvent( CNGSLoginFlow.EventID.PROFILE_LOADED );

@@ -1,0 +1,5 @@
+public enum HarvestRecipeType
+{
+    Food,
+    Act
+}

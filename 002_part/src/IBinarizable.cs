@@ -1,0 +1,7 @@
+using System.IO;
+
+public interface IBinarizable
+{
+    void WriteBinary(BinaryWriter writer);
+    void ReadBinary(BinaryReader reader);
+}

@@ -1,0 +1,4 @@
+public interface IPointerEventHandler
+{
+    void OnPointerEvent(ref PointerEvent pointerEvent);
+}

@@ -1,0 +1,5 @@
+public interface ISaveable
+{
+    void Save(SaveObject saveObject, SaveDocument document);
+    void Load(SaveObject saveObject, SaveDocument document);
+}

@@ -1,0 +1,7 @@
+public enum ItemType
+{
+    Placeable,
+    TerrainExpansion,
+    PlaceableUpgrade,
+    CurrencyExchange
+}
