@@ -15,7 +15,7 @@ public static class Program
     {
         Engine.AddLevel("Bootstrap", "Levels/Bootstrap/Bootstrapper");
         Engine.AddLevel("Main", "Levels/Main/GameManagerSpawner", "Levels/Main/GameObjectPoolSpawner", "Levels/Main/LocaleManagerSpawner");
-        Engine.AddLevel("Base", "Levels/Base/Scene");
+        Engine.AddLevel("Base", "Levels/Base/Scene", "Levels/Base/VisitorManager");
         Engine.AddLevel("TESTGServer", "Levels/TESTGServer/TESTGServer");
         Engine.AddLevel("TESTLoginFlow", "Levels/TESTLoginFlow/TESTLoginFlow");
         Engine.AddLevel("TestIAPScript", "Levels/TestIAPScript/TestIAPScript");

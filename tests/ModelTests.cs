@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using UnityEngine;
 using Xunit;
 
 public class ModelTests
@@ -9,11 +6,8 @@ public class ModelTests
     // GameManager has made the LocalPlayer from PlayerData.
     static LocalPlayer StartSession()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "modeltests-" + Guid.NewGuid().ToString("N")));
-        Program.RegisterLevels();
-        Engine.Begin("Main");
-        for (int i = 0; i < 10 && (GameManager.Instance == null || GameManager.Instance.LocalPlayer == null); i++)
-            Engine.Frame(0.02f);
+        Game.Start("Main");
+        Assert.True(Game.Until(() => GameManager.Instance != null && GameManager.Instance.LocalPlayer != null, 1));
 
         LocalPlayer player = GameManager.Instance.LocalPlayer;
         player.Level = 1;

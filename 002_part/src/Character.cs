@@ -181,7 +181,6 @@ public class Character : MonoBehaviour
 
             if (searchResult.ReachedTarget)
             {
-                searchResult.Path.AddLast(destinyTile); // the path stops before the target
                 var pathEnumerator = searchResult.Path.GetEnumerator();
                 pathEnumerator.MoveNext(); // the 1st tile is redundant
  

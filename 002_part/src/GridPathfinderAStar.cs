@@ -329,8 +329,9 @@ public class GridPathfinderAStar : GridPathfinder
             return result;
         }
 
+        result.AddFirst(lastTile.UserTile); // the end tile
         // For example, on a chain S, B, A, E where B can be reached straight from E, A is skipped
-        // and the list becomes S, B.
+        // and the list becomes S, B, E.
         while (currentTile.Parent != null)
         {
             if (CanWalkStraight(lastTile, currentTile, options, directions))

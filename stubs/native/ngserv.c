@@ -901,8 +901,6 @@ void NGS_Init(int gameId)
 	friend_list.n = random_list.n = 0;
 	for (i = 0; i < nfriends; i++)
 		friends[i]->seen = 0;
-	for (i = 0; i < 9; i++)
-		socials[i].sn = i - 2;
 	inbox_free();
 	announced = 0;
 	acks = offers_ready = ninvites = nincentives = nqueued = locked = flow_running = 0;
@@ -1541,7 +1539,7 @@ int CNGSOfferManager_queueInvite(int sn, const char *snid, int force)
 		return 12;	/* GOFFER_ERROR_MAX_QUEUED_INVITATIONS_REACHED */
 	queued = realloc(queued, (nqueued + 1) * sizeof *queued);
 	queued[nqueued].sn = sn;
-	queued[nqueued].rewarded = force;
+	queued[nqueued].rewarded = force;	/* here: forceInvite */
 	snprintf(queued[nqueued++].snid, sizeof queued->snid, "%s", snid ? snid : "");
 	return GOFFER_SUCCESS;
 }
@@ -1605,7 +1603,13 @@ void CNGSOfferManager_RewardAllIncentives(void)
 /* ---------------------------------------------------------------- platform and social networks */
 
 int NGSPlatform_isGameCenterAvailable(void) { return 0; }
-void *NGSPlatform_getSocialInterface(int type) { return &socials[type >= -2 && type <= 6 ? type + 2 : 1]; }
+void *NGSPlatform_getSocialInterface(int type)
+{
+	user *s = &socials[type >= -2 && type <= 6 ? type + 2 : 1];
+
+	s->sn = type >= -2 && type <= 6 ? type : -1;
+	return s;
+}
 
 void NGSPlatform_showGenericAlertPopup(const char *text)
 {
