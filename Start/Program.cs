@@ -13,9 +13,13 @@ public static class Program
     // Level name -> the prefabs (under Assets/, without ".json") that the level holds.
     public static void RegisterLevels()
     {
-        Engine.AddLevel("Bootstrap", "Levels/Bootstrap/Bootstrapper");
+        Engine.AddLevel("Bootstrap", "Levels/Bootstrap/ProgressControl", "Levels/Bootstrap/Bootstrapper");
         Engine.AddLevel("Main", "Levels/Main/GameManagerSpawner", "Levels/Main/GameObjectPoolSpawner", "Levels/Main/LocaleManagerSpawner");
-        Engine.AddLevel("Base", "Levels/Base/Scene", "Levels/Base/VisitorManager");
+        // Awake runs as each prefab is built: SceneManager's needs the cameras and "Music" before it.
+        Engine.AddLevel("Base", "Levels/Base/MainCamera", "Levels/Base/UICamera", "Levels/Base/Music", "Levels/Base/SceneManager",
+            "Levels/Base/PopupManager", "Levels/Base/ShopMenu", "Levels/Base/HUD", "Levels/Base/QuestManager", "Levels/Base/TutorialManager",
+            "Levels/Base/FriendsMenu", "Levels/Base/SocialMenu", "Levels/Base/NonUIHitManager", "Levels/Base/VisitorManager",
+            "Levels/Base/GServeManager", "Levels/Base/TapjoyInterface", "Levels/Base/AdColonyController");
         Engine.AddLevel("TESTGServer", "Levels/TESTGServer/TESTGServer");
         Engine.AddLevel("TESTLoginFlow", "Levels/TESTLoginFlow/TESTLoginFlow");
         Engine.AddLevel("TestIAPScript", "Levels/TestIAPScript/TestIAPScript");

@@ -191,7 +191,7 @@ public class Character : MonoBehaviour
                 Vector3 end;
                 Vector3 direction = Vector3.zero;
                 Vector3 position;
-                Plane plane = new Plane(_transform.up, _transform.position);
+                Plane plane = _grid.Plane; // the ground: _transform.up turns with the walk
 
                 float fractionOfJourney;
                 float distanceCovered;
@@ -204,7 +204,7 @@ public class Character : MonoBehaviour
                 while (pathEnumerator.MoveNext())
                 {
                     newTile = (Tile)pathEnumerator.Current;
-                    distance = ((oldTile.Y == newTile.Y) || (oldTile.X == newTile.X)) ? _grid.TileWorldSize.x : _grid.TileWorldSize.x * Constants.GridOrthogonalDiagonalDistanceRate;
+                    distance = (((oldTile.Y == newTile.Y) || (oldTile.X == newTile.X)) ? _grid.TileWorldSize.x : _grid.TileWorldSize.x * Constants.GridOrthogonalDiagonalDistanceRate) * Mathf.Max(Mathf.Abs(newTile.X - oldTile.X), Mathf.Abs(newTile.Y - oldTile.Y)); // waypoints may be several tiles apart
                     time = distance / _walkSpeed;
 
                     if (firstTime)

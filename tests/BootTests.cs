@@ -1,0 +1,197 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The game from its first level (G1, G2, G28, G31, G32), read from the game's objects, PlayerPrefs and save files.
+public class BootTests
+{
+    // The title of the popup on screen, or null when there is none.
+    static string Popup()
+    {
+        return PopupManager.Instance != null && PopupManager.Instance.isPopup ? Text("Popup(Clone)/Title") : null;
+    }
+
+    static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<SpriteText>().Text;
+    }
+
+    static bool Enabled(string path)
+    {
+        return GameObject.Find(path).GetComponent<UIButton>().controlIsEnabled;
+    }
+
+    static bool InPark()
+    {
+        return Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized;
+    }
+
+    static string Placeables()
+    {
+        return string.Join(" ", SceneManager.Instance.PlaceableObjects.Select(o => o.name + o.transform.position).OrderBy(s => s));
+    }
+
+    // A new park, left at the allow-notifications popup.
+    static string NewPark()
+    {
+        string dir = Game.Start("Bootstrap");
+        Assert.True(Game.Until(() => Popup() == "Notifications"));
+        return dir;
+    }
+
+    // Quit at the allow-notifications popup and started again: the park resumes without the tutorial.
+    static void Resume()
+    {
+        Program.Input("quit");
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(() => InPark() && Enabled("HUD/ShopButton")));
+    }
+
+    static void Pay(int coins)
+    {
+        Reward reward = new Reward(false);
+        reward.SoftCurrency = coins;
+        GameManager.Instance.LocalPlayer.ApplyReward(reward);
+    }
+
+    [Fact]
+    public void NewGameReachesTheParkWithItsPlaceablesThePopupAndTheTutorial()
+    {
+        Game.Start("Bootstrap");
+        Assert.True(ProgressControl.Instance._loadScreen.gameObject.active);
+        Assert.Equal("Loading...", ProgressControl.Instance.StatusText);
+        Assert.True(Game.Until(() => Popup() == "Notifications"));
+        Assert.False(ProgressControl.Instance._loadScreen.gameObject.active);
+
+        Assert.Equal("Base", Application.loadedLevelName);
+        BootstrapData.MaterialMap map = Bootstrapper.Instance._data.MaterialMaps[0];
+        Assert.Same(Resources.Load(map.HdTexturePath), map.Material.mainTexture);
+        Assert.NotNull(GameObjectPool.Instance);
+        foreach (string name in new[] { "Music", "TapjoyInterface", "AdColonyController", "GServeManager" })
+            Assert.NotNull(GameObject.Find(name));
+
+        LocalPlayer player = GameManager.Instance.LocalPlayer;
+        Assert.Equal(new[] { 1, 500, 5, 2 }, new[] { player.Level, player.SoftCurrency, player.HardCurrency, player.NumberOfWorkers });
+        Assert.Equal("Bigtop(Clone)(32.0, 0.0, 32.0) FlowerBed(Clone)(28.5, 0.0, 28.5) FlowerBed(Clone)(28.5, 0.0, 35.5)", Placeables());
+        foreach (GameObject placeable in SceneManager.Instance.PlaceableObjects)
+            Assert.True(player.Inventory.Has(placeable.GetComponent<ItemName>().Data));
+        Placeable bigtop = GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<Placeable>();
+        Assert.Same(bigtop, SceneManager.Instance._mainGrid.Tiles[30, 33].Placeable);
+        Assert.Equal(1, player.GetTagValue("Bigtop"));
+        Assert.Equal("500", Text("HUD/Coins"));
+
+        // Yes, then the tutorial: its welcome popup, then its first step with only the shop button on.
+        Game.Input("tap Popup(Clone)/ButtonOne");
+        Assert.True(Game.Until(() => Popup() == "Welcome to Circus!", 5));
+        Assert.True(TutorialManager.Instance.RunningTutorial);
+        Assert.False(Enabled("HUD/ShopButton"));
+        Game.Input("tap Popup(Clone)/ButtonOne");
+        Assert.Null(Popup());
+        Assert.Equal(1, TutorialManager.Instance.CurrentState);
+        Assert.True(Enabled("HUD/ShopButton"));
+        Assert.False(Enabled("HUD/FriendsButton"));
+    }
+
+    [Fact]
+    public void TheParkIsSavedAtPauseAndQuitAndResumedADamagedSaveStartsANewGame()
+    {
+        string dir = NewPark();
+        string placeables = Placeables();
+
+        Pay(250);
+        Engine.Pause(true);
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(InPark));
+        Assert.Equal(750, GameManager.Instance.LocalPlayer.SoftCurrency);
+        Assert.Equal(placeables, Placeables());
+        Assert.Null(Popup());
+
+        Pay(100);
+        Program.Input("quit");
+        Assert.False(Engine.Running);
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(InPark));
+        Assert.Equal(850, GameManager.Instance.LocalPlayer.SoftCurrency);
+        Assert.Equal(placeables, Placeables());
+
+        byte[] game = File.ReadAllBytes(Path.Combine(dir, "game.dat"));
+        game[game.Length - 1] ^= 0xFF;
+        File.WriteAllBytes(Path.Combine(dir, "game.dat"), game);
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(() => Popup() == "Notifications"));
+        Assert.Equal(500, GameManager.Instance.LocalPlayer.SoftCurrency);
+        Assert.Equal(placeables, Placeables());
+    }
+
+    [Fact]
+    public void NotificationsSoundAndMusicSettingsAreKeptInPlayerPrefs()
+    {
+        NewPark();
+        Game.Input("tap Popup(Clone)/ButtonTwo");
+        Assert.Equal(1, PlayerPrefs.GetInt("PushNotificationsEnabled"));
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(InPark));
+        Assert.False(GameManager.Instance.PushNotificationsEnabled);
+
+        NewPark();
+        Game.Input("tap Popup(Clone)/ButtonOne");
+        Assert.Equal(2, PlayerPrefs.GetInt("PushNotificationsEnabled"));
+
+        NewPark();
+        Resume();
+        Assert.True(GameManager.Instance.SFXEnabled && GameManager.Instance.MusicEnabled);
+        Game.Input("tap HUD/SoundButton");
+        Game.Input("tap HUD/MusicButton");
+        Assert.Equal(new[] { 1, 1 }, new[] { PlayerPrefs.GetInt("SFXEnabled"), PlayerPrefs.GetInt("MusicEnabled") });
+        Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(InPark));
+        Assert.False(GameManager.Instance.SFXEnabled || GameManager.Instance.MusicEnabled);
+        Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
+    }
+
+    [Fact]
+    public void EscapeClosesThePopupElseTheShopElseAsksToQuitAndQuitSaves()
+    {
+        string dir = NewPark();
+        Game.Input("key escape");
+        Assert.Equal("Notifications", Popup());
+
+        Resume();
+        Game.Input("key escape");
+        Assert.Equal("Would you like to exit the game?", Text("Popup(Clone)/Message"));
+        Game.Input("key escape");
+        Assert.Null(Popup());
+
+        Game.Input("tap HUD/ShopButton");
+        Assert.True(ShopMenu.Instance.ShowingShop);
+        Game.Input("key escape");
+        Assert.False(ShopMenu.Instance.ShowingShop);
+        Assert.Null(Popup());
+
+        Game.Input("key escape");
+        Assert.Equal("Would you like to exit the game?", Text("Popup(Clone)/Message"));
+        File.Delete(Path.Combine(dir, "game.dat"));
+        Game.Input("tap Popup(Clone)/ButtonOne");
+        Assert.True(Game.Until(() => !Engine.Running, 2));
+        Assert.True(File.Exists(Path.Combine(dir, "game.dat")));
+    }
+
+    [Fact]
+    public void LocaleManagerServesTheEnglishStrings()
+    {
+        NewPark();
+        LangDatabase english = (LangDatabase)Resources.Load("Languages/EN");
+        Assert.NotEmpty(english.stringTable);
+        foreach (LocaleTextEntry entry in english.stringTable)
+            Assert.Equal(entry.text, LocaleManager.Instance.GetString(entry.key));
+
+        // a vending stand's recipe names its notification text by key
+        HarvestRecipeList recipes = ((GameObject)Resources.Load("Prefabs/HotDogStand")).GetComponent<HarvestBehavior>().Recipes;
+        Assert.NotEmpty(recipes);
+        foreach (HarvestRecipe recipe in recipes)
+            Assert.Equal("Your vending stand sold out! Come back to collect your earnings!", LocaleManager.Instance.GetString(recipe.LocalNotificationCompletionText));
+    }
+}
