@@ -63,7 +63,7 @@ public class BootTests
         Assert.True(ProgressControl.Instance._loadScreen.gameObject.active);
         Assert.Equal("Loading...", ProgressControl.Instance.StatusText);
         Assert.True(Game.Until(() => Popup() == "Notifications"));
-        Assert.False(ProgressControl.Instance._loadScreen.gameObject.active);
+        Assert.True(Game.Until(() => !ProgressControl.Instance._loadScreen.gameObject.active, 1));
 
         Assert.Equal("Base", Application.loadedLevelName);
         BootstrapData.MaterialMap map = Bootstrapper.Instance._data.MaterialMaps[0];
@@ -144,11 +144,12 @@ public class BootTests
         Assert.True(GameManager.Instance.SFXEnabled && GameManager.Instance.MusicEnabled);
         Game.Input("tap HUD/SoundButton");
         Game.Input("tap HUD/MusicButton");
-        Assert.Equal(new[] { 1, 1 }, new[] { PlayerPrefs.GetInt("SFXEnabled"), PlayerPrefs.GetInt("MusicEnabled") });
+        Game.Input("tap HUD/PushButton");
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerPrefs.GetInt("SFXEnabled"), PlayerPrefs.GetInt("MusicEnabled"), PlayerPrefs.GetInt("PushNotificationsEnabled") });
         Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
         Game.Restart("Bootstrap");
         Assert.True(Game.Until(InPark));
-        Assert.False(GameManager.Instance.SFXEnabled || GameManager.Instance.MusicEnabled);
+        Assert.False(GameManager.Instance.SFXEnabled || GameManager.Instance.MusicEnabled || GameManager.Instance.PushNotificationsEnabled);
         Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
     }
 

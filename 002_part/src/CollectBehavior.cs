@@ -199,6 +199,7 @@ public class CollectBehavior : BehaviorBase
 		
 		BroadcastMessage("OnCollectCompleted", SendMessageOptions.DontRequireReceiver);
 
+		QuestManager.Instance.SendQuestEvent(QuestType.QuestHarvest, GetComponent<ItemName>().Name);
 		NotifyReward(_productionReward);
 		NewCycle();
 	}

@@ -3,10 +3,11 @@ using System.Collections;
 
 /// <summary>
 /// The game's start-up run with the service, started once by GServeManager: internet check, version
-/// check (an invalid version shows the update popup through the handler), Facebook login (the handler
-/// then loads the friend list), the invite offers and their incentives, the profile (LOCALUSERDATA)
-/// loaded and saved with the player's level and XP, and the upload of the player's circus. The result
-/// goes to GameManager.SynchResult (null until the run ends).
+/// check, Facebook login (the handler then loads the friend list; an invalid version has shown the
+/// update popup by then, and the run ends), the invite offers and their incentives, the profile
+/// (LOCALUSERDATA) loaded and saved with the player's level and XP, and the player's circus
+/// synchronized with the online one. The result goes to GameManager.SynchResult (null until the run
+/// ends).
 /// </summary>
 public class GServeBootstrapFlow
 {
@@ -53,6 +54,12 @@ public class GServeBootstrapFlow
 			yield break;
 		}
 
+		if (manager.HasUpdateAvailable)
+		{
+			Finish(SynchResult.UpdateAvailable);
+			yield break;
+		}
+
 		manager.IncentiveOfferCheckState = false;
 		CNGSOfferManager.InitializeZenmetorOffers();
 		while (!manager.IncentiveOfferCheckState)
@@ -61,17 +68,17 @@ public class GServeBootstrapFlow
 
 		ArrayList collections = new ArrayList();
 		CNGS.ProfileManager.GetAllRegisteredCollections(collections);
+		// The profile manager holds the content manager's lock until the load has been handled.
 		if (CNGS.ProfileManager.Load(collections))
 		{
-			yield return null;
-			while (CNGS.ProfileManager.IsBusy())
+			while (CNGSContentManager.GetContentManagerStatus() == CNGSContentManager.ContentManagerStatus.CMS_LOCK)
 				yield return null;
 		}
 		manager.SaveLocalUserData();
 
-		yield return manager.StartCoroutine(manager.UploadLocalData());
+		yield return manager.StartCoroutine(manager.SynchronizeLocalData());
 
-		Finish(manager.HasUpdateAvailable ? SynchResult.UpdateAvailable : SynchResult.Synchronized);
+		Finish(SynchResult.Synchronized);
 	}
 
 	private void Finish(SynchResult result)

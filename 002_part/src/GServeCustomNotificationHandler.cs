@@ -379,7 +379,7 @@ public class GServeCustomNotificationHandler : CNotificationHandler
 			byte[] dataBuffer = new byte[dataLength];
 			CNGSContentManager.GetResponseData(dataBuffer);
 		
-			string filename = SaveDocument.GetSavePath() + "/" + GServeManager.LocalDataFilename;
+			string filename = SaveDocument.GetSavePath() + "/" + GServeManager.FriendDataFilename;
 
 			using (System.IO.FileStream fsHD = System.IO.File.Create(filename))
 			{

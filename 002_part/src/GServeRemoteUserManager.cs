@@ -91,7 +91,8 @@ public class GServeRemoteUserManager
 	}
 
 	/// <summary>
-	/// Downloads the friend's circus as GServeManager.LocalDataFilename and opens it in the game.
+	/// Downloads the friend's circus (their GServeManager.LocalDataFilename) to
+	/// GServeManager.FriendDataFilename and opens it in the game.
 	/// </summary>
 	public IEnumerator VisitFriend(CNGSRemoteUser friend)
 	{
@@ -103,7 +104,8 @@ public class GServeRemoteUserManager
 		if (downloadFriendsCircusState == DownloadState.DownloadSuccess)
 		{
 			GServeManager.Instance.FriendVisit = friend;
-			GameManager.Instance.LoadScene(GServeManager.LocalDataFilename);
+			QuestManager.Instance.SendQuestEvent(QuestType.QuestVisit, "Friend");
+			GameManager.Instance.LoadScene(GServeManager.FriendDataFilename);
 		}
 	}
 

@@ -15,9 +15,11 @@ public class GServeUIManager
 		}
 	}
 
+	// Its button opens the store page of the new version.
 	public void ShowUpdateAvailablePopup()
 	{
-		ShowPopup("New update is available!", "The game you currently have installed is not up to date!");
+		ShowPopup("New update is available!", "The game you currently have installed is not up to date!", "Update",
+			GServeManager.Instance, "OpenUpdatePage");
 	}
 
 	public void ShowPrimaryUserChangedPopup()
@@ -32,13 +34,18 @@ public class GServeUIManager
 
 	private void ShowPopup(string title, string message)
 	{
+		ShowPopup(title, message, "OK", PopupManager.Instance, "ClosePopup");
+	}
+
+	private void ShowPopup(string title, string message, string label, UnityEngine.MonoBehaviour script, string method)
+	{
 		PopupInfo popup = new PopupInfo();
 		popup.PopupID = 0;
 		popup.Title = title;
 		popup.Message = message;
-		popup.ButtonOneLabel = "OK";
-		popup.ButtonOneScriptToInvoke = PopupManager.Instance;
-		popup.ButtonOneMethodToInvoke = "ClosePopup";
+		popup.ButtonOneLabel = label;
+		popup.ButtonOneScriptToInvoke = script;
+		popup.ButtonOneMethodToInvoke = method;
 		popup.IconOneID = 0;
 		PopupManager.Instance.ShowPopup(popup);
 	}

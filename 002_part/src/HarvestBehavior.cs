@@ -297,6 +297,7 @@ public class HarvestBehavior : BehaviorBase{
 		
 		BroadcastMessage("OnCollectCompleted", SendMessageOptions.DontRequireReceiver);
 
+		QuestManager.Instance.SendQuestEvent(QuestType.QuestHarvest, _productionRecipe.Name);
 		NotifyReward(_productionRecipe.Reward);
 		NewCycle();
 	}

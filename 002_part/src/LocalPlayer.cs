@@ -509,6 +509,8 @@ public class LocalPlayer : Player
         if(ApplyCost(itemData.Cost) == false) return false;
         
         AddItem(itemData);
+        if (QuestManager.Instance != null)
+            QuestManager.Instance.SendQuestEvent(QuestType.QuestShop, itemData.Name);
         
         return true;
     }
@@ -527,6 +529,8 @@ public class LocalPlayer : Player
         if(ApplyCost(extendedCost) == false) return false;
         
         AddItem(itemData);
+        if (QuestManager.Instance != null)
+            QuestManager.Instance.SendQuestEvent(QuestType.QuestShop, itemData.Name);
         
         return true;
     }

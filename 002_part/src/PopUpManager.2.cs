@@ -65,6 +65,7 @@ public class PopupManager : MonoBehaviour
 	public GameObject _endShowPrefab;
 	public GameObject _aboutPrefab;
 	public GameObject _conflictPrefab;
+	public GameObject _receivedGiftPrefab;
 
 	// The popup on screen; one at a time, the others wait in _pending.
 	private GameObject _popup;
@@ -239,6 +240,20 @@ public class PopupManager : MonoBehaviour
 
 		GameObject popup = BringInPopup(_conflictPrefab, false);
 		popup.GetComponent<ConflictBannerHandler>().SetSavesData(info);
+	}
+
+	/// <summary>
+	/// The gift inbox (GServeRemoteUserManager.GiftList); accepting the gifts closes it.
+	/// </summary>
+	public void ShowReceivedGift()
+	{
+		if (_popup != null)
+		{
+			_pending.Enqueue(ShowReceivedGift);
+			return;
+		}
+
+		BringInPopup(_receivedGiftPrefab, false).GetComponent<ReceivedGift>().Populate();
 	}
 
 	/// <summary>

@@ -357,6 +357,8 @@ public class Quest
 			return _currentEventCount >= _eventCountRequired? true: false;
 		case QuestType.QuestFriend:
 			return GameManager.Instance.LocalPlayer.Friends.Count >= _eventCountRequired? true: false;
+		case QuestType.QuestSend:
+			return _sendQuestbegin && _elapsed >= (TimeSpan)_timeToSendRange;
 		default:
 			return false;
 		}

@@ -437,10 +437,10 @@ public class QuestManager : MonoBehaviour
 	/// </summary>
 	private void CloseWordPopup()
 	{
-		ClosePopup();
 		_questDatabase[_showingQuestName].QuestState = Quest.QuestStates.Finished;
 		AddTag(_showingQuestName);
 		RemoveQuestNotification(_questDatabase[_showingQuestName]);
+		ClosePopup();
 		
 	}
 	/// <summary>
@@ -566,13 +566,33 @@ public class QuestManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Starts the send with an idle worker: its timer runs from now and the quest waits in
+	/// Background until the time is up. Without an idle worker the need-workers popup shows.
+	/// </summary>
+	private void SartSendQuest()
+	{
+		Quest quest = _questDatabase[_showingQuestName];
+		quest.StartToBackground();
+		ClosePopup();
+		LocalPlayer player = GameManager.Instance.LocalPlayer;
+		if(player.NumberOfIdleWorkers < 1)
+		{
+			ShowPopupNeedWorkers();
+			return;
+		}
+		quest.SendWorkerId = player.NumberOfActiveWorkers;
+		quest.DateTimeToSend = GameManager.Instance.CurrentTime;
+		quest.SendQuestbegin = true;
+	}
+
+	/// <summary>
 	/// Cancelling sends the quest to Background, where CheckingInBackground queues it again once
 	/// checkFinished turns true.
 	/// </summary>
 	private void NotBeginSendQuest()
 	{
-		ClosePopup();
 		_questDatabase[_showingQuestName].StartToBackground();
+		ClosePopup();
 	}
 
 	/// <summary>
@@ -626,18 +646,18 @@ public class QuestManager : MonoBehaviour
 
 	private void CloseUnfinishedPopup()
 	{
-		ClosePopup();
 		_questDatabase[_showingQuestName].StartToBackground();
+		ClosePopup();
 	}
 	
 	//close button, prepare reward to give back to player
 	private void CloseRewardPopup()
 	{
-		ClosePopup();
 		_questDatabase[_showingQuestName].QuestState = Quest.QuestStates.Finished;
 		GameManager.Instance.LocalPlayer.ApplyReward(_questDatabase[_showingQuestName].QuestReward);
 		AddTag(_showingQuestName);
 		RemoveQuestNotification(_questDatabase[_showingQuestName]);
+		ClosePopup();
 	}
 
 	/// <summary>
@@ -940,6 +960,8 @@ public class QuestManager : MonoBehaviour
 
 			questObject["SendWorkerId"] = q.SendWorkerId;
 
+			questObject["SendQuestbegin"] = q.SendQuestbegin;
+
 			questArray.Add(questObject);
 		}
 		saveObject["Quest"] = questArray;
@@ -963,16 +985,19 @@ public class QuestManager : MonoBehaviour
 			_questDatabase[(string)questObject["QuestName"]].DateTimeToSend = SaveUtils.LoadDateTime(questObject["DateTimeToSend"]);
 			_questDatabase[(string)questObject["QuestName"]].CurrentEventCount = (int)questObject["CurrentEventCount"];
 			_questDatabase[(string)questObject["QuestName"]].SendWorkerId = (int)questObject["SendWorkerId"];
+			_questDatabase[(string)questObject["QuestName"]].SendQuestbegin = (bool)questObject["SendQuestbegin"];
 
 			//notification
 			Quest quest = _questDatabase[(string)questObject["QuestName"]];
+			if(quest.QuestState == Quest.QuestStates.Finished)
+				AddTag(quest.QuestName);
 			if(quest.QuestState == Quest.QuestStates.Background ||
 			   quest.QuestState == Quest.QuestStates.WaitingDisplay)
 			{
 				int buttonId = GetQuestIcon(quest);
 				
 				if(buttonId >= _buttons.Length)
-					break;
+					continue;
 				
 				GameObject button = Instantiate(_buttons[buttonId].NotificationButton) as GameObject;
 				ItemButton itemButton = button.GetComponentInChildren<ItemButton>();

@@ -197,6 +197,7 @@ public class SceneManager : MonoBehaviour
 		_scene.Load(doc.Root, doc);
 		
 		Initialize();
+		QuestManager.Instance.ResetManagerData();
 
 		// track game starts
 		string[] keys = { "PlayerID" };
@@ -301,6 +302,7 @@ public class SceneManager : MonoBehaviour
 		
 		// Have the scene save itself.
 		Save(document.Root, document);
+		QuestManager.Instance.Save();
 		
 		// Save the document to disk
 		if (document.Save(SaveFilename)) {
@@ -322,6 +324,7 @@ public class SceneManager : MonoBehaviour
 			_isLocalPlayerScene = true;
 			Load(document.Root, document);
 			Initialize();
+			QuestManager.Instance.Load();
 			return true;
 		}
 			
@@ -719,6 +722,7 @@ public class SceneManager : MonoBehaviour
 					if (GameManager.Instance.LocalPlayer.BuyItem(itemData)) {	
 						// Add the placeable to the scene
 						AddPlaceableObject(placeableObj, false);
+						QuestManager.Instance.SendQuestEvent(QuestType.QuestBuild, itemData.Name);
 						
 						if (itemData.Category == "VendingStands") {
 							foreach (LimitPlaceable limitPlaceable in NumberOfPlaceablesByCategory) {
@@ -927,6 +931,7 @@ public class SceneManager : MonoBehaviour
 					if (GameManager.Instance.LocalPlayer.BuyItem(itemData, extraCost)) {
 						// Add the placeable to the scene
 						AddPlaceableObject(placeableObj, false);
+						QuestManager.Instance.SendQuestEvent(QuestType.QuestBuild, itemData.Name);
 						
 						if (itemData.Category == "VendingStands") {
 							foreach (LimitPlaceable limitPlaceable in NumberOfPlaceablesByCategory) {

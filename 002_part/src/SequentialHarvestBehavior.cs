@@ -372,6 +372,9 @@ public class SequentialHarvestBehavior : BehaviorBase
     BroadcastMessage("OnCollectCompleted", SendMessageOptions.DontRequireReceiver);
     
     // UI Reward
+    foreach(HarvestRecipe recipe in _productionRecipeSlots)
+      if(recipe != null)
+        QuestManager.Instance.SendQuestEvent(QuestType.QuestHarvest, recipe.Name);
 	NotifyReward(TotalReward);
 
     // Goes straight into the next cycle...

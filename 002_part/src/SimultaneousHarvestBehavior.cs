@@ -604,6 +604,7 @@ public class SimultaneousHarvestBehavior : BehaviorBase
 
 		BroadcastMessage("OnCollectCompleted", SendMessageOptions.DontRequireReceiver);
 
+		QuestManager.Instance.SendQuestEvent(QuestType.QuestHarvest, _productionRecipeSlots[slot].Name);
 		NotifyReward(TotalReward[slot]);
 
 		NewCycleForSlot(slot);

@@ -3,8 +3,8 @@
  * 001_part imports with DllImport("ngserv"), with the same C types (bool = 4-byte int, strings
  * returned as malloc'd copies that the runtime frees, never null). It plays the service as
  * reachable, without any network: login succeeds (the user gets client id 1, an id and the alias
- * "Player" on that network), the version check answers valid, incentive offers initialise, and
- * the friend list comes from a file.
+ * "Player" on that network), the version check answers valid (invalid while the file
+ * version_invalid exists), incentive offers initialise, and the friend list comes from a file.
  *
  * Replies are queued at request time and sent one per NGS_Update as the message
  * <code char><value char> (value 1 = success, 2 = failure; for 0x28 the login flow event) through
@@ -22,6 +22,10 @@
  *   server/<clientId>/nickname      the nickname sent with UpdateUserInfo
  *   notifications                   local notifications scheduled and not yet fired or cancelled
  *   friends.json                    the friend list, provided by a run
+ *   version_invalid                 provided by a run (any content): the client version is invalid
+ *   cdn/<uri>                       files of the download server, provided by a run; a direct
+ *                                   download of <uri> is copied to cache/<name> (absent: it fails
+ *                                   and leaves the queue without completing)
  * Attribute files (profile, device profile files, file-backed content) hold one attribute per
  * line: name TAB data type TAB collection type TAB value (strings with \\ \t \n \r escaped,
  * base64 data as base64 text). Lines of the other files are also tab-separated.
@@ -52,6 +56,7 @@ extern void UnitySendMessage(const char *obj, const char *method, const char *ms
 #define EV_SUCCESS              1	/* Success = LOGIN_EVENT */
 #define EV_LOGIN                1
 #define EV_VERSION_VALID        7	/* VersionSuccess = VERSION_VALID_EVENT */
+#define EV_VERSION_INVALID      8	/* VersionInvalid = VERSION_INVALID_EVENT */
 #define EV_LOGOUT               14
 #define EV_FRIENDS_LIST_UPDATED 17
 
@@ -67,6 +72,7 @@ extern void UnitySendMessage(const char *obj, const char *method, const char *ms
 #define M_LOGOUT             0x0a
 #define M_FRIEND_LIST        0x0d
 #define M_RANDOM_LIST        0x0e
+#define M_VERSION_INVALID    0x14
 #define M_VERSION_SUCCESS    0x15
 #define M_OFFERS             0x17
 #define M_SEND_INVITE        0x18
@@ -100,6 +106,7 @@ enum { GOFFER_SUCCESS = 0, GOFFER_ERROR_UNINITIALIZED = 1, GOFFER_ERROR_INVALID_
 #define INSTALL_QUANTITY 10
 #define INCENTIVE_UNIT  "coins"
 #define QUEUED_INVITES_LIMIT 20
+#define POLL_PERIOD     120000
 #define PATHN 2048
 
 typedef long long ll;
@@ -118,11 +125,11 @@ typedef struct msg {
 typedef struct { ll id, sc, hc, xp, iq, it; int env, sub, sender; char *nick, *text; } envelope;
 typedef struct { int sn, rewarded; char snid[128]; } invite;
 typedef struct { ll at; char *text, *action; } notification;
-typedef struct { char *name, *uri; int type; } download;
+typedef struct { char *name, *uri, *path; int type; } download;
 
 static char root[PATHN];
 static int game_id, flow_running, flow_sn = -1, locked, notifications_on = 1;
-static unsigned poll_period = 120000;
+static unsigned poll_period = POLL_PERIOD;
 static double poll_ms;
 static char client_version[64], server_url[512], goffer_url[512], handler_obj[256], handler_method[256];
 static struct timeval start_time;
@@ -886,6 +893,9 @@ void NGS_Init(int gameId)
 	set_root();
 	game_id = gameId;
 	gettimeofday(&start_time, NULL);
+	poll_period = POLL_PERIOD;
+	notifications_on = 1;
+	client_version[0] = server_url[0] = goffer_url[0] = handler_obj[0] = handler_method[0] = 0;
 	while ((m = qhead)) {
 		qhead = m->next;
 		msg_free(m);
@@ -906,6 +916,12 @@ void NGS_Init(int gameId)
 	acks = offers_ready = ninvites = nincentives = nqueued = locked = flow_running = 0;
 	flow_sn = offer_index = -1;
 	poll_ms = 0;
+	set_cache_attrs((alist){ 0 });
+	free(cache_types);
+	cache_types = NULL;
+	cache_ntypes = 0;
+	cache_friend = NULL;
+	ndownloads[0] = ndownloads[1] = downloads_off = 0;
 	notes_load();
 }
 
@@ -1398,6 +1414,13 @@ void NGSLocalUser_Reset(void *u) { NGSLocalUser_ResetCredentials(u, 0); }
 
 void NGSLocalUser_CheckServerVersionCompatibility(void *u)
 {
+	char p[PATHN];
+
+	if (access(pth(p, "version_invalid"), F_OK) == 0) {
+		post(M_VERSION_INVALID, OK);
+		flow_event(EV_VERSION_INVALID);
+		return;
+	}
 	post(M_VERSION_SUCCESS, OK);
 	flow_event(EV_VERSION_VALID);
 }
@@ -1695,7 +1718,7 @@ int SystemFont_CreateTextTexture(void *font, const char *text, uint32_t fontColo
 void SystemFont_ReleaseTextTexture(void *font) { }
 int SystemFont_GetTextTexture(void *font, unsigned char *data) { return 0; }
 
-/* ---------------------------------------------------------------- direct download (no CDN data) and JSON overrides */
+/* ---------------------------------------------------------------- direct download (from cdn/) and JSON overrides */
 
 void CNGSDirectFileDownload_SetDownloadServerURL(const char *url) { }
 
@@ -1709,11 +1732,32 @@ void CNGSDirectFileDownload_AddToDownloadQueue(const char *name, const char *uri
 	d = &downloads[1][ndownloads[1]++];
 	d->name = dupstr(name);
 	d->uri = dupstr(uri);
+	d->path = NULL;
 	d->type = type;
 }
 
-/* nothing can be fetched, so a queued request stays queued */
-void CNGSDirectFileDownload_StartNextDownload(void) { }
+/* the first queued request is fetched at once: completed with its cache path, or dropped when the
+   download server holds no such file */
+void CNGSDirectFileDownload_StartNextDownload(void)
+{
+	char p[PATHN];
+	download d;
+	unsigned char *data;
+	int len, ok = 0;
+
+	if (downloads_off || !ndownloads[1])
+		return;
+	d = downloads[1][0];
+	memmove(downloads[1], downloads[1] + 1, --ndownloads[1] * sizeof d);
+	if ((data = file_read(pth(p, "cdn/%s", d.uri), &len)))
+		ok = file_write(pth(p, "cache/%s", d.name), data, len);
+	free(data);
+	if (!ok)
+		return;
+	d.path = dupstr(p);
+	downloads[0] = realloc(downloads[0], (ndownloads[0] + 1) * sizeof d);
+	downloads[0][ndownloads[0]++] = d;
+}
 void CNGSDirectFileDownload_DisableDownloads(void) { downloads_off = 1; }
 
 static download *download_at(int list, int i)
@@ -1727,7 +1771,7 @@ void CNGSDirectFileDownload_ClearRequests(int list) { ndownloads[list & 1] = 0; 
 char *CNGSDirectFileDownload_GetRequestName(int list, int i) { download *d = download_at(list, i); return dupstr(d ? d->name : ""); }
 char *CNGSDirectFileDownload_GetRequestURI(int list, int i) { download *d = download_at(list, i); return dupstr(d ? d->uri : ""); }
 int CNGSDirectFileDownload_GetRequestType(int list, int i) { download *d = download_at(list, i); return d ? d->type : 0; }
-char *CNGSDirectFileDownload_GetRequestFileCachePath(int list, int i) { return dupstr(""); }
+char *CNGSDirectFileDownload_GetRequestFileCachePath(int list, int i) { download *d = download_at(list, i); return dupstr(d && d->path ? d->path : ""); }
 
 void CNGSJSONData_SetUpPath(const char *fileName, const char *dataName, const char *dataPath) { }
 void CNGSJSONData_Load(void) { }
