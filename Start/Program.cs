@@ -19,7 +19,7 @@ public static class Program
         Engine.AddLevel("Base", "Levels/Base/MainCamera", "Levels/Base/UICamera", "Levels/Base/Music", "Levels/Base/SceneManager",
             "Levels/Base/PopupManager", "Levels/Base/ShopMenu", "Levels/Base/HUD", "Levels/Base/QuestManager", "Levels/Base/TutorialManager",
             "Levels/Base/FriendsMenu", "Levels/Base/SocialMenu", "Levels/Base/NonUIHitManager", "Levels/Base/VisitorManager",
-            "Levels/Base/GServeManager", "Levels/Base/TapjoyInterface", "Levels/Base/AdColonyController");
+            "Levels/Base/GServeManager", "Levels/Base/TapjoyInterface", "Levels/Base/AdColonyController", "Levels/Base/AdManager");
         Engine.AddLevel("TESTGServer", "Levels/TESTGServer/TESTGServer");
         Engine.AddLevel("TESTLoginFlow", "Levels/TESTLoginFlow/TESTLoginFlow");
         Engine.AddLevel("TestIAPScript", "Levels/TestIAPScript/TestIAPScript");

@@ -19,23 +19,28 @@ public class RewardTests
         Game.Restart("Bootstrap");
         Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized && GameObject.Find("HUD/ShopButton").GetComponent<UIButton>().controlIsEnabled, 60));
         LocalPlayer p = GameManager.Instance.LocalPlayer;
-        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency} last {p._lastDailyBonusTime:o} now {DateTime.UtcNow:o}");
-        p._lastDailyBonusTime -= TimeSpan.FromHours(25);
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized, 60));
-        p = GameManager.Instance.LocalPlayer;
-        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency} last {p._lastDailyBonusTime:o}");
-        p._lastDailyBonusTime -= TimeSpan.FromHours(25);
-        Game.Frames(2);
-        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency} last {p._lastDailyBonusTime:o}");
-        p._lastDailyBonusTime -= TimeSpan.FromHours(49);
-        Game.Frames(2);
-        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency} last {p._lastDailyBonusTime:o}");
-        Engine.Pause(true);
-        _out.WriteLine(File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "ngserv", "notifications")));
-        Engine.Pause(false);
-        _out.WriteLine(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("GAME_DATA_PATH"), "ngserv", "notifications")).ToString());
+        Game.Input("tap HUD/ShopButton");
+        Game.Input("tap ShopMenu/Shop/Tabs/VendingStands");
+        Game.Input("tap ShopMenu/Shop/ScrollList/HotDogStand");
+        GameObject go = SceneManager.Instance.CurrentPlaceableObject;
+        Vector3 from = Camera.main.WorldToScreenPoint(go.transform.position);
+        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(37.5f, 0, 30.5f));
+        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
+        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency}");
+        GameObject stand = SceneManager.Instance.PlaceableObjects.First(o => o.name == "HotDogStand(Clone)");
+        HarvestBehavior hb = stand.GetComponent<HarvestBehavior>();
+        _out.WriteLine("state " + hb.CurrentBuildingState);
+        TapOn(stand);
+        _out.WriteLine(UIManager.DescribeControls());
+        Game.Input("tap BuildingBanner(Clone)/AccelerateButton");
+        Game.Frames(60);
+        _out.WriteLine("state " + hb.CurrentBuildingState);
+        _out.WriteLine(UIManager.DescribeControls());
+        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency}");
+        Game.Input("tap RewardXp(Clone)");
+        _out.WriteLine(UIManager.DescribeControls());
+        _out.WriteLine($"lvl {p.Level} xp {p.Xp} sc {p.SoftCurrency} hc {p.HardCurrency}");
     }
 
     void TapOn(GameObject o)

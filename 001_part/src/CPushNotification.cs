@@ -11,8 +11,8 @@ public class CPushNotification
 	static private bool PushNotification_IsEnabled()
 	{ return false;	}
 	
-	static public string PushNotification_GetPayLoad()
-	{ return string.Empty;	}
+	[System.Runtime.InteropServices.DllImport(m_ExternalFileName)]
+	static public extern string PushNotification_GetPayLoad();
 	
 	static public void PushNotification_ToggleEnable(bool enable)
 	{	}

@@ -142,6 +142,7 @@ public static class GameAnalytics {
 		else
 		{
 			eventLog = new EventLog(eventName);
+			eventLog.Count = 1;
 			_events.Add(eventName, eventLog);
 		}
 		ResetQueueTimer();
@@ -309,12 +310,12 @@ public static class GameAnalytics {
 			foreach(var pair in _events)
 			{
 				EventLog eventLog = pair.Value;
+				controlValues[1] = eventLog.Count.ToString();
 				if(eventLog.Keys != null && eventLog.Keys.Length > 0) {
 					List<string> listaKeys = new List<string>(eventLog.Keys);
 					listaKeys.Add(controlKeys[0]);
 					listaKeys.Add(controlKeys[1]);
 
-					controlValues[1] = eventLog.Count.ToString();
 					
 					List<string> listaValues = new List<string>(eventLog.Values);
 					if(controlValues[0] != null) listaValues.Add(controlValues[0]); else listaValues.Add(string.Empty);

@@ -240,7 +240,7 @@ public class LocalPlayer : Player
 
     private void CheckLevel()
     {
-        if(_level >= _data.Levels.Length - 2) return;
+        if(_level >= _data.Levels.Length - 1) return;
 
         Reward reward = new Reward(false);
 

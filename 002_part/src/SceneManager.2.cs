@@ -552,7 +552,7 @@ public class SceneManager : MonoBehaviour
 			SaveUtils.LoadComponents(newPlaceableObj, savePlaceable, doc);
 			
 			// Add it to the scene
-			AddPlaceableObject(newPlaceableObj, false);
+			AddPlaceableObject(newPlaceableObj, true);
 		}
 		
 		GameManager.Instance.Save();

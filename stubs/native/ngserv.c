@@ -21,6 +21,8 @@
  *   server/<clientId>/invites       invitations sent (and whether their incentive was rewarded)
  *   server/<clientId>/nickname      the nickname sent with UpdateUserInfo
  *   notifications                   local notifications scheduled and not yet fired or cancelled
+ *   push                            a push notification's payload, provided by a run: the game is started
+ *                                   by it (0x1f with value 1 at the first NGS_Update); read and removed
  *   friends.json                    the friend list, provided by a run
  *   version_invalid                 provided by a run (any content): the client version is invalid
  *   cdn/<uri>                       files of the download server, provided by a run; a direct
@@ -80,6 +82,7 @@ extern void UnitySendMessage(const char *obj, const char *method, const char *ms
 #define M_RECEIVED_ENVELOPE  0x1a
 #define M_POST_ENVELOPE      0x1b
 #define M_LOCAL_NOTIFICATION 0x1e
+#define M_PUSH_NOTIFICATION  0x1f
 #define M_LOAD_FROM_SERVER   0x21
 #define M_SAVE_TO_SERVER     0x22
 #define M_LOAD_FRIEND_DATA   0x23
@@ -551,11 +554,12 @@ static int json_int(const char *o, const char *key, int def)
 	return (int)strtol(s + 1, NULL, 10);
 }
 
-/* (re)reads friends.json; a friend keeps its handle (matched by id, else by network id) */
+/* (re)reads friends.json; a friend keeps its handle (matched by id, else by network id) and takes
+   its place in the file's order */
 static void load_friends(void)
 {
 	char p[PATHN], name[128], snid[128], *s, *o, *e;
-	int len, id, sn, i;
+	int len, id, sn, i, n = 0;
 	user *u;
 
 	for (i = 0; i < nfriends; i++)
@@ -574,13 +578,16 @@ static void load_friends(void)
 			else
 				snprintf(snid, sizeof snid, "%s", name);
 		}
-		for (i = 0, u = NULL; i < nfriends && !u; i++)
-			if (id > 0 ? friends[i]->id == id : friends[i]->id <= 0 && !strcmp(friends[i]->snid, snid))
-				u = friends[i];
-		if (!u && nfriends < (int)(sizeof friends / sizeof *friends))
-			u = friends[nfriends++] = calloc(1, sizeof *u);
-		if (!u)
+		for (i = 0; i < nfriends && !(id > 0 ? friends[i]->id == id : friends[i]->id <= 0 && !strcmp(friends[i]->snid, snid)); i++)
+			;
+		if (i == nfriends && nfriends == (int)(sizeof friends / sizeof *friends))
 			break;
+		if (i == nfriends)
+			friends[nfriends++] = calloc(1, sizeof *u);
+		/* the lists follow the file's order */
+		u = friends[i];
+		friends[i] = friends[n];
+		friends[n++] = u;
 		u->id = id;
 		u->sn = sn;
 		u->seen = 1;
@@ -883,6 +890,22 @@ static void notes_fire(void)
 		notes_save();
 }
 
+/* the push notification that started the game: 0x1f with value 1 (the game was launched by it) */
+static void push_load(void)
+{
+	char p[PATHN];
+	int len;
+	char *d = (char *)file_read(pth(p, "push"), &len);
+
+	if (!d)
+		return;
+	remove(p);
+	d[strcspn(d, "\r\n")] = 0;
+	printf("ngserv: push notification received: %s\n", d);
+	fflush(stdout);
+	post(M_PUSH_NOTIFICATION, OK)->text = d;
+}
+
 /* ---------------------------------------------------------------- NGS */
 
 void NGS_Init(int gameId)
@@ -923,6 +946,7 @@ void NGS_Init(int gameId)
 	cache_friend = NULL;
 	ndownloads[0] = ndownloads[1] = downloads_off = 0;
 	notes_load();
+	push_load();
 }
 
 void NGS_Destory(void)
@@ -1709,6 +1733,10 @@ void LocalNotification_ClearBadgeCount(void) { }
 char *LocalNotification_GetPayLoad(void) { return dupstr(cur.idx == M_LOCAL_NOTIFICATION ? cur.text : ""); }
 int LocalNotification_IsSupported(void) { return 1; }
 void LocalNotification_ToggleEnable(int enable) { notifications_on = enable; }
+
+/* ---------------------------------------------------------------- push notifications */
+
+char *PushNotification_GetPayLoad(void) { return dupstr(cur.idx == M_PUSH_NOTIFICATION ? cur.text : ""); }
 
 /* ---------------------------------------------------------------- system font (no text rendering) */
 
