@@ -105,7 +105,7 @@ public class BehaviourTests
     // A hot dog stand built over its time, its ready reward collected, waiting for a recipe.
     static GameObject ReadyStand()
     {
-        GameObject stand = Buy("VendingStands", "HotDogStand", 24.5f, 30.5f);
+        GameObject stand = Buy("VendingStands", "HotDogStand", 34.5f, 27.5f);
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe));
@@ -131,7 +131,7 @@ public class BehaviourTests
     public void ABuildingBuildsOverItsTimeShowsItsBannerSpeedsUpForATicketAndOffersItsReward()
     {
         Park();
-        GameObject stand = Buy("VendingStands", "HotDogStand", 24.5f, 30.5f);
+        GameObject stand = Buy("VendingStands", "HotDogStand", 34.5f, 27.5f);
         BehaviorBase behavior = stand.GetComponent<BehaviorBase>();
         Assert.Equal(new[] { 400, 5, 0 }, new[] { Player.SoftCurrency, Player.HardCurrency, Player.Xp });
         Assert.Equal(BehaviorBase.BuildingState.Building, behavior.CurrentBuildingState);
@@ -160,7 +160,7 @@ public class BehaviourTests
         Assert.Equal("Ready", (string)Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
 
         // Short of tickets the speed-up is refused with the need-tickets popup.
-        GameObject toss = Buy("Attractions", "RingToss", 24.5f, 26.5f);
+        GameObject toss = Buy("Attractions", "RingToss", 28.5f, 32.5f);
         Spend(0, 4);
         TapOn(toss);
         Tap("BuildingBanner(Clone)/AccelerateButton");
@@ -255,7 +255,7 @@ public class BehaviourTests
     public void AnAttractionProducesByItselfShowsItsBalloonAndPaysWhenCollected()
     {
         Park();
-        GameObject toss = Buy("Attractions", "RingToss", 24.5f, 26.5f);
+        GameObject toss = Buy("Attractions", "RingToss", 28.5f, 32.5f);
         CollectBehavior behavior = toss.GetComponent<CollectBehavior>();
         Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == CollectBehavior.ProductionState.Producing));
@@ -332,12 +332,7 @@ public class BehaviourTests
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe));
         Speed(1);
 
-        var f = typeof(BehaviorBaseControl).GetField("_notification", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-        var n = f.GetValue(stand.GetComponent<HarvestBehaviorControl>()) as NotificationsManager.Notification;
-        File.AppendAllText("/tmp/j3/dbg.txt", "\n" + "DBG after repair " + (n == null ? "null" : n.Type + " " + n.Text + " " + n.Time + " now " + DateTime.UtcNow));
         PickHotDogs(stand);
-        n = f.GetValue(stand.GetComponent<HarvestBehaviorControl>()) as NotificationsManager.Notification;
-        File.AppendAllText("/tmp/j3/dbg.txt", "\n" + "DBG after pick " + (n == null ? "null" : n.Type + " " + n.Text + " " + n.Time + " now " + DateTime.UtcNow));
         Engine.Pause(true);
         string notifications = File.ReadAllText(Path.Combine(dir, "ngserv", "notifications"));
         Assert.Contains("Your vending stand sold out! Come back to collect your earnings!", notifications);

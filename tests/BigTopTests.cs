@@ -2,134 +2,228 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Big Top shows (G8 G9): the side show tent bought through the shop and the park's Big Top, tapped at their screen
+// positions, their banners' slots, acts and buttons tapped; read from the behaviours, the player and scene.dat.
 public class BigTopTests
 {
-    readonly ITestOutputHelper o;
-    public BigTopTests(ITestOutputHelper o) { this.o = o; }
+    const string Banner = "BigTopBanner(Clone)";
+    const string FirstAct = Banner + "/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button";
 
-    [Fact]
-    public void Explore()
+    static LocalPlayer Player { get { return GameManager.Instance.LocalPlayer; } }
+
+    // A park past the tutorial: quit at the allow-notifications popup and started again; the online sync, which
+    // reloads the park, is over and the Big Top shows its balloon.
+    static void Park()
     {
         Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup, 60));
-        GameObject top = SceneManager.Instance.PlaceableObjects.First(p => p.name == "Bigtop(Clone)");
-        var sim = top.GetComponent<SimultaneousHarvestBehavior>();
-        o.WriteLine("tutorial " + TutorialManager.Instance.RunningTutorial + " co " + CountCo(sim));
-        Game.Input("tap Popup(Clone)/ButtonTwo");
-        Game.Frames(30);
-        o.WriteLine("tutorial " + TutorialManager.Instance.RunningTutorial + " co " + CountCo(sim));
-        o.WriteLine(UIManager.DescribeControls());
-        Game.Input("tap Popup(Clone)/ButtonOne");
-        Game.Frames(30);
-        o.WriteLine(UIManager.DescribeControls());
-        o.WriteLine("state " + sim.CurrentBuildingState + " " + string.Join(",", sim.CurrentProductionState) + " co " + CountCo(sim));
-        TapOn(top);
-        o.WriteLine(UIManager.DescribeControls());
-        Game.Input("tap BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
-        Game.Input("tap BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
-        o.WriteLine("co " + CountCo(sim) + " coins " + GameManager.Instance.LocalPlayer.SoftCurrency);
-        o.WriteLine(UIManager.DescribeControls());
-    }
-
-    [Fact]
-    public void Explore2()
-    {
-        Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup, 60));
+        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
         Program.Input("quit");
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized && GameObject.Find("HUD/ShopButton").GetComponent<UIButton>().controlIsEnabled, 60));
-        LocalPlayer lp = GameManager.Instance.LocalPlayer;
-        Reward r = new Reward(false); r.Xp = 150; r.SoftCurrency = 1000;
-        lp.ApplyReward(r);
-        Game.Frames(30);
-        o.WriteLine("level " + lp.Level + " coins " + lp.SoftCurrency + " workers " + lp.NumberOfIdleWorkers);
-        o.WriteLine(UIManager.DescribeControls());
-        Game.Input("tap LevelUp(Clone)/ContinueButton");
-        o.WriteLine("bounds " + SceneManager.Instance.CurrentSceneBounds);
-        Game.Input("tap HUD/ShopButton");
-        Game.Input("tap ShopMenu/Shop/Tabs/Attractions");
-        Game.Input("tap ShopMenu/Shop/ScrollList/SideShowTent");
-        GameObject go = SceneManager.Instance.CurrentPlaceableObject;
-        Vector3 from = Camera.main.WorldToScreenPoint(go.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(37.5f, 0, 30.5f));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        o.WriteLine(go.name + " " + go.transform.position);
-        o.WriteLine(UIManager.DescribeControls());
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
-        Game.Frames(10);
-        foreach (GameObject p in SceneManager.Instance.PlaceableObjects)
-            o.WriteLine(p.name + " " + p.transform.position + " " + Camera.main.WorldToScreenPoint(p.transform.position));
-        o.WriteLine("coins " + lp.SoftCurrency);
-        GameObject tent = SceneManager.Instance.PlaceableObjects.First(p => p.name == "SideShowTent(Clone)");
-        var seq = tent.GetComponent<SequentialHarvestBehavior>();
-        GameManager.Instance.TimeMultiplier = 600;
-        Assert.True(Game.Until(() => seq.CurrentBuildingState == BehaviorBase.BuildingState.Ready, 30));
-        GameManager.Instance.TimeMultiplier = 1;
-        Game.Frames(60);
-        o.WriteLine("state " + seq.CurrentBuildingState + " " + seq.CurrentProductionState + " coins " + lp.SoftCurrency + " xp " + lp.Xp);
-        o.WriteLine(UIManager.DescribeControls());
-        Game.Input("tap RewardXp(Clone)");
-        TapOn(tent);
-        Game.Input("tap BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
-        Game.Input("tap BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
-        o.WriteLine(UIManager.DescribeControls());
-        o.WriteLine("coroutines before close " + CountCo(seq));
-        Game.Input("tap BigTopBanner(Clone)/CloseButton");
-        o.WriteLine("coroutines " + CountCo(seq));
-        o.WriteLine("after close " + seq.CurrentProductionState + " filled " + seq.NumFilledSlots);
-        TapOn(tent);
-        Game.Input("tap BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
-        Game.Input("tap BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
-        Game.Input("tap BigTopBanner(Clone)/Slots/Slot1/IdleInfo");
-        Game.Input("tap BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
-        o.WriteLine(UIManager.DescribeControls());
-        int coins = lp.SoftCurrency;
-        Game.Input("tap BigTopBanner(Clone)/PerformShowButton");
-        o.WriteLine("coroutines after perform " + CountCo(seq));
-        o.WriteLine("perform paid " + (coins - lp.SoftCurrency) + " state " + seq.CurrentProductionState + " slot " + seq.CurrentProductionSlot);
-        o.WriteLine(UIManager.DescribeControls());
-        GameManager.Instance.TimeMultiplier = 60;
-        Game.Frames(40);
-        GameManager.Instance.TimeMultiplier = 1;
-        o.WriteLine("state " + seq.CurrentProductionState + " slot " + seq.CurrentProductionSlot + " remaining " + seq.CurrentRemaining);
-        TapOn(tent);
-        o.WriteLine(UIManager.DescribeControls());
-        GameManager.Instance.TimeMultiplier = 60;
-        Assert.True(Game.Until(() => seq.CurrentProductionState == SequentialHarvestBehavior.ProductionState.WaitingCollect, 10));
-        GameManager.Instance.TimeMultiplier = 1;
-        o.WriteLine(UIManager.DescribeControls());
-        coins = lp.SoftCurrency; int xp = lp.Xp;
-        o.WriteLine("coroutines waitcollect " + CountCo(seq));
-        TapOn(tent);
-        o.WriteLine("coroutines collecting " + CountCo(seq));
-        Game.Frames(60);
-        o.WriteLine("coroutines after " + CountCo(seq));
-        o.WriteLine(UIManager.DescribeControls());
-        o.WriteLine("coins shown " + UnityEngine.Object.FindObjectsOfType(typeof(UIButton)).Count(b => ((UIButton)b).name == "RewardCoin(Clone)"));
-        while (UIManager.Tap("RewardCoin(Clone)") | UIManager.Tap("RewardXp(Clone)")) Game.Frames(8);
-        o.WriteLine("collected " + (lp.SoftCurrency - coins) + " xp " + (lp.Xp - xp) + " state " + seq.CurrentProductionState);
+        Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized
+            && GameObject.Find("HUD/ShopButton").GetComponent<UIButton>().controlIsEnabled && GameManager.Instance.SynchResult != null
+            && GameObject.Find("WaitingRecipeBalloon(Clone)") != null));
     }
 
-    static string CountCo(MonoBehaviour b)
+    // XP as if earned by play, up to the level that unlocks what a test needs; the level-up popup closed.
+    static void Earn(int xp)
     {
-        string names = "";
-        var f = typeof(Engine).GetField("coroutines", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        var list = (System.Collections.IList)f.GetValue(null);
-        int n = 0;
-        foreach (var c in list) {
-            var owner = c.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
-            var done = (bool)c.GetType().GetField("done", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c);
-            if (owner == (object)b && !done) { n++; names += " " + c.GetType().GetField("routine", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(c).GetType().Name; }
-        }
-        return n + names;
+        Reward reward = new Reward(false);
+        reward.Xp = xp;
+        Player.ApplyReward(reward);
+        Game.Frames(8);
+        Tap("LevelUp(Clone)/ContinueButton");
     }
 
-    void TapOn(GameObject g)
+    // Bought from a shop tab and placed where the camera, panned off the initial placeables, puts it.
+    static GameObject Buy(string tab, string item)
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+        Game.Input("drag 480 100 480 400");
+        Tap("HUD/ShopButton");
+        Tap("ShopMenu/Shop/Tabs/" + tab);
+        Tap("ShopMenu/Shop/ScrollList/" + item);
+        Tap("NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        return SceneManager.Instance.PlaceableObjects.Single(o => o.name == item + "(Clone)");
+    }
+
+    static void TapOn(GameObject building)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
         Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
+    }
+
+    static void Tap(string path)
+    {
+        Assert.True(UIManager.Tap(path), path);
+        Game.Frames(8);
+    }
+
+    // The acts in the list share one object name, so the start's paths reach only the first; another act's
+    // button gets its tap as UIManager.Tap delivers one.
+    static void TapAct(string act)
+    {
+        ParticipantListItemHandler item = GameObject.Find(Banner + "/AttractionsPanel/AttractionList").GetComponentsInChildren<ParticipantListItemHandler>()
+            .Single(i => i.ActName.Text == act);
+        Assert.True(item.Button.controlIsEnabled);
+        POINTER_INFO ptr = new POINTER_INFO();
+        ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
+        ptr.targetObj = item.Button;
+        item.Button.OnInput(ref ptr);
+        Game.Frames(8);
+    }
+
+    // Game time runs this many times faster than the frames' time.
+    static void Speed(float multiplier)
+    {
+        GameManager.Instance.TimeMultiplier = multiplier;
+    }
+
+    static string Controls()
+    {
+        return UIManager.DescribeControls();
+    }
+
+    static string Text(string path)
+    {
+        return GameObject.Find(path).GetComponent<SpriteText>().Text;
+    }
+
+    // The building's components as saved in scene.dat at a pause.
+    static SaveObject Saved(string prefab)
+    {
+        Engine.Pause(true);
+        Engine.Pause(false);
+        SaveArray placeables = (SaveArray)SaveDocument.Load("scene.dat").Root["Placeables"];
+        return placeables.Cast<SaveObject>().Single(p => (string)p["Prefab"] == prefab);
+    }
+
+    // Coins and XP once the reward popups have flown to the HUD by themselves.
+    static int[] Paid(int coins, int xp)
+    {
+        Game.Until(() => false, 12);
+        return new[] { Player.SoftCurrency - coins, Player.Xp - xp };
+    }
+
+    [Fact]
+    public void ASequentialShowPaysItsActsUpFrontPlaysThemInTurnAndPaysItsRewardOnce()
+    {
+        Park();
+        Earn(150);
+        GameObject tent = Buy("Attractions", "SideShowTent");
+        SequentialHarvestBehavior show = tent.GetComponent<SequentialHarvestBehavior>();
+        Speed(61);
+        Assert.True(Game.Until(() => show.CurrentProductionState == SequentialHarvestBehavior.ProductionState.WaitingRecipes));
+        Speed(1);
+        Tap("RewardXp(Clone)");
+
+        // A locked slot leads to the upgrades in the shop.
+        TapOn(tent);
+        Assert.Contains("UIButton " + Banner + "/Slots/Slot2/LockedInfo \"Locked\"\n", Controls());
+        Tap(Banner + "/Slots/Slot2/LockedInfo");
+        Assert.DoesNotContain(Banner, Controls());
+        Assert.Equal("Tents", Text("ShopMenu/Shop/Title"));
+        Tap("ShopMenu/Shop/CloseButton");
+
+        // Close while waiting cancels the selection.
+        TapOn(tent);
+        Tap(Banner + "/Slots/Slot0/IdleInfo");
+        Tap(FirstAct);
+        Assert.Equal("20", Text(Banner + "/InfoShowBase/InfoShow/Cost"));
+        Tap(Banner + "/CloseButton");
+        Assert.Null(show.GetRecipeOnSlot(0));
+
+        TapOn(tent);
+        Tap(Banner + "/Slots/Slot0/IdleInfo");
+        Tap(FirstAct);
+        Tap(Banner + "/Slots/Slot1/IdleInfo");
+        Tap(FirstAct);
+        Assert.Equal(new[] { "40", "80", "20", "02:00" }, new[] { "Cost", "RewardCoins", "RewardXp", "Duration" }
+            .Select(t => Text(Banner + "/InfoShowBase/InfoShow/" + t)));
+        int coins = Player.SoftCurrency;
+        Tap(Banner + "/PerformShowButton");
+        Assert.Equal(coins - 40, Player.SoftCurrency);
+        Assert.Equal(SequentialHarvestBehavior.ProductionState.Producing, show.CurrentProductionState);
+        Assert.Contains("UIButton " + Banner + "/AccelerateButton \"Speed up | 2\"\n", Controls());
+        Assert.Contains("UIButton PerformerBalloon(Clone)/Button", Controls());
+
+        // The acts play in turn; the speed-up costs the tickets of the acts still to play.
+        Speed(61);
+        Assert.True(Game.Until(() => show.CurrentProductionSlot == 1));
+        Speed(1);
+        Assert.Contains("UIButton " + Banner + "/AccelerateButton \"Speed up | 1\"\n", Controls());
+        int tickets = Player.HardCurrency;
+        Tap(Banner + "/AccelerateButton");
+        Assert.Equal(tickets - 1, Player.HardCurrency);
+        Assert.True(Game.Until(() => show.CurrentProductionState == SequentialHarvestBehavior.ProductionState.WaitingCollect, 2));
+
+        coins = Player.SoftCurrency;
+        int xp = Player.Xp;
+        TapOn(tent);
+        Assert.Equal(new[] { 80, 20 }, Paid(coins, xp));
+        Assert.Equal(SequentialHarvestBehavior.ProductionState.WaitingRecipes, show.CurrentProductionState);
+        Assert.Equal(1, (int)((SaveObject)Saved("SideShowTent")["SequentialHarvestBehavior"])["NumberOfCycles"]);
+    }
+
+    [Fact]
+    public void TheBigTopsSlotsPayAndPlayEachOnItsOwnAndTheEndShowPopupCollectsThemAll()
+    {
+        Park();
+        GameObject top = SceneManager.Instance.PlaceableObjects.Single(o => o.name == "Bigtop(Clone)");
+        SimultaneousHarvestBehavior show = top.GetComponent<SimultaneousHarvestBehavior>();
+        TapOn(top);
+        Tap(Banner + "/Slots/Slot0/IdleInfo");
+        Tap(FirstAct);
+        Assert.Equal(480, Player.SoftCurrency);
+        Assert.Equal(new[] { SimultaneousHarvestBehavior.ProductionState.Producing, SimultaneousHarvestBehavior.ProductionState.WaitingRecipes },
+            show.CurrentProductionState);
+        Assert.DoesNotContain("UIButton " + Banner + "/AccelerateButton ", Controls());
+        Tap(Banner + "/Slots/Slot1/IdleInfo");
+        Tap(FirstAct);
+        Assert.Equal(460, Player.SoftCurrency);
+        Assert.All(show.CurrentProductionState, s => Assert.Equal(SimultaneousHarvestBehavior.ProductionState.Producing, s));
+        Assert.Contains("UIButton " + Banner + "/AccelerateButton \"Speed up | 2\"\n", Controls());
+
+        // Slot 0's own speed-up ends its show alone, in the end-show popup.
+        Assert.Contains("UIButton " + Banner + "/Slots/Slot0/AccelerateButton \"1\"\n", Controls());
+        Tap(Banner + "/Slots/Slot0/AccelerateButton");
+        Assert.Equal(4, Player.HardCurrency);
+        Assert.True(Game.Until(() => show.CurrentProductionState[0] == SimultaneousHarvestBehavior.ProductionState.WaitingCollect, 2));
+        Assert.Equal(SimultaneousHarvestBehavior.ProductionState.Producing, show.CurrentProductionState[1]);
+        Assert.Equal("Tightrope", Text("EndShow(Clone)/Text"));
+
+        Speed(61);
+        Assert.True(Game.Until(() => show.CurrentProductionState[1] == SimultaneousHarvestBehavior.ProductionState.WaitingCollect));
+        Speed(1);
+        int coins = Player.SoftCurrency, xp = Player.Xp;
+        Tap("EndShow(Clone)/CollectButton");
+        Assert.Equal(new[] { 100, 20 }, Paid(coins, xp));
+        Assert.All(show.CurrentProductionState, s => Assert.Equal(SimultaneousHarvestBehavior.ProductionState.WaitingRecipes, s));
+    }
+
+    [Fact]
+    public void AnActNeedsAFreePerformerOfItsKind()
+    {
+        Park();
+        Earn(50);
+        Buy("Trailers", "ClownTrailer");
+        Assert.Equal(1, Player.GetTagValue("Clown"));
+        GameObject top = SceneManager.Instance.PlaceableObjects.Single(o => o.name == "Bigtop(Clone)");
+        SimultaneousHarvestBehavior show = top.GetComponent<SimultaneousHarvestBehavior>();
+
+        TapOn(top);
+        Tap(Banner + "/Slots/Slot0/IdleInfo");
+        Assert.Contains("Clown Car | 40 | 120c, 30xp | 5m |  | 1 Available", Controls());
+        int coins = Player.SoftCurrency;
+        TapAct("Clown Car");
+        Assert.Equal(coins - 40, Player.SoftCurrency);
+        Assert.Equal("ClownCar", show.GetRecipeOnSlot(0).Name);
+
+        // The only clown performs in slot 0: slot 1 can't have the act.
+        Tap(Banner + "/Slots/Slot1/IdleInfo");
+        Assert.DoesNotContain("Available", Controls());
+        TapAct("Clown Car");
+        Assert.Equal(coins - 40, Player.SoftCurrency);
+        Assert.Null(show.GetRecipeOnSlot(1));
+        Assert.Equal(SimultaneousHarvestBehavior.ProductionState.WaitingRecipes, show.CurrentProductionState[1]);
     }
 }

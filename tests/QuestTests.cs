@@ -123,6 +123,51 @@ public class QuestTests
         Assert.Equal(Quest.QuestStates.Inactive, Q("Rising Star").QuestState);
     }
 
+    static void TapOn(GameObject building)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
+        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
+    }
+
+    static void Speed(GameObject stand, HarvestBehavior.ProductionState state)
+    {
+        GameManager.Instance.TimeMultiplier = 61;
+        Assert.True(Game.Until(() => stand.GetComponent<HarvestBehavior>().CurrentProductionState == state));
+        GameManager.Instance.TimeMultiplier = 1;
+    }
+
+    [Fact]
+    public void PurchasesBuildingsAndCollectedProductionsCountTheQuestsOfTheirNameOnly()
+    {
+        Park();
+        Game.Input("tap HUD/ShopButton");
+        Game.Input("tap ShopMenu/Shop/Tabs/VendingStands");
+        Game.Input("tap ShopMenu/Shop/ScrollList/HotDogStand");
+        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
+        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(24.5f, 0, 30.5f));
+        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
+        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        GameObject stand = GameObject.Find("MainGrid/HotDogStand(Clone)");
+        Speed(stand, HarvestBehavior.ProductionState.WaitingRecipe);
+        Assert.Equal(new[] { 0, 0, 0 }, new[] { "Flower Garden", "Hot Dogs", "Ticket Office" }.Select(q => Q(q).CurrentEventCount));
+        Game.Input("tap HUD/ShopButton");
+        Game.Input("tap ShopMenu/Shop/Tabs/TicketOffice");
+        Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
+        Game.Input("key escape");
+        Assert.Equal(1, Q("Ticket Office").CurrentEventCount);
+
+        for (int i = 1; i <= 2; i++)
+        {
+            TapOn(stand);
+            Game.Input("tap RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
+            Speed(stand, HarvestBehavior.ProductionState.WaitingCollect);
+            TapOn(stand);
+            Assert.True(Game.Until(() => Q("Hot Dogs").CurrentEventCount == i, 2));
+        }
+        Assert.Equal(Quest.QuestStates.Inactive, Q("Hot Dogs").QuestState);
+        Assert.Equal(0, Q("Flower Garden").CurrentEventCount);
+    }
+
     static string PopupTitle()
     {
         return PopupManager.Instance.isPopup ? GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text : null;
@@ -194,5 +239,28 @@ public class QuestTests
         Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
         Assert.Equal(coins + 80, player.SoftCurrency);
         Assert.Equal(Quest.QuestStates.Finished, Q("Clown Delivery").QuestState);
+    }
+
+    [Fact]
+    public void ScratchCancel()
+    {
+        LocalPlayer player = SendPopup();
+        Game.Input("tap QuestPopupSend(Clone)/ButtonOne");
+        Await("Reach", "Flower Garden");
+        Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
+        GameManager.Instance.TimeMultiplier = 100;
+        Await("Reward", "Clown Delivery");
+        GameManager.Instance.TimeMultiplier = 1;
+        Assert.DoesNotContain("QuestPopupReward(Clone)/ButtonCancel", UIManager.DescribeControls());
+        Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
+        Await("Reach", "Rising Star");
+        Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
+        Pay(200);
+        Game.Input("tap LevelUp(Clone)/ContinueButton");
+        Await("Reward", "Rising Star");
+        System.Console.WriteLine(UIManager.DescribeControls());
+        Assert.Contains("QuestPopupReward(Clone)/ButtonCancel", UIManager.DescribeControls());
+        Game.Input("tap QuestPopupReward(Clone)/ButtonCancel");
+        Assert.Equal(Quest.QuestStates.Finished, Q("Rising Star").QuestState);
     }
 }

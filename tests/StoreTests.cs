@@ -91,6 +91,7 @@ public class StoreTests
     public void QueuedEventsAreSentTogetherOnceTwentyAreQueued()
     {
         Park();
+        // The queue lives as long as the process: what earlier runs left in it is sent first.
         GameAnalytics.DispatchFlurryEvents();
         Game.Input("tap HUD/TicketsButton");
 

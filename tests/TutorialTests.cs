@@ -2,106 +2,209 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// G14: the tutorial of Assets/Levels/Base/TutorialManager.json on a new game, played through the start's input; read from
+// TutorialManager, the controls on screen, the buildings' behaviours and scene.dat.
 public class TutorialTests
 {
-    readonly ITestOutputHelper o;
-    public TutorialTests(ITestOutputHelper o) { this.o = o; }
-
     static TutorialManager Tutorial { get { return TutorialManager.Instance; } }
 
-    static string State { get { return Tutorial.CurrentState < Tutorial._states.Length ? Tutorial._states[Tutorial.CurrentState].Name : "end"; } }
-
-    static void TapOn(GameObject building)
+    static string State
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
+        get { return Tutorial.CurrentState < Tutorial._states.Length ? Tutorial._states[Tutorial.CurrentState].Name : "end"; }
+    }
+
+    static string Tip
+    {
+        get { return GameObject.Find("MessageBar(Clone)/ButtonMessage/Message").GetComponent<SpriteText>().Text; }
+    }
+
+    // The HUD buttons that answer a tap.
+    static string EnabledHud()
+    {
+        return string.Join(" ", GameObject.Find("HUD").GetComponentsInChildren<UIButton>().Where(b => b.controlIsEnabled).Select(b => b.name));
+    }
+
+    static bool Enabled(string path)
+    {
+        return GameObject.Find(path).GetComponent<UIButton>().controlIsEnabled;
+    }
+
+    // The park of a restarted game, its tutorial loaded and started.
+    static void Resume()
+    {
+        Program.Input("quit");
+        Game.Restart("Bootstrap");
+        Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized
+            && Tutorial.RunningTutorial && GameObject.Find("MessageBar(Clone)") != null));
+        Game.Frames(8);
+    }
+
+    static void Tap(string path)
+    {
+        Assert.True(UIManager.Tap(path), path);
+        Game.Frames(8);
+    }
+
+    static void TapOn(string building)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("MainGrid/" + building).transform.position);
         Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
     }
 
-    void Show(string what)
+    // A new game: notifications answered, the welcome popup closed.
+    static string NewGame()
     {
-        o.WriteLine("---- " + what + " state=" + State + " running=" + Tutorial.RunningTutorial + " speed=" + GameManager.Instance.TimeMultiplier);
-        o.WriteLine(UIManager.DescribeControls());
+        string dir = Game.Start("Bootstrap");
+        Assert.True(Game.Until(() => UIManager.Tap("Popup(Clone)/ButtonOne")));
+        Assert.True(Game.Until(() => PopupManager.Instance.isPopup && Tutorial.RunningTutorial, 5));
+        Assert.Equal("Welcome to Circus!", GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text);
+        Assert.Equal("Welcome", State);
+        Assert.Equal("", EnabledHud());
+        Game.Frames(8);
+        Tap("Popup(Clone)/ButtonOne");
+        Assert.Equal("First text and enable shop icon", State);
+        return dir;
+    }
+
+    // Shop icon, the only item listed, placed by a drag onto free ground at (x, 0, z) and confirmed.
+    static void BuyFromShop(string item, float x, float z)
+    {
+        Tap("HUD/ShopButton");
+        Game.Frames(8);
+        Assert.Equal(new[] { item }, GameObject.Find("ShopMenu/Shop/ScrollList").GetComponentsInChildren<ItemButton>().Select(b => b.name));
+        Assert.False(UIManager.Tap("ShopMenu/Shop/CloseButton"));
+        Assert.False(UIManager.Tap("ShopMenu/Shop/Tabs/Decorations"));
+        Assert.Equal("", EnabledHud());
+        Tap("ShopMenu/Shop/ScrollList/" + item);
+        Game.Frames(8);
+        Assert.False(UIManager.Tap("NewPlacementBalloon(Clone)/Body/ButtonCancel"));
+        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
+        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
+        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
+        Tap("NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        Assert.NotNull(GameObject.Find("MainGrid/" + item + "(Clone)"));
+    }
+
+    static void CollectRewards()
+    {
+        Assert.True(Game.Until(() => GameObject.Find("RewardXp(Clone)") != null, 3));
+        foreach (string reward in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
+            while (GameObject.Find(reward) != null)
+                Tap(reward);
+    }
+
+    static void AwaitState(string state, float seconds)
+    {
+        Assert.True(Game.Until(() => State == state, seconds), "in " + State + ", not " + state);
+        Game.Frames(2);
     }
 
     [Fact]
-    public void Explore()
+    public void ANewGamePlaysTheTutorialFromTheShopToTheBigTopShowAndEndsWithEveryButtonEnabled()
     {
-        Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
-        Game.Input("tap Popup(Clone)/ButtonOne");
-        Assert.True(Game.Until(() => Tutorial.RunningTutorial, 5));
-        Game.Frames(10);
-        Show("welcome");
-        Game.Input("tap Popup(Clone)/ButtonOne");
-        Game.Frames(5);
-        Show("state1");
-        o.WriteLine("cam " + Camera.main.transform.position);
+        NewGame();
+        Assert.Equal("ShopButton", EnabledHud());
+        Assert.Equal("This is your circus! Tap the shop to build your first attraction.", Tip);
+        Assert.False(UIManager.Tap("HUD/FriendsButton"));
+
+        // The Ring Toss: bought, placed, built and run at the tutorial's speed, then collected.
+        BuyFromShop("RingToss", 24.5f, 26.5f);
+        CollectBehavior toss = GameObject.Find("MainGrid/RingToss(Clone)").GetComponent<CollectBehavior>();
+        Assert.Equal("Build the Ring Toss", State);
+        Assert.Equal(10, GameManager.Instance.TimeMultiplier);
+        AwaitState("Ring Toss open", 4);                                       // 30 s of building
+        Assert.Equal(60, GameManager.Instance.TimeMultiplier);
+        AwaitState("Show hint: well done!", 3);                                 // 2 min of production
+        Assert.Equal(1, GameManager.Instance.TimeMultiplier);
+        Assert.Equal(CollectBehavior.ProductionState.WaitingCollect, toss.CurrentProductionState);
+        TapOn("Bigtop(Clone)");
+        Assert.DoesNotContain("BigTopBanner(Clone)", UIManager.DescribeControls());
+        TapOn("RingToss(Clone)");
+        AwaitState("Collect the Ring Toss rewards", 2);
+        CollectRewards();
+
+        // The vending stand: the camera does not pan, the stand is bought, sped up for a ticket, its reward collected,
+        // hot dogs picked, produced at the tutorial's speed and collected.
+        Assert.Equal("Build a vending stand", State);
+        Vector3 camera = Camera.main.transform.position;
         Game.Input("drag 480 100 480 400");
-        o.WriteLine("cam after drag " + Camera.main.transform.position);
-        Game.Input("tap HUD/ShopButton");
-        Game.Frames(10);
-        Show("shop");
-        Game.Input("tap ShopMenu/Shop/ScrollList/RingToss");
-        Game.Frames(10);
-        Show("placing");
-        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(24.5f, 0, 26.5f));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
-        Game.Frames(10);
-        Show("placed");
-        Assert.True(Game.Until(() => State == "Show hint: well done!", 10));
-        GameObject toss = GameObject.Find("MainGrid/RingToss(Clone)");
-        TapOn(toss);
-        Assert.True(Game.Until(() => State != "Show hint: well done!", 5));
-        Show("rewards");
-        foreach (string r in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
-            while (GameObject.Find(r) != null) Game.Input("tap " + r);
-        Game.Frames(5);
-        Show("build stand");
-        Game.Input("tap HUD/ShopButton");
-        Game.Frames(10);
-        Game.Input("tap ShopMenu/Shop/ScrollList/HotDogStand");
-        Game.Frames(10);
-        from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        to = Camera.main.WorldToScreenPoint(new Vector3(24.5f, 0, 30.5f));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
-        Game.Frames(10);
-        Show("stand placed");
-        GameObject stand = GameObject.Find("MainGrid/HotDogStand(Clone)");
-        TapOn(stand);
-        Show("stand banner");
-        Game.Input("tap BuildingBanner(Clone)/AccelerateButton");
-        Game.Frames(60);
-        Show("stand built");
-        foreach (string r in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
-            while (GameObject.Find(r) != null) Game.Input("tap " + r);
-        Game.Frames(5);
-        Show("recipe");
-        TapOn(stand);
-        Show("recipe banner");
-        Game.Input("tap RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
-        Game.Frames(5);
-        Show("selling");
-        Assert.True(Game.Until(() => State == "Collect the hot dogs", 10));
-        TapOn(stand);
-        Assert.True(Game.Until(() => GameObject.Find("RewardCoin(Clone)") != null, 5));
-        Show("hot dog rewards");
-        foreach (string r in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
-            while (GameObject.Find(r) != null) Game.Input("tap " + r);
-        Game.Frames(5);
-        Show("big top");
+        Assert.Equal(camera, Camera.main.transform.position);
+        BuyFromShop("HotDogStand", 24.5f, 30.5f);
+        Assert.Equal("Popup building - speed up", State);
+        Assert.Null(GameObject.Find("TutorialCollider(Clone)"));
+        TapOn("HotDogStand(Clone)");
+        int tickets = GameManager.Instance.LocalPlayer.HardCurrency;
+        Tap("BuildingBanner(Clone)/AccelerateButton");
+        Assert.Equal(tickets - 1, GameManager.Instance.LocalPlayer.HardCurrency);
+        AwaitState("Collect the stand's reward", 2);
+        CollectRewards();
+        Assert.Equal("Choose a recipe", State);
+        TapOn("HotDogStand(Clone)");
+        Assert.Equal(new[] { true, false }, GameObject.Find("RecipesBanner(Clone)/ScrollList")
+            .GetComponentsInChildren<RecipesListItemHandler>().Select(item => item.Button.controlIsEnabled));
+        Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
+        Assert.Equal("Selling hot dogs", State);
+        AwaitState("Collect the hot dogs", 2);                                  // 1 min of production
+        TapOn("HotDogStand(Clone)");
+        Assert.Equal("Collect the hot dog rewards", State);
+        CollectRewards();
+
+        // The Big Top: the first slot, the Tightrope act, the show at the tutorial's speed, its earnings.
+        Assert.Equal("Show Big Top", State);
         Game.Frames(40);
-        GameObject top = GameObject.Find("MainGrid/Bigtop(Clone)");
-        TapOn(top);
-        Game.Frames(10);
-        Show("big top banner");
-        Game.Input("tap BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
-        Game.Frames(10);
-        Show("participants");
-        Show("later");
+        TapOn("Bigtop(Clone)");
+        Assert.Equal("Select slot 1", State);
+        Game.Frames(8);
+        Assert.False(UIManager.Tap("BigTopBanner(Clone)/CloseButton"));
+        Assert.False(UIManager.Tap("BigTopBanner(Clone)/Slots/Slot1/IdleInfo"));
+        Tap("BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
+        Assert.Equal("Select Participant", State);
+        Assert.Equal(new[] { true, false }, GameObject.Find("BigTopBanner(Clone)/AttractionsPanel/AttractionList")
+            .GetComponentsInChildren<ParticipantListItemHandler>().Select(item => item.Button.controlIsEnabled));
+        Tap("BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
+        Assert.Equal("Perform Show", State);
+        Assert.Equal("Tightrope", GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<SimultaneousHarvestBehavior>().GetRecipeOnSlot(0).Name);
+        AwaitState("Collect the show", 3);                                      // 2 min of show
+        TapOn("Bigtop(Clone)");
+        AwaitState("Collect the show rewards", 2);
+        CollectRewards();
+
+        // The end: every HUD button and the shop's buttons answer again; the save keeps the tutorial off.
+        Assert.Equal("Done", State);
+        Assert.True(Game.Until(() => !Tutorial.RunningTutorial, 5));
+        Assert.Equal(GameObject.Find("HUD").GetComponentsInChildren<UIButton>().Length, EnabledHud().Split(' ').Length);
+        Assert.True(Enabled("HUD/FriendsButton"));
+        Tap("HUD/ShopButton");
+        Tap("ShopMenu/Shop/Tabs/Decorations");
+        Assert.True(UIManager.Tap("ShopMenu/Shop/CloseButton"));
+        Engine.Pause(true);
+        SaveObject saved = (SaveObject)SaveDocument.Load("scene.dat").Root["Tutorial"];
+        Assert.False((bool)saved["TutorialEnabled"]);
+        Assert.Equal(Tutorial._states.Length, (int)saved["TutorialState"]);
+    }
+
+    [Fact]
+    public void AQuitTutorialResumesAtItsSavedStepAndAStepOnAnOpenMenuResumesAtTheStepBefore()
+    {
+        NewGame();
+
+        // Quit with the shop open: that step is not saved, the game resumes at the shop icon.
+        Tap("HUD/ShopButton");
+        Assert.Equal("Shop menu, select CT", State);
+        Resume();
+        Assert.Equal("First text and enable shop icon", State);
+        Assert.Equal("ShopButton", EnabledHud());
+        Assert.Null(GameObject.Find("Popup(Clone)/Title"));
+
+        // Quit while the Ring Toss is being built: the game resumes at that step, which runs on to its end.
+        BuyFromShop("RingToss", 24.5f, 26.5f);
+        Assert.Equal("Build the Ring Toss", State);
+        Resume();
+        Assert.Equal("Build the Ring Toss", State);
+        Assert.Equal("Building takes a while. Let's hurry it up!", Tip);
+        Assert.Equal("", EnabledHud());
+        Assert.Equal(10, GameManager.Instance.TimeMultiplier);
+        AwaitState("Ring Toss open", 4);
     }
 }

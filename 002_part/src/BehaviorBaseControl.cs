@@ -485,6 +485,12 @@ public class BehaviorBaseControl : MonoBehaviour, IPointerEventHandler
 		{
 			CurrentBannerPanel.Dismiss();
 		}
+		
+		if(_notification != null)
+		{
+			GameManager.Instance.NotificationsManager.Remove(_notification);
+			_notification = null;
+		}
 	}
 	
 	void AccelerateRepair()

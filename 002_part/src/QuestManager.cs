@@ -344,7 +344,7 @@ public class QuestManager : MonoBehaviour
 		{
 			if(q.QuestState == Quest.QuestStates.WaitingDisplay)
 			{
-				if(q.checkFinished()  && showQuest.QuestName != q.QuestName)
+				if(q.checkFinished()  && showQuest.QuestName != q.QuestName && showQuest.QuestState != Quest.QuestStates.DelayDisplay)
 				{
 					return false;
 				}

@@ -198,6 +198,7 @@ public class SequentialHarvestBehavior : BehaviorBase
       yield return null;
     }
 
+    if(_productionState != ProductionState.WaitingRecipes) { yield break; }
     BroadcastMessage("OnWaitForRecipesCompleted", SendMessageOptions.DontRequireReceiver);
     StartProduction();
   }

@@ -359,6 +359,7 @@ public class SimultaneousHarvestBehavior : BehaviorBase
 	protected void UpdateValuesForSlot(int slot)
 	{
 		_numFilledSlots = 0;
+		foreach (HarvestRecipe recipe in _productionRecipeSlots) { if (recipe != null) _numFilledSlots++; }
 
 		HarvestRecipe currentRecipe = _productionRecipeSlots[slot];
 
@@ -368,15 +369,14 @@ public class SimultaneousHarvestBehavior : BehaviorBase
 			_totalTime[slot] = currentRecipe.TimeToProduce;
 			_totalReward[slot] = currentRecipe.Reward;
 			_totalCostToAccelerateProduction[slot] = currentRecipe.CostToAccelerate;
-			_numFilledSlots++;
 		}
 
 		if (_numFilledSlots > 1)
 		{
 			_costToAccelerateAll = new Cost(false);
-			for (int i = 0; i < _numFilledSlots; i++)
+			for (int i = 0; i < _numProductionSlots; i++)
 			{
-				_costToAccelerateAll += _productionRecipeSlots[i].CostToAccelerate;
+				if (_productionRecipeSlots[i] != null) _costToAccelerateAll += _productionRecipeSlots[i].CostToAccelerate;
 			}
 		}
 		else
@@ -457,6 +457,7 @@ public class SimultaneousHarvestBehavior : BehaviorBase
 			yield return null;
 		}
 
+		if (_productionState[slot] != ProductionState.WaitingRecipes) yield break;
 		BroadcastMessage("OnWaitForRecipesCompleted", SendMessageOptions.DontRequireReceiver);
 
 		StartProductionForSlot(slot);

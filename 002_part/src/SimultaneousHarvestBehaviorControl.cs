@@ -979,8 +979,9 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 		if (GameManager.Instance.LocalPlayer.ApplyCost(_simultaneousBehavior.CostToAccelerateAll) == true)
 		{
 			// accelerate for each filled slot
-			for (int i = 0; i < _simultaneousBehavior.NumFilledSlots; ++i)
+			for (int i = 0; i < _simultaneousBehavior.NumProductionSlots; ++i)
 			{
+				if (_simultaneousBehavior.ProductionRecipeSlots[i] == null) continue;
 				// accelerate production for this slot
 				_simultaneousBehavior.AccelerateProductionForSlot(i);
 				

@@ -10,7 +10,9 @@
  * <code char><value char> (value 1 = success, 2 = failure; for 0x28 the login flow event) through
  * UnitySendMessage to the object and method named by NGS_SetCallBackHandler. NGSNotify_* and the
  * other detail getters (caches, response data, current file name, payload) report the message
- * sent last. Login flow events (0x28) are sent only while CNGSLoginFlow runs.
+ * sent last. Login flow events (0x28) are sent only while CNGSLoginFlow runs. The inbox is read at
+ * login and then every message poll period (120000 ms unless set); new envelopes send 0x1a.
+ * NGS_Init starts a new run: no user, no replies or requests pending, default poll period.
  *
  * Files, under <persistentDataPath>/ngserv (persistentDataPath = $GAME_DATA_PATH, else "data" in
  * the working folder):
@@ -39,6 +41,7 @@
  *   name  nickname and alias; sn: social network type (default 2 = FACEBOOK);
  *   snid  id on that network (default sn followed by the id in 5 digits, e.g. "200002";
  *         the name when there is no id). The local user's id on network sn is sn + "00001".
+ * The friend lists keep the file's order.
  * Data of a friend (profile attributes, content files) is read from server/<friend id>/.
  */
 #include <dirent.h>
