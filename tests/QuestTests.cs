@@ -35,14 +35,13 @@ public class QuestTests
     }
 
     // A new park left before the tutorial, started again: the quests tick from the saved quest.dat.
-    static string Park()
+    static void Park()
     {
-        string dir = Game.Start("Bootstrap");
+        Game.Start("Bootstrap");
         Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
         Program.Input("quit");
         Game.Restart("Bootstrap");
         Assert.True(Game.Until(InPark));
-        return dir;
     }
 
     static void Pay(int xp)
@@ -50,6 +49,25 @@ public class QuestTests
         Reward reward = new Reward(false);
         reward.Xp = xp;
         GameManager.Instance.LocalPlayer.ApplyReward(reward);
+    }
+
+    static string PopupTitle()
+    {
+        return PopupManager.Instance.isPopup ? GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text : null;
+    }
+
+    static void TapOn(GameObject building)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
+        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
+    }
+
+    // Game time runs faster until the stand reaches the state.
+    static void Speed(GameObject stand, HarvestBehavior.ProductionState state)
+    {
+        GameManager.Instance.TimeMultiplier = 61;
+        Assert.True(Game.Until(() => stand.GetComponent<HarvestBehavior>().CurrentProductionState == state));
+        GameManager.Instance.TimeMultiplier = 1;
     }
 
     static void PlaceFlowerBed()
@@ -123,19 +141,6 @@ public class QuestTests
         Assert.Equal(Quest.QuestStates.Inactive, Q("Rising Star").QuestState);
     }
 
-    static void TapOn(GameObject building)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
-        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
-    }
-
-    static void Speed(GameObject stand, HarvestBehavior.ProductionState state)
-    {
-        GameManager.Instance.TimeMultiplier = 61;
-        Assert.True(Game.Until(() => stand.GetComponent<HarvestBehavior>().CurrentProductionState == state));
-        GameManager.Instance.TimeMultiplier = 1;
-    }
-
     [Fact]
     public void PurchasesBuildingsAndCollectedProductionsCountTheQuestsOfTheirNameOnly()
     {
@@ -166,11 +171,6 @@ public class QuestTests
         }
         Assert.Equal(Quest.QuestStates.Inactive, Q("Hot Dogs").QuestState);
         Assert.Equal(0, Q("Flower Garden").CurrentEventCount);
-    }
-
-    static string PopupTitle()
-    {
-        return PopupManager.Instance.isPopup ? GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text : null;
     }
 
     // A park at level 2 with Clown Delivery's send popup on screen.
@@ -225,7 +225,7 @@ public class QuestTests
         Game.Input("tap QuestPopupSend(Clone)/ButtonOne");
         Game.Input("tap QuestManager/QuestPanel/ScrollList/QuestButtonSend(Clone)");
         Cost all = new Cost(false);
-        all.HardCurrency = tickets = player.HardCurrency;
+        all.HardCurrency = player.HardCurrency;
         player.ApplyCost(all);
         Game.Input("tap QuestPopupSending(Clone)/ButtonTwo");
         Assert.Equal("Not enough tickets", PopupTitle());
@@ -239,28 +239,5 @@ public class QuestTests
         Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
         Assert.Equal(coins + 80, player.SoftCurrency);
         Assert.Equal(Quest.QuestStates.Finished, Q("Clown Delivery").QuestState);
-    }
-
-    [Fact]
-    public void ScratchCancel()
-    {
-        LocalPlayer player = SendPopup();
-        Game.Input("tap QuestPopupSend(Clone)/ButtonOne");
-        Await("Reach", "Flower Garden");
-        Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
-        GameManager.Instance.TimeMultiplier = 100;
-        Await("Reward", "Clown Delivery");
-        GameManager.Instance.TimeMultiplier = 1;
-        Assert.DoesNotContain("QuestPopupReward(Clone)/ButtonCancel", UIManager.DescribeControls());
-        Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
-        Await("Reach", "Rising Star");
-        Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
-        Pay(200);
-        Game.Input("tap LevelUp(Clone)/ContinueButton");
-        Await("Reward", "Rising Star");
-        System.Console.WriteLine(UIManager.DescribeControls());
-        Assert.Contains("QuestPopupReward(Clone)/ButtonCancel", UIManager.DescribeControls());
-        Game.Input("tap QuestPopupReward(Clone)/ButtonCancel");
-        Assert.Equal(Quest.QuestStates.Finished, Q("Rising Star").QuestState);
     }
 }

@@ -117,7 +117,7 @@ public class RewardTests
         Engine.Pause(false);
         Game.Frames(1);
         Assert.Equal(0, Shown("RewardXp(Clone)"));
-        Game.Until(() => false, 11);
+        Game.Frames((int)(11 / Game.Step));
         Assert.Equal(10, Player.Xp);
 
         Produce(stand);
@@ -216,18 +216,5 @@ public class RewardTests
         Restart();
         Assert.False(Game.Until(() => PopupManager.Instance.isPopup, 2));
         Assert.Equal(coins + 100, Player.SoftCurrency);
-    }
-
-    [Fact]
-    public void ZRepairExplore()
-    {
-        string notifications = Path.Combine(Park(), "ngserv", "notifications");
-        HarvestBehavior stand = Stand();
-        for (int i = 0; i < 5; i++) { Produce(stand); Collect(stand); while (UIManager.Tap("RewardCoin(Clone)") | UIManager.Tap("RewardXp(Clone)") | UIManager.Tap("RewardHc(Clone)")) Game.Frames(2); Game.Frames(30); }
-        Console.WriteLine("J5 state " + stand.CurrentBuildingState + " " + stand.CurrentProductionState);
-        Tap(stand.gameObject);
-        Console.WriteLine(UIManager.DescribeControls());
-        Engine.Pause(true);
-        Console.WriteLine("J5 " + File.ReadAllText(notifications));
     }
 }

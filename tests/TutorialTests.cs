@@ -53,9 +53,9 @@ public class TutorialTests
     }
 
     // A new game: notifications answered, the welcome popup closed.
-    static string NewGame()
+    static void NewGame()
     {
-        string dir = Game.Start("Bootstrap");
+        Game.Start("Bootstrap");
         Assert.True(Game.Until(() => UIManager.Tap("Popup(Clone)/ButtonOne")));
         Assert.True(Game.Until(() => PopupManager.Instance.isPopup && Tutorial.RunningTutorial, 5));
         Assert.Equal("Welcome to Circus!", GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text);
@@ -64,7 +64,6 @@ public class TutorialTests
         Game.Frames(8);
         Tap("Popup(Clone)/ButtonOne");
         Assert.Equal("First text and enable shop icon", State);
-        return dir;
     }
 
     // Shop icon, the only item listed, placed by a drag onto free ground at (x, 0, z) and confirmed.
@@ -107,10 +106,12 @@ public class TutorialTests
         Assert.Equal("ShopButton", EnabledHud());
         Assert.Equal("This is your circus! Tap the shop to build your first attraction.", Tip);
         Assert.False(UIManager.Tap("HUD/FriendsButton"));
+        Assert.NotNull(GameObject.Find("TutorialArrow(Clone)"));
 
         // The Ring Toss: bought, placed, built and run at the tutorial's speed, then collected.
         BuyFromShop("RingToss", 24.5f, 26.5f);
         CollectBehavior toss = GameObject.Find("MainGrid/RingToss(Clone)").GetComponent<CollectBehavior>();
+        Assert.Null(GameObject.Find("TutorialArrow(Clone)"));
         Assert.Equal("Build the Ring Toss", State);
         Assert.Equal(10, GameManager.Instance.TimeMultiplier);
         AwaitState("Ring Toss open", 4);                                       // 30 s of building
@@ -127,6 +128,7 @@ public class TutorialTests
         // The vending stand: the camera does not pan, the stand is bought, sped up for a ticket, its reward collected,
         // hot dogs picked, produced at the tutorial's speed and collected.
         Assert.Equal("Build a vending stand", State);
+        Assert.NotNull(GameObject.Find("TutorialCollider(Clone)"));
         Vector3 camera = Camera.main.transform.position;
         Game.Input("drag 480 100 480 400");
         Assert.Equal(camera, Camera.main.transform.position);
@@ -152,7 +154,6 @@ public class TutorialTests
 
         // The Big Top: the first slot, the Tightrope act, the show at the tutorial's speed, its earnings.
         Assert.Equal("Show Big Top", State);
-        Game.Frames(40);
         TapOn("Bigtop(Clone)");
         Assert.Equal("Select slot 1", State);
         Game.Frames(8);

@@ -997,7 +997,7 @@ public class QuestManager : MonoBehaviour
 				int buttonId = GetQuestIcon(quest);
 				
 				if(buttonId >= _buttons.Length)
-					continue;
+					break;
 				
 				GameObject button = Instantiate(_buttons[buttonId].NotificationButton) as GameObject;
 				ItemButton itemButton = button.GetComponentInChildren<ItemButton>();

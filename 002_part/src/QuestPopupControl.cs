@@ -60,6 +60,7 @@ public class QuestPopupControl : MonoBehaviour {
         if (_buttonCancel)
         {
             _buttonCancel.GetComponent<EZScreenPlacement>().PositionOnScreen(_buttonCancelOriginalScreenPos);
+            _buttonCancel.Hide(false);
         }
     }
 
