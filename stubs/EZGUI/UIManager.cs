@@ -26,13 +26,13 @@ public class UIManager : MonoBehaviour
 		get { return instance != null ? instance.GetComponent<Camera>() : null; }
 	}
 
-	// A tap on the control at that path ("Root/Child/Button"): false if there is none, or it is inactive,
-	// disabled or hidden, or input is blocked.
+	// A tap on the control at that path ("Root/Child/Button", "List/Item#2" for the second child of that
+	// name): false if there is none, or it is inactive, disabled or hidden, or input is blocked.
 	public static bool Tap(string path)
 	{
 		if (instance != null && instance.blockInput)
 			return false;
-		GameObject go = GameObject.Find(path);
+		GameObject go = Find(path);
 		IUIObject control = go != null && go.active ? ControlOf(go) : null;
 		if (control == null || !control.controlIsEnabled || (control is SpriteRoot && ((SpriteRoot)control).IsHidden()))
 			return false;
@@ -92,9 +92,36 @@ public class UIManager : MonoBehaviour
 		return false;
 	}
 
+	static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/');
+		GameObject go = GameObject.Find(parts[0]);
+		for (int i = 1; i < parts.Length && go != null; i++)
+		{
+			string[] name = parts[i].Split('#');
+			int n = name.Length > 1 ? int.Parse(name[1]) : 1;
+			Transform found = null;
+			foreach (Transform c in go.transform)
+				if (c.name == name[0] && --n == 0)
+					found = c;
+			go = found != null ? found.gameObject : null;
+		}
+		return go;
+	}
+
 	static string PathOf(Transform t)
 	{
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		if (t.parent == null)
+			return t.name;
+		int n = 1;
+		foreach (Transform c in t.parent)
+		{
+			if (c == t)
+				break;
+			if (c.name == t.name)
+				n++;
+		}
+		return PathOf(t.parent) + "/" + t.name + (n > 1 ? "#" + n : "");
 	}
 
 	static string Line(string s)
