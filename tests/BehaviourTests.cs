@@ -182,7 +182,7 @@ public class BehaviourTests
         Assert.Contains("UIScrollList RecipesBanner(Clone)/ScrollList \"Hot Dogs | 10 | 25c, 5xp | 01:00 | Locked | Popcorn | 30 | 80c, 15xp | 05:00 | Locked\"\n"
             + "UIButton RecipesBanner(Clone)/CloseButton \"Close\"\n"
             + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button \"\"\n"
-            + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button \"\" (disabled)\n", Controls());
+            + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)#2/Button \"\" (disabled)\n", Controls());
         Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
         Assert.Equal(390, Player.SoftCurrency);
         Assert.Equal(HarvestBehavior.ProductionState.Producing, behavior.CurrentProductionState);

@@ -9,6 +9,7 @@ public class BigTopTests
 {
     const string Banner = "BigTopBanner(Clone)";
     const string FirstAct = Banner + "/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button";
+    const string SecondAct = Banner + "/AttractionsPanel/AttractionList/ParticipantListItem(Clone)#2/Button";
 
     static LocalPlayer Player { get { return GameManager.Instance.LocalPlayer; } }
 
@@ -55,20 +56,6 @@ public class BigTopTests
     static void Tap(string path)
     {
         Assert.True(UIManager.Tap(path), path);
-        Game.Frames(8);
-    }
-
-    // The acts in the list share one object name, so the start's paths reach only the first; another act's
-    // button gets its tap as UIManager.Tap delivers one.
-    static void TapAct(string act)
-    {
-        ParticipantListItemHandler item = GameObject.Find(Banner + "/AttractionsPanel/AttractionList").GetComponentsInChildren<ParticipantListItemHandler>()
-            .Single(i => i.ActName.Text == act);
-        Assert.True(item.Button.controlIsEnabled);
-        POINTER_INFO ptr = new POINTER_INFO();
-        ptr.evt = POINTER_INFO.INPUT_EVENT.TAP;
-        ptr.targetObj = item.Button;
-        item.Button.OnInput(ref ptr);
         Game.Frames(8);
     }
 
@@ -214,14 +201,14 @@ public class BigTopTests
         Tap(Banner + "/Slots/Slot0/IdleInfo");
         Assert.Contains("Clown Car | 40 | 120c, 30xp | 5m |  | 1 Available", Controls());
         int coins = Player.SoftCurrency;
-        TapAct("Clown Car");
+        Tap(SecondAct);
         Assert.Equal(coins - 40, Player.SoftCurrency);
         Assert.Equal("ClownCar", show.GetRecipeOnSlot(0).Name);
 
         // The only clown performs in slot 0: slot 1 can't have the act.
         Tap(Banner + "/Slots/Slot1/IdleInfo");
         Assert.DoesNotContain("Available", Controls());
-        TapAct("Clown Car");
+        Tap(SecondAct);
         Assert.Equal(coins - 40, Player.SoftCurrency);
         Assert.Null(show.GetRecipeOnSlot(1));
         Assert.Equal(SimultaneousHarvestBehavior.ProductionState.WaitingRecipes, show.CurrentProductionState[1]);
