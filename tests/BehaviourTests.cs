@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,63 +8,11 @@ public class BehaviourTests
 {
     static LocalPlayer Player { get { return GameManager.Instance.LocalPlayer; } }
 
-    // A park past the tutorial: quit at the allow-notifications popup and started again.
-    static string Park()
-    {
-        string dir = Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized
-            && GameObject.Find("HUD/ShopButton").GetComponent<UIButton>().controlIsEnabled));
-        return dir;
-    }
-
     // Bought from a shop tab, dragged onto the free ground at (x, 0, z) and placed.
     static GameObject Buy(string tab, string item, float x, float z)
     {
-        Game.Input("tap HUD/ShopButton");
-        Game.Input("tap ShopMenu/Shop/Tabs/" + tab);
-        Game.Input("tap ShopMenu/Shop/ScrollList/" + item);
-        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Assert.True(UIManager.Tap("NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
-        Game.Frames(8);
-        return SceneManager.Instance.PlaceableObjects.Single(o => o.name == item + "(Clone)");
-    }
-
-    static void TapOn(GameObject building)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
-        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
-    }
-
-    static void Tap(string path)
-    {
-        Assert.True(UIManager.Tap(path), path);
-        Game.Frames(8);
-    }
-
-    // Game time runs this many times faster than the frames' time.
-    static void Speed(float multiplier)
-    {
-        GameManager.Instance.TimeMultiplier = multiplier;
-    }
-
-    static string Controls()
-    {
-        return UIManager.DescribeControls();
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<SpriteText>().Text;
-    }
-
-    static string Popup()
-    {
-        return PopupManager.Instance.isPopup ? Text("Popup(Clone)/Title") : null;
+        Game.Buy(tab, item, x, z);
+        return Game.Placed(item);
     }
 
     static void Spend(int coins, int tickets)
@@ -77,29 +23,12 @@ public class BehaviourTests
         Assert.True(Player.ApplyCost(cost));
     }
 
-    // The building's behaviour as saved in scene.dat at a pause.
-    static SaveObject Saved(string prefab, string behaviour)
-    {
-        Engine.Pause(true);
-        Engine.Pause(false);
-        SaveArray placeables = (SaveArray)SaveDocument.Load("scene.dat").Root["Placeables"];
-        return (SaveObject)placeables.Cast<SaveObject>().Single(p => (string)p["Prefab"] == prefab)[behaviour];
-    }
-
     // Taps the stand and picks hot dogs, the first recipe of its banner (sorted by time to produce).
     static void PickHotDogs(GameObject stand)
     {
-        TapOn(stand);
-        Assert.Equal("Hot Dogs", Text("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Name"));
-        Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
-    }
-
-    // Collects the reward popups that a reward left over the building.
-    static void CollectRewards()
-    {
-        foreach (string reward in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
-            while (GameObject.Find(reward) != null)
-                Tap(reward);
+        Game.TapOn(stand);
+        Assert.Equal("Hot Dogs", Game.Text("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Name"));
+        Game.Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
     }
 
     // A hot dog stand built over its time, its ready reward collected, waiting for a recipe.
@@ -107,10 +36,10 @@ public class BehaviourTests
     {
         GameObject stand = Buy("VendingStands", "HotDogStand", 34.5f, 27.5f);
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
-        Speed(61);
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe));
-        Speed(1);
-        CollectRewards();
+        Game.Speed(1);
+        Game.CollectRewards();
         return stand;
     }
 
@@ -119,52 +48,52 @@ public class BehaviourTests
     {
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         PickHotDogs(stand);
-        Speed(61);
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingCollect));
-        Speed(1);
-        TapOn(stand);
+        Game.Speed(1);
+        Game.TapOn(stand);
         Assert.True(Game.Until(() => GameObject.Find("RewardCoin(Clone)") != null));
-        CollectRewards();
+        Game.CollectRewards();
     }
 
     [Fact]
     public void ABuildingBuildsOverItsTimeShowsItsBannerSpeedsUpForATicketAndOffersItsReward()
     {
-        Park();
+        Game.Park();
         GameObject stand = Buy("VendingStands", "HotDogStand", 34.5f, 27.5f);
         BehaviorBase behavior = stand.GetComponent<BehaviorBase>();
         Assert.Equal(new[] { 400, 5, 0 }, new[] { Player.SoftCurrency, Player.HardCurrency, Player.Xp });
         Assert.Equal(BehaviorBase.BuildingState.Building, behavior.CurrentBuildingState);
 
-        TapOn(stand);
-        Assert.Contains("UIButton BuildingBanner(Clone)/AccelerateButton \"x1\"\n", Controls());
-        Speed(31);
+        Game.TapOn(stand);
+        Assert.Contains("UIButton BuildingBanner(Clone)/AccelerateButton \"x1\"\n", Game.Controls());
+        Game.Speed(31);
         Game.Frames(15);
-        Speed(1);
+        Game.Speed(1);
         Game.Frames(1);
         Assert.Equal(BehaviorBase.BuildingState.Building, behavior.CurrentBuildingState);
         Assert.InRange(GameObject.Find("BuildingBanner(Clone)/ProgressBar").GetComponent<UIProgressBar>().Value, 0.4f, 0.6f);
-        Assert.Matches("^00:1[0-5]$", Text("BuildingBanner(Clone)/TimeRemaining"));
-        Assert.Equal("Building", (string)Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
+        Assert.Matches("^00:1[0-5]$", Game.Text("BuildingBanner(Clone)/TimeRemaining"));
+        Assert.Equal("Building", (string)Game.Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
 
-        Tap("BuildingBanner(Clone)/AccelerateButton");
+        Game.Tap("BuildingBanner(Clone)/AccelerateButton");
         Assert.Equal(4, Player.HardCurrency);
         Assert.False(UIManager.Tap("BuildingBanner(Clone)/AccelerateButton"));
         Assert.True(Game.Until(() => behavior.CurrentBuildingState == BehaviorBase.BuildingState.Ready, 2));
         Game.Frames(2);
-        Assert.DoesNotContain("BuildingBanner(Clone)", Controls());
-        Assert.Contains("UIButton RewardXp(Clone) \"XP\"", Controls());
+        Assert.DoesNotContain("BuildingBanner(Clone)", Game.Controls());
+        Assert.Contains("UIButton RewardXp(Clone) \"XP\"", Game.Controls());
         Assert.Equal(0, Player.Xp);
-        Tap("RewardXp(Clone)");
+        Game.Tap("RewardXp(Clone)");
         Assert.Equal(10, Player.Xp);
-        Assert.Equal("Ready", (string)Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
+        Assert.Equal("Ready", (string)Game.Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
 
         // Short of tickets the speed-up is refused with the need-tickets popup.
         GameObject toss = Buy("Attractions", "RingToss", 28.5f, 32.5f);
         Spend(0, 4);
-        TapOn(toss);
-        Tap("BuildingBanner(Clone)/AccelerateButton");
-        Assert.Equal("Not enough tickets", Popup());
+        Game.TapOn(toss);
+        Game.Tap("BuildingBanner(Clone)/AccelerateButton");
+        Assert.Equal("Not enough tickets", Game.Popup());
         Assert.Equal(BehaviorBase.BuildingState.Building, toss.GetComponent<BehaviorBase>().CurrentBuildingState);
         Assert.False(toss.GetComponent<BehaviorBase>().AcceleratedBuild);
     }
@@ -172,42 +101,42 @@ public class BehaviourTests
     [Fact]
     public void AStandProducesThePickedRecipeSpeedsUpForATicketAndPaysItsRewardWhenCollected()
     {
-        Park();
+        Game.Park();
         GameObject stand = ReadyStand();
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         Assert.Equal(new[] { 400, 10 }, new[] { Player.SoftCurrency, Player.Xp });
 
         // Popcorn needs level 2: its button is locked.
-        TapOn(stand);
+        Game.TapOn(stand);
         Assert.Contains("UIScrollList RecipesBanner(Clone)/ScrollList \"Hot Dogs | 10 | 25c, 5xp | 01:00 | Locked | Popcorn | 30 | 80c, 15xp | 05:00 | Locked\"\n"
             + "UIButton RecipesBanner(Clone)/CloseButton \"Close\"\n"
             + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button \"\"\n"
-            + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)#2/Button \"\" (disabled)\n", Controls());
-        Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
+            + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)#2/Button \"\" (disabled)\n", Game.Controls());
+        Game.Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
         Assert.Equal(390, Player.SoftCurrency);
         Assert.Equal(HarvestBehavior.ProductionState.Producing, behavior.CurrentProductionState);
         Assert.Equal("HotDogs", behavior.ProductionRecipe.Name);
-        Assert.DoesNotContain("RecipesBanner(Clone)", Controls());
+        Assert.DoesNotContain("RecipesBanner(Clone)", Game.Controls());
 
-        TapOn(stand);
-        Assert.Contains("UIButton ProductionBanner(Clone)/AccelerateButton \"x1\"\n", Controls());
+        Game.TapOn(stand);
+        Assert.Contains("UIButton ProductionBanner(Clone)/AccelerateButton \"x1\"\n", Game.Controls());
         int tickets = Player.HardCurrency;
-        Tap("ProductionBanner(Clone)/AccelerateButton");
+        Game.Tap("ProductionBanner(Clone)/AccelerateButton");
         Assert.Equal(tickets - 1, Player.HardCurrency);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingCollect, 2));
         Game.Frames(2);
-        Assert.DoesNotContain("ProductionBanner(Clone)", Controls());
-        Assert.Contains("WaitingCollectBalloon(Clone)", Controls());
-        SaveObject saved = Saved("HotDogStand", "HarvestBehavior");
+        Assert.DoesNotContain("ProductionBanner(Clone)", Game.Controls());
+        Assert.Contains("WaitingCollectBalloon(Clone)", Game.Controls());
+        SaveObject saved = Game.Saved("HotDogStand", "HarvestBehavior");
         Assert.Equal(new[] { "WaitingCollect", "HotDogs" }, new[] { (string)saved["ProductionState"], (string)saved["ProductionRecipe"] });
 
-        TapOn(stand);
+        Game.TapOn(stand);
         Assert.True(Game.Until(() => GameObject.Find("RewardCoin(Clone)") != null, 2));
         Assert.Equal(HarvestBehavior.ProductionState.WaitingRecipe, behavior.CurrentProductionState);
         Assert.Equal(new[] { 390, 10 }, new[] { Player.SoftCurrency, Player.Xp });
-        CollectRewards();
+        Game.CollectRewards();
         Assert.Equal(new[] { 415, 15 }, new[] { Player.SoftCurrency, Player.Xp });
-        saved = Saved("HotDogStand", "HarvestBehavior");
+        saved = Game.Saved("HotDogStand", "HarvestBehavior");
         Assert.Equal(new[] { "WaitingRecipe", "" }, new[] { (string)saved["ProductionState"], (string)saved["ProductionRecipe"] });
         Assert.Equal(1, (int)saved["NumberOfCycles"]);
     }
@@ -215,38 +144,38 @@ public class BehaviourTests
     [Fact]
     public void AStandLeftPastItsRotTimeNeedsCleaningAndPaysNothing()
     {
-        Park();
+        Game.Park();
         GameObject stand = ReadyStand();
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         PickHotDogs(stand);
-        Speed(61);
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingCollect));
-        Speed(1801);
+        Game.Speed(1801);
         Game.Frames(15);
         Assert.Equal(HarvestBehavior.ProductionState.WaitingCollect, behavior.CurrentProductionState);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingCleanup, 2));
-        Speed(1);
+        Game.Speed(1);
         Game.Frames(2);
-        Assert.Contains("WaitingCleanupBalloon(Clone)", Controls());
-        Assert.Equal("WaitingCleanup", (string)Saved("HotDogStand", "HarvestBehavior")["ProductionState"]);
+        Assert.Contains("WaitingCleanupBalloon(Clone)", Game.Controls());
+        Assert.Equal("WaitingCleanup", (string)Game.Saved("HotDogStand", "HarvestBehavior")["ProductionState"]);
 
-        TapOn(stand);
+        Game.TapOn(stand);
         Assert.Equal(HarvestBehavior.ProductionState.Cleaning, behavior.CurrentProductionState);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe, 2));
         Game.Frames(30);
         Assert.Null(GameObject.Find("RewardCoin(Clone)"));
         Assert.Equal(new[] { 390, 10 }, new[] { Player.SoftCurrency, Player.Xp });
-        Assert.Equal(1, (int)Saved("HotDogStand", "HarvestBehavior")["NumberOfCycles"]);
+        Assert.Equal(1, (int)Game.Saved("HotDogStand", "HarvestBehavior")["NumberOfCycles"]);
     }
 
     [Fact]
     public void ShortOfCoinsTheRecipeIsRefusedWithTheNeedMoneyPopup()
     {
-        Park();
+        Game.Park();
         GameObject stand = ReadyStand();
         Spend(395, 0);
         PickHotDogs(stand);
-        Assert.Equal("Not enough coins", Popup());
+        Assert.Equal("Not enough coins", Game.Popup());
         Assert.Equal(5, Player.SoftCurrency);
         Assert.Equal(HarvestBehavior.ProductionState.WaitingRecipe, stand.GetComponent<HarvestBehavior>().CurrentProductionState);
     }
@@ -254,37 +183,37 @@ public class BehaviourTests
     [Fact]
     public void AnAttractionProducesByItselfShowsItsBalloonAndPaysWhenCollected()
     {
-        Park();
+        Game.Park();
         GameObject toss = Buy("Attractions", "RingToss", 28.5f, 32.5f);
         CollectBehavior behavior = toss.GetComponent<CollectBehavior>();
-        Speed(61);
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == CollectBehavior.ProductionState.Producing));
-        Speed(1);
-        CollectRewards();
+        Game.Speed(1);
+        Game.CollectRewards();
         Assert.Equal(new[] { 350, 10 }, new[] { Player.SoftCurrency, Player.Xp });
 
-        TapOn(toss);
-        Assert.Contains("SpriteText CollectProductionBalloon(Clone)/Back/Text \"Producing\"", Controls());
-        Speed(61);
+        Game.TapOn(toss);
+        Assert.Contains("SpriteText CollectProductionBalloon(Clone)/Back/Text \"Producing\"", Game.Controls());
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == CollectBehavior.ProductionState.WaitingCollect));
-        Speed(1);
+        Game.Speed(1);
         Game.Frames(2);
-        Assert.DoesNotContain("CollectProductionBalloon(Clone)", Controls());
-        Assert.Contains("WaitingCollectBalloon(Clone)", Controls());
-        Assert.Equal("WaitingCollect", (string)Saved("RingToss", "CollectBehavior")["ProductionState"]);
+        Assert.DoesNotContain("CollectProductionBalloon(Clone)", Game.Controls());
+        Assert.Contains("WaitingCollectBalloon(Clone)", Game.Controls());
+        Assert.Equal("WaitingCollect", (string)Game.Saved("RingToss", "CollectBehavior")["ProductionState"]);
 
-        TapOn(toss);
+        Game.TapOn(toss);
         Assert.True(Game.Until(() => GameObject.Find("RewardCoin(Clone)") != null, 2));
         Assert.Equal(CollectBehavior.ProductionState.Producing, behavior.CurrentProductionState);
-        CollectRewards();
+        Game.CollectRewards();
         Assert.Equal(new[] { 380, 15 }, new[] { Player.SoftCurrency, Player.Xp });
-        Assert.Equal(1, (int)Saved("RingToss", "CollectBehavior")["NumberOfCycles"]);
+        Assert.Equal(1, (int)Game.Saved("RingToss", "CollectBehavior")["NumberOfCycles"]);
     }
 
     [Fact]
     public void AfterItsCyclesAStandBreaksAndIsRepairedOverItsTimeOrForATicket()
     {
-        Park();
+        Game.Park();
         GameObject stand = ReadyStand();
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         for (int i = 0; i < 4; i++)
@@ -292,28 +221,28 @@ public class BehaviourTests
         Assert.Equal(BehaviorBase.BuildingState.Ready, behavior.CurrentBuildingState);
         Cycle(stand);
         Assert.Equal(BehaviorBase.BuildingState.WaitingRepair, behavior.CurrentBuildingState);
-        Assert.Contains("BrokenBalloon(Clone)", Controls());
+        Assert.Contains("BrokenBalloon(Clone)", Game.Controls());
         Assert.Equal(new[] { 475, 35 }, new[] { Player.SoftCurrency, Player.Xp });
-        Assert.Equal("WaitingRepair", (string)Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
+        Assert.Equal("WaitingRepair", (string)Game.Saved("HotDogStand", "HarvestBehavior")["BuildingState"]);
 
-        TapOn(stand);
+        Game.TapOn(stand);
         Assert.Equal(BehaviorBase.BuildingState.Repairing, behavior.CurrentBuildingState);
-        Assert.DoesNotContain("BrokenBalloon(Clone)", Controls());
-        Assert.Contains("UIButton RepairBanner(Clone)/AccelerateButton \"x1\"\n", Controls());
-        Speed(31);
+        Assert.DoesNotContain("BrokenBalloon(Clone)", Game.Controls());
+        Assert.Contains("UIButton RepairBanner(Clone)/AccelerateButton \"x1\"\n", Game.Controls());
+        Game.Speed(31);
         Game.Frames(30);
-        Speed(1);
+        Game.Speed(1);
         Game.Frames(1);
         Assert.Equal(BehaviorBase.BuildingState.Repairing, behavior.CurrentBuildingState);
         Assert.InRange(GameObject.Find("RepairBanner(Clone)/ProgressBar").GetComponent<UIProgressBar>().Value, 0.4f, 0.6f);
         int tickets = Player.HardCurrency;
-        Tap("RepairBanner(Clone)/AccelerateButton");
+        Game.Tap("RepairBanner(Clone)/AccelerateButton");
         Assert.Equal(tickets - 1, Player.HardCurrency);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe, 2));
         Assert.Equal(BehaviorBase.BuildingState.Ready, behavior.CurrentBuildingState);
         Game.Frames(2);
-        Assert.DoesNotContain("RepairBanner(Clone)", Controls());
-        SaveObject saved = Saved("HotDogStand", "HarvestBehavior");
+        Assert.DoesNotContain("RepairBanner(Clone)", Game.Controls());
+        SaveObject saved = Game.Saved("HotDogStand", "HarvestBehavior");
         Assert.Equal("Ready", (string)saved["BuildingState"]);
         Assert.Equal(0, (int)saved["NumberOfCycles"]);
     }
@@ -322,15 +251,15 @@ public class BehaviourTests
     [Fact]
     public void AProductionAfterARepairSchedulesItsNotification()
     {
-        string dir = Park();
+        string dir = Game.Park();
         GameObject stand = ReadyStand();
         HarvestBehavior behavior = stand.GetComponent<HarvestBehavior>();
         for (int i = 0; i < 5; i++)
             Cycle(stand);
-        TapOn(stand);
-        Speed(61);
+        Game.TapOn(stand);
+        Game.Speed(61);
         Assert.True(Game.Until(() => behavior.CurrentProductionState == HarvestBehavior.ProductionState.WaitingRecipe));
-        Speed(1);
+        Game.Speed(1);
 
         PickHotDogs(stand);
         Engine.Pause(true);

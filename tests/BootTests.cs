@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -7,53 +6,9 @@ using Xunit;
 // The game from its first level (G1, G2, G28, G31, G32), read from the game's objects, PlayerPrefs and save files.
 public class BootTests
 {
-    // The title of the popup on screen, or null when there is none.
-    static string Popup()
-    {
-        return PopupManager.Instance != null && PopupManager.Instance.isPopup ? Text("Popup(Clone)/Title") : null;
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<SpriteText>().Text;
-    }
-
-    static bool Enabled(string path)
-    {
-        return GameObject.Find(path).GetComponent<UIButton>().controlIsEnabled;
-    }
-
-    static bool InPark()
-    {
-        return Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized;
-    }
-
     static string Placeables()
     {
         return string.Join(" ", SceneManager.Instance.PlaceableObjects.Select(o => o.name + o.transform.position).OrderBy(s => s));
-    }
-
-    // A new park, left at the allow-notifications popup.
-    static string NewPark()
-    {
-        string dir = Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => Popup() == "Notifications"));
-        return dir;
-    }
-
-    // Quit at the allow-notifications popup and started again: the park resumes without the tutorial.
-    static void Resume()
-    {
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => InPark() && Enabled("HUD/ShopButton")));
-    }
-
-    static void Pay(int coins)
-    {
-        Reward reward = new Reward(false);
-        reward.SoftCurrency = coins;
-        GameManager.Instance.LocalPlayer.ApplyReward(reward);
     }
 
     [Fact]
@@ -62,7 +17,7 @@ public class BootTests
         Game.Start("Bootstrap");
         Assert.True(ProgressControl.Instance._loadScreen.gameObject.active);
         Assert.Equal("Loading...", ProgressControl.Instance.StatusText);
-        Assert.True(Game.Until(() => Popup() == "Notifications"));
+        Assert.True(Game.Until(() => Game.Popup() == "Notifications"));
         Assert.True(Game.Until(() => !ProgressControl.Instance._loadScreen.gameObject.active, 1));
 
         Assert.Equal("Base", Application.loadedLevelName);
@@ -80,39 +35,39 @@ public class BootTests
         Placeable bigtop = GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<Placeable>();
         Assert.Same(bigtop, SceneManager.Instance._mainGrid.Tiles[30, 33].Placeable);
         Assert.Equal(1, player.GetTagValue("Bigtop"));
-        Assert.Equal("500", Text("HUD/Coins"));
+        Assert.Equal("500", Game.Text("HUD/Coins"));
 
         // Yes, then the tutorial: its welcome popup, then its first step with only the shop button on.
         Game.Input("tap Popup(Clone)/ButtonOne");
-        Assert.True(Game.Until(() => Popup() == "Welcome to Circus!", 5));
+        Assert.True(Game.Until(() => Game.Popup() == "Welcome to Circus!", 5));
         Assert.True(TutorialManager.Instance.RunningTutorial);
-        Assert.False(Enabled("HUD/ShopButton"));
+        Assert.False(Game.Enabled("HUD/ShopButton"));
         Game.Input("tap Popup(Clone)/ButtonOne");
-        Assert.Null(Popup());
+        Assert.Null(Game.Popup());
         Assert.Equal(1, TutorialManager.Instance.CurrentState);
-        Assert.True(Enabled("HUD/ShopButton"));
-        Assert.False(Enabled("HUD/FriendsButton"));
+        Assert.True(Game.Enabled("HUD/ShopButton"));
+        Assert.False(Game.Enabled("HUD/FriendsButton"));
     }
 
     [Fact]
     public void TheParkIsSavedAtPauseAndQuitAndResumedADamagedSaveStartsANewGame()
     {
-        string dir = NewPark();
+        string dir = Game.NewPark();
         string placeables = Placeables();
 
-        Pay(250);
+        Game.Pay(250, 0);
         Engine.Pause(true);
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Assert.True(Game.Until(Game.InPark));
         Assert.Equal(750, GameManager.Instance.LocalPlayer.SoftCurrency);
         Assert.Equal(placeables, Placeables());
-        Assert.Null(Popup());
+        Assert.Null(Game.Popup());
 
-        Pay(100);
+        Game.Pay(100, 0);
         Program.Input("quit");
         Assert.False(Engine.Running);
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Assert.True(Game.Until(Game.InPark));
         Assert.Equal(850, GameManager.Instance.LocalPlayer.SoftCurrency);
         Assert.Equal(placeables, Placeables());
 
@@ -120,7 +75,7 @@ public class BootTests
         game[game.Length - 1] ^= 0xFF;
         File.WriteAllBytes(Path.Combine(dir, "game.dat"), game);
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => Popup() == "Notifications"));
+        Assert.True(Game.Until(() => Game.Popup() == "Notifications"));
         Assert.Equal(500, GameManager.Instance.LocalPlayer.SoftCurrency);
         Assert.Equal(placeables, Placeables());
     }
@@ -128,19 +83,19 @@ public class BootTests
     [Fact]
     public void NotificationsSoundAndMusicSettingsAreKeptInPlayerPrefs()
     {
-        NewPark();
+        Game.NewPark();
         Game.Input("tap Popup(Clone)/ButtonTwo");
         Assert.Equal(1, PlayerPrefs.GetInt("PushNotificationsEnabled"));
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Assert.True(Game.Until(Game.InPark));
         Assert.False(GameManager.Instance.PushNotificationsEnabled);
 
-        NewPark();
+        Game.NewPark();
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.Equal(2, PlayerPrefs.GetInt("PushNotificationsEnabled"));
 
-        NewPark();
-        Resume();
+        Game.NewPark();
+        Game.Resume();
         Assert.True(GameManager.Instance.SFXEnabled && GameManager.Instance.MusicEnabled);
         Game.Input("tap HUD/SoundButton");
         Game.Input("tap HUD/MusicButton");
@@ -148,7 +103,7 @@ public class BootTests
         Assert.Equal(new[] { 1, 1, 1 }, new[] { PlayerPrefs.GetInt("SFXEnabled"), PlayerPrefs.GetInt("MusicEnabled"), PlayerPrefs.GetInt("PushNotificationsEnabled") });
         Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Assert.True(Game.Until(Game.InPark));
         Assert.False(GameManager.Instance.SFXEnabled || GameManager.Instance.MusicEnabled || GameManager.Instance.PushNotificationsEnabled);
         Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().mute);
     }
@@ -156,24 +111,24 @@ public class BootTests
     [Fact]
     public void EscapeClosesThePopupElseTheShopElseAsksToQuitAndQuitSaves()
     {
-        string dir = NewPark();
+        string dir = Game.NewPark();
         Game.Input("key escape");
-        Assert.Equal("Notifications", Popup());
+        Assert.Equal("Notifications", Game.Popup());
 
-        Resume();
+        Game.Resume();
         Game.Input("key escape");
-        Assert.Equal("Would you like to exit the game?", Text("Popup(Clone)/Message"));
+        Assert.Equal("Would you like to exit the game?", Game.Text("Popup(Clone)/Message"));
         Game.Input("key escape");
-        Assert.Null(Popup());
+        Assert.Null(Game.Popup());
 
         Game.Input("tap HUD/ShopButton");
         Assert.True(ShopMenu.Instance.ShowingShop);
         Game.Input("key escape");
         Assert.False(ShopMenu.Instance.ShowingShop);
-        Assert.Null(Popup());
+        Assert.Null(Game.Popup());
 
         Game.Input("key escape");
-        Assert.Equal("Would you like to exit the game?", Text("Popup(Clone)/Message"));
+        Assert.Equal("Would you like to exit the game?", Game.Text("Popup(Clone)/Message"));
         File.Delete(Path.Combine(dir, "game.dat"));
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.True(Game.Until(() => !Engine.Running, 2));
@@ -183,7 +138,7 @@ public class BootTests
     [Fact]
     public void LocaleManagerServesTheEnglishStrings()
     {
-        NewPark();
+        Game.NewPark();
         LangDatabase english = (LangDatabase)Resources.Load("Languages/EN");
         Assert.NotEmpty(english.stringTable);
         foreach (LocaleTextEntry entry in english.stringTable)

@@ -22,16 +22,6 @@ public class OnlineTests
         File.WriteAllText(path, text);
     }
 
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<SpriteText>().Text;
-    }
-
-    static string Popup()
-    {
-        return PopupManager.Instance != null && PopupManager.Instance.isPopup ? Text("Popup(Clone)/Title") : null;
-    }
-
     static bool Shown(string path)
     {
         GameObject go = GameObject.Find(path);
@@ -45,8 +35,7 @@ public class OnlineTests
 
     static bool InPark()
     {
-        return Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized
-            && GameObject.Find("HUD/HomeButton").GetComponent<UIButton>().controlIsEnabled;
+        return Game.InPark() && Game.Enabled("HUD/HomeButton");
     }
 
     static int Coins()
@@ -60,7 +49,7 @@ public class OnlineTests
     {
         dir = Game.Start("Bootstrap");
         Write(Path.Combine(dir, "ngserv", "friends.json"), "[{\"id\":2,\"name\":\"Ann\"}, {\"name\":\"Cid\"}]");
-        Assert.True(Game.Until(() => Popup() == "Notifications" && Synchronized()));
+        Assert.True(Game.Until(() => Game.Popup() == "Notifications" && Synchronized()));
         Program.Input("quit");
         setUp();
         Game.Restart("Bootstrap");
@@ -88,7 +77,7 @@ public class OnlineTests
         CNGSRemoteUserList friends = CNGS.LocalUser.GetFriendList();
         Assert.Equal(new[] { 2 }, Enumerable.Range(0, friends.Size()).Select(i => friends.GetElementAt(i).GetClientID()));
 
-        Assert.True(Game.Until(() => Popup() == "Congratulations"));
+        Assert.True(Game.Until(() => Game.Popup() == "Congratulations"));
         int coins = Coins();
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.Equal(coins + 5, Coins());
@@ -102,7 +91,7 @@ public class OnlineTests
         Game.Restart("Bootstrap");
         Assert.True(Game.Until(() => Shown("Conflict(Clone)")));
         Assert.Equal(new[] { (coins + 5).ToString(), "1234", "1", "1" },
-            new[] { Text("Conflict(Clone)/Device/Coins"), Text("Conflict(Clone)/Online/Coins"), Text("Conflict(Clone)/Device/Level"), Text("Conflict(Clone)/Online/Level") });
+            new[] { Game.Text("Conflict(Clone)/Device/Coins"), Game.Text("Conflict(Clone)/Online/Coins"), Game.Text("Conflict(Clone)/Device/Level"), Game.Text("Conflict(Clone)/Online/Level") });
         Assert.Null(GameManager.Instance.SynchResult);
 
         Game.Input("tap Conflict(Clone)/Online/Button");
@@ -141,16 +130,11 @@ public class OnlineTests
     {
         Park(() => Write(Path.Combine(dir, "ngserv", "version_invalid"), ""));
         Assert.Equal(GServeBootstrapFlow.SynchResult.UpdateAvailable, GameManager.Instance.SynchResult);
-        Assert.Equal("New update is available!", Popup());
+        Assert.Equal("New update is available!", Game.Popup());
         Assert.Equal(GServeManager.DownloadState.Idle, GServeManager.Instance.CurrentDownloadState);
 
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { Game.Input("tap Popup(Clone)/ButtonOne"); }
-        finally { Console.SetOut(console); }
-        Assert.Contains("OpenURL: " + ProjectSettings.AppleStoreAppLink, log.ToString());
-        Assert.Null(Popup());
+        Assert.Contains("OpenURL: " + ProjectSettings.AppleStoreAppLink, Game.Log(() => Game.Input("tap Popup(Clone)/ButtonOne")));
+        Assert.Null(Game.Popup());
     }
 
     // G20: the friends menu lists the friend with their level; a visit opens their downloaded circus beside the
@@ -172,7 +156,7 @@ public class OnlineTests
         Game.Input("tap HUD/FriendsButton");
         string item = "FriendsMenu/Friends/ScrollList/FriendsListItem(Clone)";
         Assert.True(Game.Until(() => Shown(item)));
-        Assert.Equal(new[] { "Ann", "7" }, new[] { Text(item + "/PlayerName"), Text(item + "/Level") });
+        Assert.Equal(new[] { "Ann", "7" }, new[] { Game.Text(item + "/PlayerName"), Game.Text(item + "/Level") });
 
         Game.Input("tap " + item + "/VisitButton");
         Assert.True(Game.Until(() => InPark() && !SceneManager.Instance.IsLocalPlayerScene && Shown("SendGiftBalloon(Clone)")));
@@ -181,7 +165,7 @@ public class OnlineTests
         Assert.Equal(own, File.ReadAllBytes(Path.Combine(dir, GServeManager.LocalDataFilename)));
 
         Game.Input("tap SendGiftBalloon(Clone)/Button");
-        Assert.True(Game.Until(() => Popup() == "Success"));
+        Assert.True(Game.Until(() => Game.Popup() == "Success"));
         Assert.Contains("\t40\t5\t1\tPlayer\tCoins\t100\t0\t0\t0\t0", File.ReadAllText(Server("2/inbox")));
         Assert.False(GameManager.Instance.CanSendGift);
 
@@ -203,7 +187,7 @@ public class OnlineTests
         Transform list = GameObject.Find("ReceivedGift(Clone)/ScrollList").transform;
         Assert.Equal("Ann 100 coins, Bob 50 coins", string.Join(", ", Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i))
             .Select(t => t.FindChild("FriendName").GetComponent<SpriteText>().Text + " " + t.FindChild("Reward").GetComponent<SpriteText>().Text)));
-        Assert.Contains("150 coins", Text("ReceivedGift(Clone)/Description"));
+        Assert.Contains("150 coins", Game.Text("ReceivedGift(Clone)/Description"));
 
         int coins = Coins();
         Game.Input("tap ReceivedGift(Clone)/AcceptButton");

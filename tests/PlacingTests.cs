@@ -16,70 +16,11 @@ public class PlacingTests
         get { return SceneManager.Instance._mainGrid; }
     }
 
-    static bool InPark()
-    {
-        return Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized;
-    }
-
-    // A new game quit at its first popup and started again: the park with the HUD on and no tutorial.
-    static void Park()
-    {
-        Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(() => InPark() && Enabled("HUD/ShopButton")));
-    }
-
     // The same data folder, a new run.
     static void Resume()
     {
         Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
-    }
-
-    static void Shop(string tab, string item)
-    {
-        Game.Input("tap HUD/ShopButton");
-        Game.Input("tap ShopMenu/Shop/Tabs/" + tab);
-        Game.Input("tap ShopMenu/Shop/ScrollList/" + item);
-    }
-
-    // Level-ups and coins as the game's rewards pay them; the level-up popup closed.
-    static void Pay(int coins, int xp)
-    {
-        Reward reward = new Reward(false);
-        reward.SoftCurrency = coins;
-        reward.Xp = xp;
-        Player.ApplyReward(reward);
-        Game.Frames(2);
-        Game.Input("tap LevelUp(Clone)/ContinueButton");
-    }
-
-    static string Screen(Vector3 world)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(world);
-        return p.x + " " + p.y;
-    }
-
-    static void Tap(Vector3 world)
-    {
-        Game.Input("tap " + Screen(world));
-    }
-
-    static void Drag(Vector3 from, Vector3 to)
-    {
-        Game.Input("drag " + Screen(from) + " " + Screen(to));
-    }
-
-    static bool Enabled(string path)
-    {
-        return GameObject.Find(path).GetComponent<UIButton>().controlIsEnabled;
-    }
-
-    static string Text(string path)
-    {
-        return GameObject.Find(path).GetComponent<SpriteText>().Text;
+        Assert.True(Game.Until(Game.InPark));
     }
 
     static int Count(string item)
@@ -115,18 +56,18 @@ public class PlacingTests
     [Fact]
     public void BuyingPlacesTheBuildingWhereItsFootprintFitsPaysAndSaves()
     {
-        Park();
-        Shop("Decorations", "FlowerBed");
+        Game.Park();
+        Game.Shop("Decorations", "FlowerBed");
         GameObject bed = SceneManager.Instance.CurrentPlaceableObject;
         Assert.Equal("FlowerBed(Clone)", bed.name);
 
         // It comes in over the Big Top: refused.
         Assert.Equal("Bigtop(Clone)", TileAt(bed.transform.position).Placeable.name);
         Assert.Equal(new[] { false }, TilesShowValid());
-        Assert.False(Enabled("NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
+        Assert.False(Game.Enabled("NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
 
         Vector3 free = new Vector3(33.5f, 0, 28.5f);
-        Drag(bed.transform.position, free);
+        Game.Drag(bed.transform.position, free);
         Assert.Equal(free, bed.transform.position);
         Assert.Equal(new[] { true }, TilesShowValid());
         Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonFlip");
@@ -144,10 +85,10 @@ public class PlacingTests
         Assert.NotSame(bed, next);
         Game.Input("pinch 480 400 300 50");
         Game.Frames(30);
-        Game.Input("drag " + Screen(next.transform.position) + " 20 60");
+        Game.Input("drag " + Game.ScreenPoint(next.transform.position) + " 20 60");
         Assert.True(TileAt(next.transform.position).IsOutOfBounds());
         Assert.Equal(new[] { false }, TilesShowValid());
-        Assert.False(Enabled("NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
+        Assert.False(Game.Enabled("NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
         Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonCancel");
         Assert.False(SceneManager.Instance.Placing);
         Assert.Equal(480, Player.SoftCurrency);
@@ -164,27 +105,27 @@ public class PlacingTests
     [Fact]
     public void RedesignMovesABuildingAndSellsItButNotOneThatCantBeSold()
     {
-        Park();
+        Game.Park();
         GameObject bigtop = Placed("Bigtop");
         GameObject bed = SceneManager.Instance.PlaceableObjects.Single(o => o.transform.position == new Vector3(28.5f, 0, 28.5f));
         Game.Input("tap HUD/RedesignButton");
 
-        Tap(bigtop.transform.position);
+        Game.TapOn(bigtop);
         Vector3 to = new Vector3(32, 0, 29);
-        Drag(bigtop.transform.position, to);
+        Game.Drag(bigtop.transform.position, to);
         Game.Input("tap ReplacementBalloon(Clone)/Body/ButtonSell");
-        Assert.Equal("Can't sell this item", Text("Popup(Clone)/Title"));
+        Assert.Equal("Can't sell this item", Game.Text("Popup(Clone)/Title"));
         Game.Input("tap Popup(Clone)/ButtonCancel");
 
         // The next tap leaves the Big Top where it was dragged.
-        Tap(bed.transform.position);
+        Game.TapOn(bed);
         Assert.Equal(to, bigtop.transform.position);
         Assert.Same(bigtop.GetComponent<Placeable>(), TileAt(new Vector3(30.5f, 0, 27.5f)).Placeable);
         Assert.Null(TileAt(new Vector3(30.5f, 0, 33.5f)).Placeable);
         Assert.Equal(TileFlags.None, TileAt(new Vector3(30.5f, 0, 33.5f)).Flags);
 
         Game.Input("tap ReplacementBalloon(Clone)/Body/ButtonSell");
-        Assert.Equal("Do you really want to sell this building for 10 coins?", Text("Popup(Clone)/Message"));
+        Assert.Equal("Do you really want to sell this building for 10 coins?", Game.Text("Popup(Clone)/Message"));
         Game.Input("tap Popup(Clone)/ButtonTwo");
         Assert.Equal(510, Player.SoftCurrency);
         Assert.Equal(1, Count("FlowerBed"));
@@ -205,7 +146,7 @@ public class PlacingTests
     [Fact]
     public void DragsPanPinchesZoomWithinLimitsAndATapReachesTheBuilding()
     {
-        Park();
+        Game.Park();
         Transform camera = Camera.main.transform;
         Vector3 start = camera.position;
 
@@ -230,22 +171,22 @@ public class PlacingTests
         Assert.True(Vector3.Distance(start, camera.position) < 0.01f);
 
         Assert.Null(GameObject.Find("BigTopBanner(Clone)"));
-        Tap(Placed("Bigtop").transform.position);
+        Game.TapOn(Placed("Bigtop"));
         Assert.True(GameObject.Find("BigTopBanner(Clone)").active);
     }
 
     [Fact]
     public void ATerrainExpansionGrowsTheBoundsAndAnimatesTheGround()
     {
-        Park();
-        Pay(1000, 50);
+        Game.Park();
+        Game.LevelUp(1000, 50);
         Assert.Equal(2, Player.Level);
         int coins = Player.SoftCurrency;
         Transform ground = SceneManager.Instance._groundBoundsVisual.transform;
         Assert.True(Grid.Tiles[12, 12].IsOutOfBounds() && Grid.Tiles[15, 30].IsOutOfBounds());
         Assert.Equal(new Vector3(16, 0, 16), ground.position);
 
-        Shop("Expansions", "ParkExpansion1");
+        Game.Shop("Expansions", "ParkExpansion1");
         Assert.Equal(coins - 1000, Player.SoftCurrency);
         GridBounds bounds = SceneManager.Instance.CurrentSceneBounds;
         Assert.Equal(new[] { 12, 12, 40, 40 }, new[] { bounds.X, bounds.Y, bounds.Width, bounds.Height });
@@ -270,14 +211,14 @@ public class PlacingTests
     [Fact]
     public void AnUpgradeReplacesTheBuildingKeepingItsStateAndTheInventoryFollows()
     {
-        Park();
-        Pay(2000, 300);
+        Game.Park();
+        Game.LevelUp(2000, 300);
         Assert.Equal(4, Player.Level);
 
         // Turned in redesign first, so that its saved pose is not the prefab's.
         GameObject bigtop = Placed("Bigtop");
         Game.Input("tap HUD/RedesignButton");
-        Tap(bigtop.transform.position);
+        Game.TapOn(bigtop);
         Game.Input("tap ReplacementBalloon(Clone)/Body/ButtonFlip");
         Game.Input("tap HUD/RedesignButton");
         Assert.Equal(Placeable.RotateAngle.Angle90, bigtop.GetComponent<Placeable>().Rotation);
@@ -285,7 +226,7 @@ public class PlacingTests
         SaveUtils.SaveComponents(bigtop, state, null);
         int coins = Player.SoftCurrency;
 
-        Shop("Tents", "BigtopUpgrade");
+        Game.Shop("Tents", "BigtopUpgrade");
         Assert.Equal(coins - 2000, Player.SoftCurrency);
         Assert.True(Game.Until(() => Placed("BigtopDeluxe") != null, 3));
         Game.Frames(2);
@@ -315,9 +256,9 @@ public class PlacingTests
     [Fact]
     public void ExchangingTicketsForCoinsPaysCreditsAndSavesUntilTheTicketsRunOut()
     {
-        Park();
+        Game.Park();
         Game.Input("tap HUD/ShopButton");
-        Assert.Equal("TicketOffice", Text("ShopMenu/Shop/Title"));
+        Assert.Equal("TicketOffice", Game.Text("ShopMenu/Shop/Title"));
         Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
         Assert.Equal(new[] { 600, 4 }, new[] { Player.SoftCurrency, Player.HardCurrency });
 
@@ -326,7 +267,7 @@ public class PlacingTests
         Game.Input("tap HUD/ShopButton");
         for (int i = 0; i < 5; i++)
             Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
-        Assert.Equal("Not enough tickets", Text("Popup(Clone)/Title"));
+        Assert.Equal("Not enough tickets", Game.Text("Popup(Clone)/Title"));
         Assert.Equal(new[] { 1000, 0 }, new[] { Player.SoftCurrency, Player.HardCurrency });
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -28,78 +27,33 @@ public class QuestTests
         return string.Join(" ", GameObject.Find("QuestManager/QuestPanel/ScrollList").GetComponentsInChildren<ItemButton>().Select(b => b.name));
     }
 
-    static bool InPark()
-    {
-        return Application.loadedLevelName == "Base" && SceneManager.Instance != null && SceneManager.Instance.IsInitialized
-            && GameObject.Find("HUD/ShopButton").GetComponent<UIButton>().controlIsEnabled;
-    }
-
-    // A new park left before the tutorial, started again: the quests tick from the saved quest.dat.
-    static void Park()
-    {
-        Game.Start("Bootstrap");
-        Assert.True(Game.Until(() => PopupManager.Instance != null && PopupManager.Instance.isPopup));
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
-    }
-
-    static void Pay(int xp)
-    {
-        Reward reward = new Reward(false);
-        reward.Xp = xp;
-        GameManager.Instance.LocalPlayer.ApplyReward(reward);
-    }
-
-    static string PopupTitle()
-    {
-        return PopupManager.Instance.isPopup ? GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text : null;
-    }
-
-    static void TapOn(GameObject building)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
-        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
-    }
-
     // Game time runs faster until the stand reaches the state.
     static void Speed(GameObject stand, HarvestBehavior.ProductionState state)
     {
-        GameManager.Instance.TimeMultiplier = 61;
+        Game.Speed(61);
         Assert.True(Game.Until(() => stand.GetComponent<HarvestBehavior>().CurrentProductionState == state));
-        GameManager.Instance.TimeMultiplier = 1;
-    }
-
-    static void PlaceFlowerBed()
-    {
-        Game.Input("tap HUD/ShopButton");
-        Game.Input("tap ShopMenu/Shop/Tabs/Decorations");
-        Game.Input("tap ShopMenu/Shop/ScrollList/FlowerBed");
-        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(33.5f, 0, 28.5f));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonCancel");
+        Game.Speed(1);
     }
 
     [Fact]
     public void AQuestAppearsCountsABuildingPaysItsRewardAndIsKeptAcrossARestart()
     {
-        Park();
+        Game.Park();
         LocalPlayer player = GameManager.Instance.LocalPlayer;
         Await("Word", "Welcome");
-        Assert.Equal("Welcome to your circus! Finish quests to earn coins and XP.", GameObject.Find("QuestPopupWord(Clone)/Message").GetComponent<SpriteText>().Text);
+        Assert.Equal("Welcome to your circus! Finish quests to earn coins and XP.", Game.Text("QuestPopupWord(Clone)/Message"));
         Game.Input("tap QuestPopupWord(Clone)/ButtonOne");
         Assert.Equal(Quest.QuestStates.Finished, Q("Welcome").QuestState);
 
         Await("Reach", "Flower Garden");
-        Assert.Equal("50", GameObject.Find("QuestPopupReach(Clone)/Reward/Soft").GetComponent<SpriteText>().Text);
+        Assert.Equal("50", Game.Text("QuestPopupReach(Clone)/Reward/Soft"));
         Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
         Assert.Null(Shown("Reach"));
         Assert.Contains("QuestButtonBuild(Clone)", Notifications());
 
         int coins = player.SoftCurrency;
-        PlaceFlowerBed();
+        Game.Buy("Decorations", "FlowerBed", 33.5f, 28.5f);
+        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonCancel");
         Assert.Equal(1, Q("Flower Garden").CurrentEventCount);
         Await("Reward", "Flower Garden");
         Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
@@ -108,9 +62,7 @@ public class QuestTests
         Assert.Equal(new[] { "Welcome", "Flower Garden" }, QuestManager.Instance.Tags);
         Assert.DoesNotContain("QuestButtonBuild(Clone)", Notifications());
 
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Game.Resume();
         Assert.Equal(Quest.QuestStates.Finished, Q("Flower Garden").QuestState);
         Assert.Equal(1, Q("Flower Garden").CurrentEventCount);
         Assert.Equal(new[] { "Welcome", "Flower Garden" }, QuestManager.Instance.Tags);
@@ -120,7 +72,7 @@ public class QuestTests
     [Fact]
     public void QuestsUnlockByLevelAndTagAndAFinishedQuestWaitsForTheOneAlreadyDelayed()
     {
-        Park();
+        Game.Park();
         Await("Word", "Welcome");
         Assert.Equal(Quest.QuestStates.Inactive, Q("Flower Garden").QuestState);
         Assert.Equal(Quest.QuestStates.Inactive, Q("Clown Delivery").QuestState);
@@ -128,11 +80,11 @@ public class QuestTests
         Await("Reach", "Flower Garden");
         Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
 
-        Pay(60);
-        Game.Input("tap LevelUp(Clone)/ContinueButton");
+        Game.LevelUp(0, 60);
         Assert.Equal(Quest.QuestStates.DelayDisplay, Q("Clown Delivery").QuestState);
         Assert.Equal(Quest.QuestStates.Inactive, Q("Rising Star").QuestState);
-        PlaceFlowerBed();
+        Game.Buy("Decorations", "FlowerBed", 33.5f, 28.5f);
+        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonCancel");
         Assert.Equal(Quest.QuestStates.WaitingDisplay, Q("Flower Garden").QuestState);
         Await("Send", "Clown Delivery");
         Game.Input("tap QuestPopupSend(Clone)/ButtonCancel");
@@ -144,14 +96,8 @@ public class QuestTests
     [Fact]
     public void PurchasesBuildingsAndCollectedProductionsCountTheQuestsOfTheirNameOnly()
     {
-        Park();
-        Game.Input("tap HUD/ShopButton");
-        Game.Input("tap ShopMenu/Shop/Tabs/VendingStands");
-        Game.Input("tap ShopMenu/Shop/ScrollList/HotDogStand");
-        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(24.5f, 0, 30.5f));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        Game.Park();
+        Game.Buy("VendingStands", "HotDogStand", 24.5f, 30.5f);
         GameObject stand = GameObject.Find("MainGrid/HotDogStand(Clone)");
         Speed(stand, HarvestBehavior.ProductionState.WaitingRecipe);
         Assert.Equal(new[] { 0, 0, 0 }, new[] { "Flower Garden", "Hot Dogs", "Ticket Office" }.Select(q => Q(q).CurrentEventCount));
@@ -163,10 +109,10 @@ public class QuestTests
 
         for (int i = 1; i <= 2; i++)
         {
-            TapOn(stand);
+            Game.TapOn(stand);
             Game.Input("tap RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
             Speed(stand, HarvestBehavior.ProductionState.WaitingCollect);
-            TapOn(stand);
+            Game.TapOn(stand);
             Assert.True(Game.Until(() => Q("Hot Dogs").CurrentEventCount == i, 2));
         }
         Assert.Equal(Quest.QuestStates.Inactive, Q("Hot Dogs").QuestState);
@@ -176,13 +122,12 @@ public class QuestTests
     // A park at level 2 with Clown Delivery's send popup on screen.
     static LocalPlayer SendPopup()
     {
-        Park();
-        Pay(60);
-        Game.Input("tap LevelUp(Clone)/ContinueButton");
+        Game.Park();
+        Game.LevelUp(0, 60);
         Await("Word", "Welcome");
         Game.Input("tap QuestPopupWord(Clone)/ButtonOne");
         Await("Send", "Clown Delivery");
-        Assert.Equal("0:2:0", GameObject.Find("QuestPopupSend(Clone)/SendTime").GetComponent<SpriteText>().Text);
+        Assert.Equal("0:2:0", Game.Text("QuestPopupSend(Clone)/SendTime"));
         return GameManager.Instance.LocalPlayer;
     }
 
@@ -192,7 +137,7 @@ public class QuestTests
         LocalPlayer player = SendPopup();
         player.NumberOfActiveWorkers = player.NumberOfWorkers;
         Game.Input("tap QuestPopupSend(Clone)/ButtonOne");
-        Assert.Equal("You need one idle worker!", GameObject.Find("Popup(Clone)/Message").GetComponent<SpriteText>().Text);
+        Assert.Equal("You need one idle worker!", Game.Text("Popup(Clone)/Message"));
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.False(Q("Clown Delivery").SendQuestbegin);
         player.NumberOfActiveWorkers = 0;
@@ -203,18 +148,16 @@ public class QuestTests
         Assert.True(Q("Clown Delivery").SendQuestbegin);
 
         // kept across a restart; the sending popup counts down; the time runs out and it pays
-        Program.Input("quit");
-        Game.Restart("Bootstrap");
-        Assert.True(Game.Until(InPark));
+        Game.Resume();
         player = GameManager.Instance.LocalPlayer;
         Game.Input("tap QuestManager/QuestPanel/ScrollList/QuestButtonSend(Clone)");
         Assert.Equal("Clown Delivery", Shown("Sending"));
-        Assert.StartsWith("0:1:", GameObject.Find("QuestPopupSending(Clone)/SendTime").GetComponent<SpriteText>().Text);
-        GameManager.Instance.TimeMultiplier = 100;
+        Assert.StartsWith("0:1:", Game.Text("QuestPopupSending(Clone)/SendTime"));
+        Game.Speed(100);
         Game.Frames(30);
-        Assert.StartsWith("0:0:", GameObject.Find("QuestPopupSending(Clone)/SendTime").GetComponent<SpriteText>().Text);
+        Assert.StartsWith("0:0:", Game.Text("QuestPopupSending(Clone)/SendTime"));
         Await("Reward", "Clown Delivery");
-        GameManager.Instance.TimeMultiplier = 1;
+        Game.Speed(1);
         int coins = player.SoftCurrency, tickets = player.HardCurrency;
         Game.Input("tap QuestPopupReward(Clone)/ButtonOne");
         Assert.Equal(new[] { coins + 80, tickets }, new[] { player.SoftCurrency, player.HardCurrency });
@@ -228,7 +171,7 @@ public class QuestTests
         all.HardCurrency = player.HardCurrency;
         player.ApplyCost(all);
         Game.Input("tap QuestPopupSending(Clone)/ButtonTwo");
-        Assert.Equal("Not enough tickets", PopupTitle());
+        Assert.Equal("Not enough tickets", Game.Popup());
         Assert.Equal("Clown Delivery", Shown("Sending"));
         Game.Input("tap Popup(Clone)/ButtonCancel");
         player.ApplyReward(new Reward(false) { HardCurrency = 1 });

@@ -39,17 +39,6 @@ public class ScreenTests
         return Path.Combine(dir, "ngserv", "server", "1");
     }
 
-    // Debug.Log output of the given work.
-    static string Log(Action work)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { work(); }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
-
     // ---------------------------------------------------------------- T1 TESTGServer
 
     static void GServerLogin()
@@ -308,7 +297,7 @@ public class ScreenTests
     [Fact]
     public void IAPScriptCallsReachTheBillingStandInAndTheDelegateLogsTheAnswers()
     {
-        string log = Log(() => { Game.Start("TestIAPScript"); Game.Frames(4); });
+        string log = Game.Log(() => { Game.Start("TestIAPScript"); Game.Frames(4); });
         Assert.Contains("InAppPurchase is available", log);
         Assert.Contains("There is NOT any transaction yet", log);
         Assert.Contains("RequestProductData() succedded, productIdentifiers:", log);
@@ -316,7 +305,7 @@ public class ScreenTests
         Assert.Contains("BuyProduct() failed", log);
 
         CInAppPurchase.Paid = true;
-        try { log = Log(() => { Game.Start("TestIAPScript"); Game.Frames(4); }); }
+        try { log = Game.Log(() => { Game.Start("TestIAPScript"); Game.Frames(4); }); }
         finally { CInAppPurchase.Paid = false; }
         Assert.Contains("BuyProduct() succedded, productIdentifier: android.test.purchased", log);
     }
@@ -344,7 +333,7 @@ public class ScreenTests
     [Fact]
     public void GGNButtonOpensThePublishersStoreAndTheReturnIsLogged()
     {
-        string log = Log(() =>
+        string log = Game.Log(() =>
         {
             Game.Start("GGNControllerScript");
             Game.Input("tap GGNControllerScript/Button");

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,18 +15,13 @@ public class TutorialTests
 
     static string Tip
     {
-        get { return GameObject.Find("MessageBar(Clone)/ButtonMessage/Message").GetComponent<SpriteText>().Text; }
+        get { return Game.Text("MessageBar(Clone)/ButtonMessage/Message"); }
     }
 
     // The HUD buttons that answer a tap.
     static string EnabledHud()
     {
         return string.Join(" ", GameObject.Find("HUD").GetComponentsInChildren<UIButton>().Where(b => b.controlIsEnabled).Select(b => b.name));
-    }
-
-    static bool Enabled(string path)
-    {
-        return GameObject.Find(path).GetComponent<UIButton>().controlIsEnabled;
     }
 
     // The park of a restarted game, its tutorial loaded and started.
@@ -40,16 +34,9 @@ public class TutorialTests
         Game.Frames(8);
     }
 
-    static void Tap(string path)
-    {
-        Assert.True(UIManager.Tap(path), path);
-        Game.Frames(8);
-    }
-
     static void TapOn(string building)
     {
-        Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("MainGrid/" + building).transform.position);
-        Game.Input(FormattableString.Invariant($"tap {p.x} {p.y}"));
+        Game.TapOn(GameObject.Find("MainGrid/" + building));
     }
 
     // A new game: notifications answered, the welcome popup closed.
@@ -58,39 +45,29 @@ public class TutorialTests
         Game.Start("Bootstrap");
         Assert.True(Game.Until(() => UIManager.Tap("Popup(Clone)/ButtonOne")));
         Assert.True(Game.Until(() => PopupManager.Instance.isPopup && Tutorial.RunningTutorial, 5));
-        Assert.Equal("Welcome to Circus!", GameObject.Find("Popup(Clone)/Title").GetComponent<SpriteText>().Text);
+        Assert.Equal("Welcome to Circus!", Game.Text("Popup(Clone)/Title"));
         Assert.Equal("Welcome", State);
         Assert.Equal("", EnabledHud());
         Game.Frames(8);
-        Tap("Popup(Clone)/ButtonOne");
+        Game.Tap("Popup(Clone)/ButtonOne");
         Assert.Equal("First text and enable shop icon", State);
     }
 
     // Shop icon, the only item listed, placed by a drag onto free ground at (x, 0, z) and confirmed.
     static void BuyFromShop(string item, float x, float z)
     {
-        Tap("HUD/ShopButton");
+        Game.Tap("HUD/ShopButton");
         Game.Frames(8);
         Assert.Equal(new[] { item }, GameObject.Find("ShopMenu/Shop/ScrollList").GetComponentsInChildren<ItemButton>().Select(b => b.name));
         Assert.False(UIManager.Tap("ShopMenu/Shop/CloseButton"));
         Assert.False(UIManager.Tap("ShopMenu/Shop/Tabs/Decorations"));
         Assert.Equal("", EnabledHud());
-        Tap("ShopMenu/Shop/ScrollList/" + item);
+        Game.Tap("ShopMenu/Shop/ScrollList/" + item);
         Game.Frames(8);
         Assert.False(UIManager.Tap("NewPlacementBalloon(Clone)/Body/ButtonCancel"));
-        Vector3 from = Camera.main.WorldToScreenPoint(SceneManager.Instance.CurrentPlaceableObject.transform.position);
-        Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
-        Game.Input(FormattableString.Invariant($"drag {from.x} {from.y} {to.x} {to.y}"));
-        Tap("NewPlacementBalloon(Clone)/Body/ButtonConfirm");
+        Game.Drag(SceneManager.Instance.CurrentPlaceableObject.transform.position, new Vector3(x, 0, z));
+        Game.Tap("NewPlacementBalloon(Clone)/Body/ButtonConfirm");
         Assert.NotNull(GameObject.Find("MainGrid/" + item + "(Clone)"));
-    }
-
-    static void CollectRewards()
-    {
-        Assert.True(Game.Until(() => GameObject.Find("RewardXp(Clone)") != null, 3));
-        foreach (string reward in new[] { "RewardCoin(Clone)", "RewardXp(Clone)", "RewardHc(Clone)" })
-            while (GameObject.Find(reward) != null)
-                Tap(reward);
     }
 
     static void AwaitState(string state, float seconds)
@@ -120,10 +97,10 @@ public class TutorialTests
         Assert.Equal(1, GameManager.Instance.TimeMultiplier);
         Assert.Equal(CollectBehavior.ProductionState.WaitingCollect, toss.CurrentProductionState);
         TapOn("Bigtop(Clone)");
-        Assert.DoesNotContain("BigTopBanner(Clone)", UIManager.DescribeControls());
+        Assert.DoesNotContain("BigTopBanner(Clone)", Game.Controls());
         TapOn("RingToss(Clone)");
         AwaitState("Collect the Ring Toss rewards", 2);
-        CollectRewards();
+        Game.CollectRewards();
 
         // The vending stand: the camera does not pan, the stand is bought, sped up for a ticket, its reward collected,
         // hot dogs picked, produced at the tutorial's speed and collected.
@@ -137,20 +114,20 @@ public class TutorialTests
         Assert.Null(GameObject.Find("TutorialCollider(Clone)"));
         TapOn("HotDogStand(Clone)");
         int tickets = GameManager.Instance.LocalPlayer.HardCurrency;
-        Tap("BuildingBanner(Clone)/AccelerateButton");
+        Game.Tap("BuildingBanner(Clone)/AccelerateButton");
         Assert.Equal(tickets - 1, GameManager.Instance.LocalPlayer.HardCurrency);
         AwaitState("Collect the stand's reward", 2);
-        CollectRewards();
+        Game.CollectRewards();
         Assert.Equal("Choose a recipe", State);
         TapOn("HotDogStand(Clone)");
         Assert.Equal(new[] { true, false }, GameObject.Find("RecipesBanner(Clone)/ScrollList")
             .GetComponentsInChildren<RecipesListItemHandler>().Select(item => item.Button.controlIsEnabled));
-        Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
+        Game.Tap("RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button");
         Assert.Equal("Selling hot dogs", State);
         AwaitState("Collect the hot dogs", 2);                                  // 1 min of production
         TapOn("HotDogStand(Clone)");
         Assert.Equal("Collect the hot dog rewards", State);
-        CollectRewards();
+        Game.CollectRewards();
 
         // The Big Top: the first slot, the Tightrope act, the show at the tutorial's speed, its earnings.
         Assert.Equal("Show Big Top", State);
@@ -159,25 +136,25 @@ public class TutorialTests
         Game.Frames(8);
         Assert.False(UIManager.Tap("BigTopBanner(Clone)/CloseButton"));
         Assert.False(UIManager.Tap("BigTopBanner(Clone)/Slots/Slot1/IdleInfo"));
-        Tap("BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
+        Game.Tap("BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
         Assert.Equal("Select Participant", State);
         Assert.Equal(new[] { true, false }, GameObject.Find("BigTopBanner(Clone)/AttractionsPanel/AttractionList")
             .GetComponentsInChildren<ParticipantListItemHandler>().Select(item => item.Button.controlIsEnabled));
-        Tap("BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
+        Game.Tap("BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
         Assert.Equal("Perform Show", State);
         Assert.Equal("Tightrope", GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<SimultaneousHarvestBehavior>().GetRecipeOnSlot(0).Name);
         AwaitState("Collect the show", 3);                                      // 2 min of show
         TapOn("Bigtop(Clone)");
         AwaitState("Collect the show rewards", 2);
-        CollectRewards();
+        Game.CollectRewards();
 
         // The end: every HUD button and the shop's buttons answer again; the save keeps the tutorial off.
         Assert.Equal("Done", State);
         Assert.True(Game.Until(() => !Tutorial.RunningTutorial, 5));
         Assert.Equal(GameObject.Find("HUD").GetComponentsInChildren<UIButton>().Length, EnabledHud().Split(' ').Length);
-        Assert.True(Enabled("HUD/FriendsButton"));
-        Tap("HUD/ShopButton");
-        Tap("ShopMenu/Shop/Tabs/Decorations");
+        Assert.True(Game.Enabled("HUD/FriendsButton"));
+        Game.Tap("HUD/ShopButton");
+        Game.Tap("ShopMenu/Shop/Tabs/Decorations");
         Assert.True(UIManager.Tap("ShopMenu/Shop/CloseButton"));
         Engine.Pause(true);
         SaveObject saved = (SaveObject)SaveDocument.Load("scene.dat").Root["Tutorial"];
@@ -191,7 +168,7 @@ public class TutorialTests
         NewGame();
 
         // Quit with the shop open: that step is not saved, the game resumes at the shop icon.
-        Tap("HUD/ShopButton");
+        Game.Tap("HUD/ShopButton");
         Assert.Equal("Shop menu, select CT", State);
         Resume();
         Assert.Equal("First text and enable shop icon", State);

@@ -23,7 +23,7 @@ public class VisitorTests
         Assert.True(Game.Until(() => SceneManager.Instance != null && SceneManager.Instance.IsInitialized, 30));
         Assert.True(Game.Until(() => UIManager.Tap("Popup(Clone)/ButtonTwo"), 5));
         // The tutorial begins with its welcome.
-        Assert.True(Game.Until(() => UIManager.DescribeControls().Contains("\"OK\"") && UIManager.Tap("Popup(Clone)/ButtonOne"), 5));
+        Assert.True(Game.Until(() => Game.Controls().Contains("\"OK\"") && UIManager.Tap("Popup(Clone)/ButtonOne"), 5));
         Game.Frames(8);
     }
 
@@ -31,12 +31,9 @@ public class VisitorTests
     static void Sell(GameObject building)
     {
         SceneManager.Instance.EnterRedesign(); // what HUD/RedesignButton does (the tutorial keeps the HUD disabled)
-        Vector3 p = Camera.main.WorldToScreenPoint(building.transform.position);
-        Game.Input("tap " + p.x + " " + p.y);
-        Assert.True(UIManager.Tap("ReplacementBalloon(Clone)/Body/ButtonSell"));
-        Game.Frames(8);
-        Assert.True(UIManager.Tap("Popup(Clone)/ButtonTwo")); // "Yes"
-        Game.Frames(8);
+        Game.TapOn(building);
+        Game.Tap("ReplacementBalloon(Clone)/Body/ButtonSell");
+        Game.Tap("Popup(Clone)/ButtonTwo"); // "Yes"
         SceneManager.Instance.ExitRedesign();
     }
 
