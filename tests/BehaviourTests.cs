@@ -90,7 +90,7 @@ public class BehaviourTests
 
         // Short of tickets the speed-up is refused with the need-tickets popup.
         GameObject toss = Buy("Attractions", "RingToss", 28.5f, 32.5f);
-        Spend(0, 4);
+        Spend(0, Player.HardCurrency);
         Game.TapOn(toss);
         Game.Tap("BuildingBanner(Clone)/AccelerateButton");
         Assert.Equal("Not enough tickets", Game.Popup());

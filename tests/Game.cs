@@ -24,10 +24,11 @@ public static class Game
         return dir;
     }
 
-    // The level again, on the same data folder: a new run of the game.
+    // The level again, on the same data folder: a new run of the game, with the same random numbers each time.
     public static void Restart(string level)
     {
         Program.RegisterLevels();
+        UnityEngine.Random.seed = 1;
         Engine.Begin(level);
         Frames(1);
     }
