@@ -129,7 +129,14 @@ public class TutorialTests
         Assert.Equal("Collect the hot dog rewards", State);
         Game.CollectRewards();
 
-        // The Big Top: the first slot, the Tightrope act, the show at the tutorial's speed, its earnings.
+        // The magician: the trailer bought from the trailers tab for coins and placed, a Magician performer.
+        Assert.Equal("We're almost done", State);
+        int coins = GameManager.Instance.LocalPlayer.SoftCurrency;
+        BuyFromShop("MagicianTrailer", 28.5f, 26.5f);
+        Assert.Equal(coins - 50, GameManager.Instance.LocalPlayer.SoftCurrency);
+        Assert.Equal(1, GameManager.Instance.LocalPlayer.GetTagValue("Magician"));
+
+        // The Big Top: the first slot, the magician's act, the show at the tutorial's speed, its earnings.
         Assert.Equal("Show Big Top", State);
         TapOn("Bigtop(Clone)");
         Assert.Equal("Select slot 1", State);
@@ -138,11 +145,11 @@ public class TutorialTests
         Assert.False(UIManager.Tap("BigTopBanner(Clone)/Slots/Slot1/IdleInfo"));
         Game.Tap("BigTopBanner(Clone)/Slots/Slot0/IdleInfo");
         Assert.Equal("Select Participant", State);
-        Assert.Equal(new[] { true, false }, GameObject.Find("BigTopBanner(Clone)/AttractionsPanel/AttractionList")
+        Assert.Equal(new[] { false, false, true }, GameObject.Find("BigTopBanner(Clone)/AttractionsPanel/AttractionList")
             .GetComponentsInChildren<ParticipantListItemHandler>().Select(item => item.Button.controlIsEnabled));
-        Game.Tap("BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)/Button");
+        Game.Tap("BigTopBanner(Clone)/AttractionsPanel/AttractionList/ParticipantListItem(Clone)#3/Button");
         Assert.Equal("Perform Show", State);
-        Assert.Equal("Tightrope", GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<SimultaneousHarvestBehavior>().GetRecipeOnSlot(0).Name);
+        Assert.Equal("MagicShow", GameObject.Find("MainGrid/Bigtop(Clone)").GetComponent<SimultaneousHarvestBehavior>().GetRecipeOnSlot(0).Name);
         AwaitState("Collect the show", 3);                                      // 2 min of show
         TapOn("Bigtop(Clone)");
         AwaitState("Collect the show rewards", 2);
