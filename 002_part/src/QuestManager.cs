@@ -437,10 +437,10 @@ public class QuestManager : MonoBehaviour
 	/// </summary>
 	private void CloseWordPopup()
 	{
+		ClosePopup();
 		_questDatabase[_showingQuestName].QuestState = Quest.QuestStates.Finished;
 		AddTag(_showingQuestName);
 		RemoveQuestNotification(_questDatabase[_showingQuestName]);
-		ClosePopup();
 		
 	}
 	/// <summary>
@@ -591,8 +591,8 @@ public class QuestManager : MonoBehaviour
 	/// </summary>
 	private void NotBeginSendQuest()
 	{
-		_questDatabase[_showingQuestName].StartToBackground();
 		ClosePopup();
+		_questDatabase[_showingQuestName].StartToBackground();
 	}
 
 	/// <summary>
@@ -646,18 +646,18 @@ public class QuestManager : MonoBehaviour
 
 	private void CloseUnfinishedPopup()
 	{
-		_questDatabase[_showingQuestName].StartToBackground();
 		ClosePopup();
+		_questDatabase[_showingQuestName].StartToBackground();
 	}
 	
 	//close button, prepare reward to give back to player
 	private void CloseRewardPopup()
 	{
+		ClosePopup();
 		_questDatabase[_showingQuestName].QuestState = Quest.QuestStates.Finished;
 		GameManager.Instance.LocalPlayer.ApplyReward(_questDatabase[_showingQuestName].QuestReward);
 		AddTag(_showingQuestName);
 		RemoveQuestNotification(_questDatabase[_showingQuestName]);
-		ClosePopup();
 	}
 
 	/// <summary>

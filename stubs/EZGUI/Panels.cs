@@ -1,6 +1,7 @@
 // Stand-in for the EZ GUI asset: panels (UIPanelBase, UIPanel, UIPanelManager) and EZTransition.
-// BringIn shows a panel (activates it recursively), Dismiss hides it (deactivates it recursively) and then
-// calls its dismiss delegates; either one then calls and clears the temporary transition delegates.
+// BringIn shows a panel (activates it recursively), Dismiss hides it (deactivates it recursively) and calls
+// its dismiss delegates at the next frame, when the asset's transition would end; either one then calls and
+// clears the temporary transition delegates.
 using UnityEngine;
 
 public class EZTransition
@@ -33,7 +34,7 @@ public class UIPanelBase : MonoBehaviour
 	{
 		gameObject.SetActiveRecursively(bringIn);
 		if (!bringIn)
-			CallDismissDelegate();
+			Engine.Post(CallDismissDelegate);
 		TransitionCompleteDelegate del = tempTransitionDelegate;
 		tempTransitionDelegate = null;
 		if (del != null)
