@@ -85,6 +85,8 @@ public static class Program
             case "key": Device.Key(rest); break;
             case "click": Device.Click(rest); break;
             case "type": Device.Type(rest); break;
+            case "pause": Engine.Pause(true); break;
+            case "resume": Engine.Pause(false); break;
             case "screen": Console.Write(Device.DescribeGUI() + UIManager.DescribeControls()); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown input: " + line); break;

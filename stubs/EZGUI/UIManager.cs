@@ -43,8 +43,8 @@ public class UIManager : MonoBehaviour
 		return true;
 	}
 
-	// One line per active control ("<type> <path> \"<texts>\"", "(disabled)" when so) and per text outside
-	// the controls; hidden ones are left out.
+	// One line per active control ("<type> <path> \"<texts>\"", a scroll list's "scroll <position>", "(disabled)"
+	// when so) and per text outside the controls; hidden ones are left out.
 	public static string DescribeControls()
 	{
 		var sb = new StringBuilder();
@@ -56,6 +56,8 @@ public class UIManager : MonoBehaviour
 				var texts = new List<string>();
 				Texts(b.transform, texts, true);
 				sb.Append(b.GetType().Name + " " + PathOf(b.transform) + " \"" + string.Join(" | ", texts.ToArray()) + "\"");
+				if (b is UIScrollList)
+					sb.Append(" scroll " + ((UIScrollList)b).ScrollPosition.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture));
 				sb.Append(((IUIObject)b).controlIsEnabled ? "\n" : " (disabled)\n");
 			}
 			else if (b is SpriteText && !((SpriteText)b).IsHidden() && !InControl(b.transform))
