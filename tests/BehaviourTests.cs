@@ -108,7 +108,7 @@ public class BehaviourTests
 
         // Popcorn needs level 2: its button is locked.
         Game.TapOn(stand);
-        Assert.Contains("UIScrollList RecipesBanner(Clone)/ScrollList \"Hot Dogs | 10 | 25c, 5xp | 01:00 | Locked | Popcorn | 30 | 80c, 15xp | 05:00 | Locked\"\n"
+        Assert.Contains("UIScrollList RecipesBanner(Clone)/ScrollList \"Hot Dogs | 10 | 25c, 5xp | 01:00 | Locked | Popcorn | 30 | 80c, 15xp | 05:00 | Locked\" scroll 0.000\n"
             + "UIButton RecipesBanner(Clone)/CloseButton \"Close\"\n"
             + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)/Button \"\"\n"
             + "UIButton RecipesBanner(Clone)/ScrollList/RecipeButton(Clone)#2/Button \"\" (disabled)\n", Game.Controls());

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game from its first level (G1, G2, G28, G31, G32), read from the game's objects, PlayerPrefs and save files.
+// The game from its first level (G1, G2, G28, G31), read from the game's objects, PlayerPrefs and save files.
 public class BootTests
 {
     static string Placeables()
@@ -133,21 +133,5 @@ public class BootTests
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.True(Game.Until(() => !Engine.Running, 2));
         Assert.True(File.Exists(Path.Combine(dir, "game.dat")));
-    }
-
-    [Fact]
-    public void LocaleManagerServesTheEnglishStrings()
-    {
-        Game.NewPark();
-        LangDatabase english = (LangDatabase)Resources.Load("Languages/EN");
-        Assert.NotEmpty(english.stringTable);
-        foreach (LocaleTextEntry entry in english.stringTable)
-            Assert.Equal(entry.text, LocaleManager.Instance.GetString(entry.key));
-
-        // a vending stand's recipe names its notification text by key
-        HarvestRecipeList recipes = ((GameObject)Resources.Load("Prefabs/HotDogStand")).GetComponent<HarvestBehavior>().Recipes;
-        Assert.NotEmpty(recipes);
-        foreach (HarvestRecipe recipe in recipes)
-            Assert.Equal("Your vending stand sold out! Come back to collect your earnings!", LocaleManager.Instance.GetString(recipe.LocalNotificationCompletionText));
     }
 }

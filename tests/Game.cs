@@ -5,6 +5,8 @@ using System.Runtime.InteropServices;
 using UnityEngine;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Runs the start's levels with a fixed step in a fresh data folder, and gives input the way the start does.
 public static class Game
 {

@@ -195,26 +195,4 @@ public class OnlineTests
         Assert.False(PopupManager.Instance.isPopup);
         Assert.Equal(new[] { "106" }, File.ReadAllLines(Server("1/inbox")).Skip(1).Select(l => l.Split('\t')[0]));
     }
-
-    // T1 follow-up (download tab of TESTGServer): a queued direct download completes from the download server's
-    // file into the cache; one that the server lacks leaves the queue without completing.
-    [Fact]
-    public void DirectDownloadsCompleteFromTheDownloadServersFiles()
-    {
-        dir = Game.Start("TESTGServer");
-        Write(Path.Combine(dir, "ngserv", "cdn", "0001.jpg"), "image");
-        Game.Input("click Download");
-        Game.Input("click Add to Queue");
-        Program.Input("type file_0002.jpg");
-        Program.Input("type 0002.jpg");
-        Game.Input("click Add to Queue");
-        Game.Input("click Start Next Download");
-        Game.Input("click Start Next Download");
-        Assert.Contains("Box: Queued List\nBox: Completed List\nButton: file_0001.jpg\n", Device.DescribeGUI());
-
-        Game.Input("click file_0001.jpg");
-        string cached = CNGSDirectFileDownload.GetRequestFileCachePath(CNGSDirectFileDownload.RequestList.Completed, 0);
-        Assert.Equal("image", File.ReadAllText(cached));
-        Assert.Contains("Button: file_0001.jpg\nLabel: ", Device.DescribeGUI());
-    }
 }

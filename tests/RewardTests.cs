@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Rewards, level-up, daily bonus and notifications (G11, G12, G27), read from the player, the popups and the
-// ngserv stand-in's files.
+// Rewards, level-up, daily bonus and notifications (G11, G12, G27; G32: their texts come from the language
+// database), read from the player, the popups and the ngserv stand-in's files.
 public class RewardTests
 {
     static LocalPlayer Player
