@@ -192,20 +192,26 @@ public class ScreenTests
 
     // ---------------------------------------------------------------- T2-T5 TESTLoginFlow
 
-    // Start, the Facebook login dialog answered "Login", into the in-game menu. The layers, the flow and the
-    // service's poll period (TESTGServer sets 0) are kept by the process: an earlier test's go first.
-    static string LoginFlow(string friends)
+    // Start, the Facebook login dialog answered "Login", into the in-game menu, or into the Gift List over it when
+    // gifts wait in the player's inbox (format at the top of ngserv.c). The layers, the flow and the service's
+    // poll period (TESTGServer sets 0) are kept by the process: an earlier test's go first.
+    static string LoginFlow(string friends, string inbox = null)
     {
         SimpleGuiLayer.DestoryAll();
         CNGSLoginFlow.Reset();
         CNGS.SetMessagePollPeriod(120000);
         string dir = Game.Start("TESTLoginFlow");
         string server = Friends(dir, friends);
+        if (inbox != null)
+        {
+            Directory.CreateDirectory(server);
+            File.WriteAllText(Path.Combine(server, "inbox"), inbox);
+        }
         See("Label: Login Flow Idle...");
         Game.Input("click Start");
         See("Box: Login to Facebook");
         Game.Input("click Login");
-        See("Button: Friends View");
+        See(inbox == null ? "Button: Friends View" : "Box: Gift List");
         return server;
     }
 
@@ -237,9 +243,21 @@ public class ScreenTests
     }
 
     [Fact]
-    public void FriendsViewShowsFriendDataAndSendsAGiftThatTheGiftViewAccepts()
+    public void GiftsWaitingAtLoginOpenTheGiftViewAndTheFriendsViewShowsFriendDataAndSendsAGift()
     {
-        string server = LoginFlow("[{\"id\":1,\"name\":\"Me\"},{\"id\":2,\"name\":\"Ann\"}]");
+        // The service announces the waiting gifts once the flow has ended; Accept acknowledges one by its id.
+        string server = LoginFlow("[{\"id\":1,\"name\":\"Me\"},{\"id\":2,\"name\":\"Ann\"}]",
+            "101\t40\t5\t2\tAnn\tBirthday Gift\t10\t0\t0\t0\t0\n102\t40\t5\t3\tBob\tWelcome Gift\t0\t2\t50\t0\t0\n");
+        Assert.True(Shown("Label: From Ann [ GIFT ] , Birthday Gift ,Soft:10,Hard:0,Exp:0"));
+        Assert.True(Shown("Label: From Bob [ GIFT ] , Welcome Gift ,Soft:0,Hard:2,Exp:50"));
+        Game.Input("click Accept");
+        See("Box: Accept Gift");
+        string inbox = File.ReadAllText(Path.Combine(server, "inbox"));
+        Assert.DoesNotContain("Birthday Gift", inbox);
+        Assert.Contains("Welcome Gift", inbox);
+        Game.Input("click OK");
+        Game.Input("click X");
+
         Type("my file", "Zed", "7", "300");
         Game.Input("click Save Data");
         See("Label: [Memory Data] name:Zed,level:7,score:300, status:PDSS_SERVER");
@@ -256,17 +274,7 @@ public class ScreenTests
         See("Box: Send gift to Me");
         Game.Input("click Gift");
         See("Box: Send Gift Success");
-        Game.Input("click OK");
-        Game.Input("click X");
-
-        // The service announces new mail at its next poll (every 120 s); the gift view opens.
-        See("Box: Gift List", 130);
-        Assert.True(Shown("Label: From Player [ GIFT ] , Test Gift ,Soft:10,Hard:1,Exp:1000"));
-        Game.Input("click Accept");
-        See("Box: Accept Gift");
-        Assert.DoesNotContain("Test Gift", File.ReadAllText(Path.Combine(server, "inbox")));
-        Game.Input("click OK");
-        Assert.False(Shown("Button: Accept"));
+        Assert.Contains("Test Gift", File.ReadAllText(Path.Combine(server, "inbox")));
     }
 
     [Fact]

@@ -11,7 +11,8 @@
  * UnitySendMessage to the object and method named by NGS_SetCallBackHandler. NGSNotify_* and the
  * other detail getters (caches, response data, current file name, payload) report the message
  * sent last. Login flow events (0x28) are sent only while CNGSLoginFlow runs. The inbox is read at
- * login and then every message poll period (120000 ms unless set); new envelopes send 0x1a.
+ * login and then every message poll period (120000 ms unless set), but not while CNGSLoginFlow runs:
+ * a read due then (the one at login too) waits until the flow has ended; new envelopes send 0x1a.
  * NGS_Init starts a new run: no user, no replies or requests pending, default poll period.
  *
  * Files, under <persistentDataPath>/ngserv (persistentDataPath = $GAME_DATA_PATH, else "data" in
@@ -1040,7 +1041,7 @@ void NGS_Update(float deltaTime)
 	msg *m;
 
 	poll_ms += deltaTime * 1000;
-	if (poll_period > 0 && poll_ms >= poll_period) {
+	if (poll_period > 0 && poll_ms >= poll_period && !flow_running) {
 		poll_ms = 0;
 		poll_inbox();
 	}
