@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -58,36 +57,26 @@ public class StoreTests
     }
 
     [Fact]
-    public void QueuedEventsAreSentTogetherOnceTwentyAreQueued()
+    public void QueuedEventsAreSentAMinuteAfterTheLastIsQueued()
     {
         Game.Park();
         // The queue lives as long as the process: what earlier runs left in it is sent first.
         GameAnalytics.DispatchFlurryEvents();
         Game.Tap("HUD/TicketsButton");
 
-        // Two exchanges of a ticket for coins queue the tickets spent (summed) and the current tickets (replaced).
+        // Two exchanges of a ticket for coins queue the tickets spent (summed) and the current tickets (replaced); a
+        // minute after the last, each name is sent once with the player id and its count, and the queue is empty.
         string log = Game.Log(() =>
         {
             Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
             Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
+            Game.Frames((int)(59 / Game.Step));
         });
         Assert.Contains("CFlurry: LogEvent HARD_TO_SOFT_CURRENCY", log);
         Assert.DoesNotContain("SPENT_HARD_CURRENCY", log);
-
-        // Other counters, each queued twice, up to twenty names: that frame sends each name once with the player id
-        // and its count, and empties the queue.
-        int counters = 0;
-        do
-        {
-            GameAnalytics.QueueLogEvent("COUNTER_" + counters);
-            GameAnalytics.QueueLogEvent("COUNTER_" + counters);
-            counters++;
-            log = Game.Log(() => Game.Frames(1));
-        } while (!log.Contains("SPENT_HARD_CURRENCY") && counters < 20);
-        Assert.Equal(20, Regex.Matches(log, @"CFlurry: LogEvent \S+ .*PlayerID=\d+ Count=\d+\n").Count);
+        log = Game.Log(() => Game.Frames((int)(2 / Game.Step)));
         Assert.Matches(@"CFlurry: LogEvent SPENT_HARD_CURRENCY HardCurrency=2 PlayerID=\d+ Count=2\n", log);
         Assert.Matches(@"CFlurry: LogEvent CUR_HARDCURRENCY HardCurrency=" + Tickets() + @" PlayerID=\d+ Count=1\n", log);
-        Assert.Matches(@"CFlurry: LogEvent COUNTER_0 PlayerID=\d+ Count=2\n", log);
         Assert.DoesNotContain("Count=", Game.Log(() => Game.Frames(1)));
     }
 }

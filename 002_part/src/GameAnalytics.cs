@@ -31,6 +31,8 @@ public static class GameAnalytics {
 	private static int _playerID;
 	private static Dictionary<string, EventLog> _events = new Dictionary<string, EventLog>();
 	private static int _maxEventNum = 20;
+	private const float _queuePeriod = 60f;
+	private static float _queueTimeout;
 
 
 	/**
@@ -289,11 +291,12 @@ public static class GameAnalytics {
 	
 	private static void ResetQueueTimer()
 	{
+		_queueTimeout = Time.time + _queuePeriod;
 	}
 
 	public static void Update()
 	{
-		if(_events.Count >= _maxEventNum && _events.Count > 0)
+		if((_events.Count >= _maxEventNum || Time.time >= _queueTimeout) && _events.Count > 0)
 		{
 			DispatchFlurryEvents();
 			ResetQueueTimer();
