@@ -319,7 +319,6 @@ public static class GameAnalytics {
 					listaKeys.Add(controlKeys[0]);
 					listaKeys.Add(controlKeys[1]);
 
-					
 					List<string> listaValues = new List<string>(eventLog.Values);
 					if(controlValues[0] != null) listaValues.Add(controlValues[0]); else listaValues.Add(string.Empty);
 					if(controlValues[1] != null) listaValues.Add(controlValues[1]); else listaValues.Add(string.Empty);

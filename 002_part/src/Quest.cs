@@ -335,8 +335,8 @@ public class Quest
 	}
 
 	/// <summary>
-	/// Word quests are always finished. QuestSend and any type not listed reach the default case
-	/// and report false.
+	/// Word quests are always finished. QuestSend is finished once it has begun and its send time
+	/// has elapsed. Any type not listed reaches the default case and reports false.
 	/// </summary>
 	public bool checkFinished()
 	{

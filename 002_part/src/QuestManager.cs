@@ -931,9 +931,9 @@ public class QuestManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Writes the name, state, send start, event count and SendWorkerId of each quest. Displaying
-	/// and DelayDisplay are saved as WaitingDisplay, so after reloading the quest queues its popup
-	/// again instead of expecting one to be open.
+	/// Writes the name, state, send start, event count, SendWorkerId and SendQuestbegin of each
+	/// quest. Displaying and DelayDisplay are saved as WaitingDisplay, so after reloading the quest
+	/// queues its popup again instead of expecting one to be open.
 	/// </summary>
 	public void Save(SaveObject saveObject, SaveDocument doc)
 	{
@@ -970,7 +970,7 @@ public class QuestManager : MonoBehaviour
 	/// <summary>
 	/// Applies each saved entry to the quest with the same name. For quests in Background or
 	/// WaitingDisplay it also rebuilds the notification button, using Instantiate rather than the
-	/// pool.
+	/// pool. The name of each Finished quest is added back to the tags.
 	/// </summary>
 	public  void Load(SaveObject saveObject, SaveDocument doc)
 	{

@@ -1,10 +1,8 @@
 // Stands in for the Unity 3.x engine: the Java bridge (AndroidJavaObject, AndroidJavaClass). There is no Java here: every
 // call returns the default value, or a new plain AndroidJavaObject when that type is asked for.
-using System;
-
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		protected AndroidJavaObject() { }
@@ -19,7 +17,6 @@ namespace UnityEngine
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Default<T>(); }
 		public void SetStatic<T>(string fieldName, T val) { }
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

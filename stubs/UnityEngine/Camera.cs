@@ -9,7 +9,6 @@ namespace UnityEngine
 		public float orthographicSize = 100f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		float m_Aspect;
 
 		public static Camera main
@@ -41,7 +40,6 @@ namespace UnityEngine
 		public float pixelWidth { get { return pixelRect.width; } }
 		public float pixelHeight { get { return pixelRect.height; } }
 		public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelWidth / pixelHeight; } set { m_Aspect = value; } }
-		public void ResetAspect() { m_Aspect = 0f; }
 
 		// Half the view height at distance z in front of the camera.
 		float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
@@ -62,7 +60,6 @@ namespace UnityEngine
 		public Vector3 ScreenToViewportPoint(Vector3 s) { Rect r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 		public Vector3 ViewportToScreenPoint(Vector3 v) { Rect r = pixelRect; return new Vector3(v.x * r.width + r.x, v.y * r.height + r.y, v.z); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(ScreenToViewportPoint(s)); }
 
 		public Ray ViewportPointToRay(Vector3 v)
 		{
@@ -79,10 +76,8 @@ namespace UnityEngine
 	{
 		public static int width { get { return 960; } }
 		public static int height { get { return 640; } }
-		public static float dpi { get { return 326f; } }
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft = true, autorotateToLandscapeRight = true;
-		public static int sleepTimeout = -2;
 	}
 
 	public static class SystemInfo

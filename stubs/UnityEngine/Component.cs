@@ -70,30 +70,24 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null, false); }
 		public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine(methodName, value, true); }
 		Coroutine StartCoroutine(string methodName, object value, bool hasArg)
 		{
 			var routine = Engine.Call(this, Engine.FindMethod(GetType(), methodName), value, hasArg) as IEnumerator;
-			return routine == null ? null : StartCoroutine(routine, methodName);
+			return routine == null ? null : StartCoroutine(routine);
 		}
-		internal Coroutine StartCoroutine(IEnumerator routine, string methodName)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!gameObject._active)
 			{
 				Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = this, routine = routine, methodName = methodName };
+			var co = new Coroutine { owner = this, routine = routine };
 			Engine.coroutines.Add(co);
 			co.Step();
 			return co;
-		}
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in Engine.coroutines)
-				if (co.owner == this && co.methodName == methodName) co.done = true;
 		}
 		public void StopAllCoroutines()
 		{
@@ -108,9 +102,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { Engine.invokes.RemoveAll(t => (object)t.owner == this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(t => (object)t.owner == this && t.methodName == methodName); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(t => (object)t.owner == this && t.methodName == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		internal override void DestroyNow()
 		{
@@ -131,7 +122,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		object wait;
 		float resumeAt;
@@ -157,7 +147,7 @@ namespace UnityEngine
 			wait = routine.Current;
 			frame = Time.frameCount;
 			if (wait is WaitForSeconds) resumeAt = Time.time + ((WaitForSeconds)wait).seconds;
-			else if (wait is IEnumerator) wait = owner.StartCoroutine((IEnumerator)wait, null);
+			else if (wait is IEnumerator) wait = owner.StartCoroutine((IEnumerator)wait);
 		}
 	}
 }

@@ -125,7 +125,7 @@ namespace UnityEngine
 			MethodInfo mi = FindMethod(target.GetType(), name);
 			if (mi == null) return false;
 			var routine = Call(target, mi, arg, hasArg) as IEnumerator;
-			if (routine != null && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine(routine, name);
+			if (routine != null && target is MonoBehaviour) ((MonoBehaviour)target).StartCoroutine(routine);
 			return true;
 		}
 

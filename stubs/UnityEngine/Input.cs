@@ -31,33 +31,23 @@ namespace UnityEngine
 			public Touch[] touches = new Touch[0];
 			public bool mouse;
 			public KeyCode key;
-			public DeviceOrientation? orientation;
 		}
 
 		static Step cur = new Step(), prev = new Step();
-		static Vector3 mouse;
 		internal static readonly Queue<Step> queue = new Queue<Step>();
 
 		internal static void Update()
 		{
 			prev = cur;
 			lock (queue) cur = queue.Count > 0 ? queue.Dequeue() : new Step();
-			if (cur.touches.Length > 0) mouse = cur.touches[0].position;
-			if (cur.orientation.HasValue) deviceOrientation = cur.orientation.Value;
 		}
 
 		public static DeviceOrientation deviceOrientation = DeviceOrientation.LandscapeLeft;
-		public static bool multiTouchEnabled = true;
 		public static Vector3 acceleration { get { return new Vector3(0, 0, -1); } }
 		public static int touchCount { get { return cur.touches.Length; } }
 		public static Touch[] touches { get { return (Touch[])cur.touches.Clone(); } }
 		public static Touch GetTouch(int i) { return cur.touches[i]; }
-		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int b) { return b == 0 && cur.mouse; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && cur.mouse && !prev.mouse; }
-		public static bool GetMouseButtonUp(int b) { return b == 0 && !cur.mouse && prev.mouse; }
-		public static bool anyKey { get { return cur.key != KeyCode.None || cur.mouse; } }
-		public static bool anyKeyDown { get { return (cur.key != KeyCode.None && cur.key != prev.key) || GetMouseButtonDown(0); } }
 		public static bool GetKey(KeyCode k) { return k != KeyCode.None && cur.key == k; }
 		public static bool GetKeyDown(KeyCode k) { return GetKey(k) && prev.key != k; }
 		public static bool GetKeyUp(KeyCode k) { return k != KeyCode.None && prev.key == k && cur.key != k; }
@@ -126,8 +116,6 @@ namespace UnityEngine
 		}
 
 		public static void Key(string name) { Queue(new Input.Step { key = Input.Key(name) }, new Input.Step()); }
-
-		public static void Orient(DeviceOrientation orientation) { Queue(new Input.Step { orientation = orientation }); }
 
 		public static void Click(string text) { GUI.Pending(text, false); }
 

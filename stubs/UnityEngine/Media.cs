@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32, RGB565 = 7, DXT1 = 10, DXT5 = 12, PVRTC_RGB2 = 30, PVRTC_RGBA2, PVRTC_RGB4, PVRTC_RGBA4 }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -14,7 +13,6 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		public int width, height, anisoLevel = 1;
-		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode;
 	}
 
@@ -67,13 +65,10 @@ namespace UnityEngine
 		public Shader shader;
 		public Texture mainTexture;
 		public Color color = Color.white;
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		public Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { name = source.name; shader = source.shader; mainTexture = source.mainTexture; color = source.color; }
-		public void SetTexture(string propertyName, Texture texture) { if (propertyName == "_MainTex") mainTexture = texture; else textures[propertyName] = texture; }
-		public Texture GetTexture(string propertyName) { Texture t; return propertyName == "_MainTex" ? mainTexture : textures.TryGetValue(propertyName, out t) ? t : null; }
 	}
 
 	public class TextAsset : Object
@@ -88,14 +83,12 @@ namespace UnityEngine
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
 	}
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-		public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		public bool isVisible { get { return enabled && gameObject.active; } }
 	}
@@ -136,14 +129,12 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 	}
 
 	// Animations end at once: Play records the state and nothing stays playing.
 	public class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
@@ -167,7 +158,6 @@ namespace UnityEngine
 		public void Stop() { foreach (AnimationState s in States().Values) s.enabled = false; }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
 		public bool isPlaying { get { return false; } }
-		public bool IsPlaying(string name) { return false; }
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(States().Values).GetEnumerator(); }
 	}
 
@@ -175,10 +165,8 @@ namespace UnityEngine
 	{
 		public bool emit = true, enabled = true;
 		public float minEmission, maxEmission;
-		public int particleCount { get { return 0; } }
 		public void Emit() { }
 		public void Emit(int count) { }
-		public void ClearParticles() { }
 	}
 
 	public static class Gizmos

@@ -38,7 +38,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
 		public int priority;
 	}
 
@@ -89,7 +88,6 @@ namespace UnityEngine
 		}
 		public static string dataPath { get { return Engine.AssetsFolder; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int loadedLevel;
@@ -132,11 +130,8 @@ namespace UnityEngine
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string def) { Open(); return Get(strings, key, def); }
 		public static void SetInt(string key, int v) { Open(); Set(ints, key, v); }
-		public static void SetFloat(string key, float v) { Open(); Set(floats, key, v); }
-		public static void SetString(string key, string v) { Open(); Set(strings, key, v); }
 		public static bool HasKey(string key) { Open(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Open(); ints.Remove(key); floats.Remove(key); strings.Remove(key); Save(); }
-		public static void DeleteAll() { Open(); ints.Clear(); floats.Clear(); strings.Clear(); Save(); }
 		public static void Save()
 		{
 			Open();

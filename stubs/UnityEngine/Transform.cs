@@ -50,7 +50,6 @@ namespace UnityEngine
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 		public bool IsChildOf(Transform p) { return this == p || (_parent != null && _parent.IsChildOf(p)); }
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.parent = null; }
 
 		public Transform FindChild(string name) { return Find(name); }
 		public Transform Find(string name)
@@ -77,8 +76,6 @@ namespace UnityEngine
 			Vector3 q = _parent == null ? p : _parent.InverseTransformPoint(p);
 			return Div(Rot(Inv(localRotation), q - localPosition), localScale);
 		}
-		public Vector3 TransformDirection(Vector3 d) { return Rot(rotation, d); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Rot(Inv(rotation), d); }
 
 		static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 		static Vector3 Div(Vector3 a, Vector3 b) { return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z); }
