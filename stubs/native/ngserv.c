@@ -28,6 +28,8 @@
  *                                   by it (0x1f with value 1 at the first NGS_Update); read and removed
  *   friends.json                    the friend list, provided by a run
  *   version_invalid                 provided by a run (any content): the client version is invalid
+ *   upload_refused                  provided by a run (any content): file-backed profile uploads
+ *                                   fail to start (the request answers false, no reply)
  *   cdn/<uri>                       files of the download server, provided by a run; a direct
  *                                   download of <uri> is copied to cache/<name> (absent: it fails
  *                                   and leaves the queue without completing)
@@ -1272,8 +1274,11 @@ int CProfileManager_uploadFileBackedData(void *pm, const char *uploadName, const
 {
 	char p[PATHN];
 	int len, ok = 0;
-	unsigned char *d = file_read(pth(p, "%d/%s", me.id, file ? file : ""), &len);
+	unsigned char *d;
 
+	if (access(pth(p, "upload_refused"), F_OK) == 0)
+		return 0;
+	d = file_read(pth(p, "%d/%s", me.id, file ? file : ""), &len);
 	if (d && me.id != -1)
 		ok = file_write(pth(p, "server/%d/content/%s", me.id, uploadName ? uploadName : ""), d, len);
 	free(d);
