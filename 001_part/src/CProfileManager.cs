@@ -1032,11 +1032,11 @@ public class CProfileManager : CNGSServerObject
 					hasFileBackedData = true;
 					if(CNGS.LocalUser.IsValid())
 					{
-						ret = true;
 						ArrayList type = new ArrayList();
 						type.Add(collectionType);
 						if(uploadFileBackedData(type))
 						{
+							ret = true;
 							m_runningCollectionTypes.Add(collectionType);
 						}
 					}
