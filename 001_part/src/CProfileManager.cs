@@ -81,8 +81,8 @@ public class CProfileManager : CNGSServerObject
 	private ArrayList m_requestedCollectionTypes;
 	private ArrayList m_pendingCollectionTypes;
 	
-	private CSaveRestoreInterface uploadFile;
-	private CSaveRestoreInterface downloadFile;
+	private Hashtable uploadFiles = new Hashtable();
+	private Hashtable downloadFiles = new Hashtable();
 	private CSaveRestoreInterface downloadFriendFile;
 	private CNGSRemoteUser downloadFriend;
 	
@@ -1382,7 +1382,7 @@ public class CProfileManager : CNGSServerObject
 				descriptor.switchAB();
 			}
 
-			uploadFile = p_gamedata;
+			uploadFiles[uploadName] = p_gamedata;
 			retVal = CProfileManager_uploadFileBackedData(m_ptr, uploadName, p_gamedata.getFileName());
 		}
 
@@ -1401,7 +1401,7 @@ public class CProfileManager : CNGSServerObject
 		{
 			downloadName += "." + (char)descriptor.getAB();
 		}
-		downloadFile = destGameData;
+		downloadFiles[downloadName] = destGameData;
 
 		retVal = CProfileManager_downloadFileBackedData(m_ptr, downloadName);
 
@@ -1429,6 +1429,7 @@ public class CProfileManager : CNGSServerObject
 
 	public void HandleContentFileUploaded(bool success)
 	{
+		CSaveRestoreInterface uploadFile = (CSaveRestoreInterface)uploadFiles[CNGSContentManager.GetCurrentFileName()];
 		if(uploadFile == null)
 			return;
 
@@ -1493,6 +1494,7 @@ public class CProfileManager : CNGSServerObject
 
 	public void HandleContentFileDownloadedSelf(bool success)
 	{
+		CSaveRestoreInterface downloadFile = (CSaveRestoreInterface)downloadFiles[CNGSContentManager.GetCurrentFileName()];
 		if(downloadFile == null)
 			return;
 		CSaveRestoreInterface downloadFileDescriptor = GetGameData(downloadFile.getCollectionType(), GameDataSource.GDS_SERVER);
