@@ -242,6 +242,38 @@ public class ScreenTests
         Assert.True(Shown("Button: Save Data"));
     }
 
+    // A second file-backed collection beside the screen's TESTFILEDATA, as a game may register.
+    class SecondFileData : TESTFileData
+    {
+        public SecondFileData() { m_collectionType = BASE_COLLECTION_TYPE + 3; }
+        public override string getCollectionName() { return "SECONDFILEDATA"; }
+    }
+
+    [Fact]
+    public void SaveDataEndsWithTwoFileBackedCollectionsAndWhenTheServiceRefusesTheUpload()
+    {
+        string server = LoginFlow("[]");
+        string ngserv = Path.GetDirectoryName(Path.GetDirectoryName(server));
+        CNGS.ProfileManager.RegisterSaveRestoreInterface(new SecondFileData(), new SecondFileData(), new SecondFileData());
+        Type("file text", "Zed", "7", "300");
+        Game.Input("click Save Data");
+        See("Label: [Memory Data] name:Zed,level:7,score:300, status:PDSS_SERVER");
+        Assert.False(Shown("Box: Saving Game Data"));
+        Assert.True(File.Exists(Path.Combine(server, "content", "SECONDFILEDATA.dat.B")));
+
+        // Another device loads both files from the service, and the flow goes on past the load.
+        Directory.Delete(Path.Combine(ngserv, "1"), true);
+        Game.Input("click Force Restart");
+        See("Label: [Memory Data] name:Zed,level:7,score:300, status:PDSS_SERVER");
+        Assert.True(CNGSLoginFlow.IsFinished());
+
+        // An upload that fails to start: the save fails at once, its dialog closes and the content manager is free.
+        File.WriteAllText(Path.Combine(ngserv, "upload_refused"), "");
+        Game.Input("click Save Data");
+        Assert.False(Shown("Box: Saving Game Data"));
+        Assert.Equal(CNGSContentManager.ContentManagerStatus.CMS_IDLE, CNGSContentManager.GetContentManagerStatus());
+    }
+
     [Fact]
     public void GiftsWaitingAtLoginOpenTheGiftViewAndTheFriendsViewShowsFriendDataAndSendsAGift()
     {
