@@ -67,7 +67,7 @@ public class CNGSLoginFlow
 	}
 		
 	private static ArrayList	m_steps = new ArrayList();
-	private static int		m_currentStep;
+	private static int		m_currentStep = -1;
 	private static bool		m_finished;
 
 	public static void Start()
