@@ -134,7 +134,7 @@ public class AdColonyControllerScript : MonoBehaviour
 		
 		var reward = new Reward(false);
 		
-		reward.HardCurrency = _rewardValue;
+		reward.HardCurrency = slotNumber > 0 ? _rewardValue : 0;
 		
 		GameManager.Instance.LocalPlayer.ApplyReward(reward);
 		
