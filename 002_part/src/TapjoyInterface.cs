@@ -620,7 +620,10 @@ public class TapjoyInterface : MonoBehaviour
 
     public void showFeaturedAppFullScreenAd()
     {
-        TJ_showFeaturedAppFullScreenAd();
+        if (!simulationMode)
+        {
+            TJ_showFeaturedAppFullScreenAd();
+        }
     }
 
     public void resetFeaturedApp()
