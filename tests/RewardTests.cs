@@ -166,11 +166,11 @@ public class RewardTests
     public void APushPayloadThatStartsTheGameOffersItsRewardInAPopupThatPaysIt()
     {
         string dir = Game.Park();
-        File.WriteAllText(Path.Combine(dir, "ngserv", "push"), "SC:100#HC:2#ShowText:Here are 100 coins\n");
+        File.WriteAllText(Path.Combine(dir, "ngserv", "push"), "SC:100#HC:2#ShowText:Here are 100 coins: enjoy\n");
         int coins = Player.SoftCurrency, tickets = Player.HardCurrency;
         Game.Resume();
         Assert.True(Game.Until(() => PopupManager.Instance.isPopup, 2));
-        Assert.Equal("Here are 100 coins", Game.Text("Popup(Clone)/Message"));
+        Assert.Equal("Here are 100 coins: enjoy", Game.Text("Popup(Clone)/Message"));
         Game.Input("tap Popup(Clone)/ButtonOne");
         Assert.False(PopupManager.Instance.isPopup);
         Assert.Equal(new[] { coins + 100, tickets + 2 }, new[] { Player.SoftCurrency, Player.HardCurrency });

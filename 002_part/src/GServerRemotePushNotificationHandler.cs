@@ -95,7 +95,7 @@ public class GServerRemotePushNotificationHandler
 			string[] pair = parts.Split(new char[]
 			{
 				':'
-			});
+			}, 2);
 			if (pair != null)
 			{
 				switch (pair[0])
