@@ -232,7 +232,7 @@ public class Bootstrapper : MonoBehaviour
             UIScrollList.ScreenDivisor = new Vector2(2, 2);
         }
        
-        AsyncOperation async = Application.LoadLevelAsync(_nextEditorLevelName);
+        AsyncOperation async = Application.LoadLevelAsync(Application.isEditor ? _nextEditorLevelName : _nextLevelName);
         yield return async;
     }
 

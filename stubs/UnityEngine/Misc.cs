@@ -88,6 +88,7 @@ namespace UnityEngine
 		}
 		public static string dataPath { get { return Engine.AssetsFolder; } }
 		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int loadedLevel;
