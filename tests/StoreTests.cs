@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -78,5 +79,16 @@ public class StoreTests
         Assert.Matches(@"CFlurry: LogEvent SPENT_HARD_CURRENCY HardCurrency=2 PlayerID=\d+ Count=2\n", log);
         Assert.Matches(@"CFlurry: LogEvent CUR_HARDCURRENCY HardCurrency=" + Tickets() + @" PlayerID=\d+ Count=1\n", log);
         Assert.DoesNotContain("Count=", Game.Log(() => Game.Frames(1)));
+    }
+
+    // Back from the background the analytics session starts again, its session and app start logged once each.
+    [Fact]
+    public void AResumedGameLogsItsSessionStartOnce()
+    {
+        Game.Park();
+        Game.Input("pause");
+        string log = Game.Log(() => Game.Input("resume"));
+        Assert.Single(Regex.Matches(log, "LogEvent SESSION_START "));
+        Assert.Single(Regex.Matches(log, "LogEvent APP_START "));
     }
 }

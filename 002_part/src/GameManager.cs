@@ -551,8 +551,6 @@ public class GameManager : MonoBehaviour
             }
 			
 			StartAnalytics();
-			GameAnalytics.LogEvent("SESSION_START", test, test1, 1, true);
-			GameAnalytics.LogEvent("APP_START", test, test1, 1);
 			
             if (GameManager.Instance != null && GameManager.Instance.NotificationsManager != null)
                 NotificationsManager.ClearNotifications();
