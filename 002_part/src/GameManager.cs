@@ -677,7 +677,7 @@ public class GameManager : MonoBehaviour
     private void Update()
     {
         if ((Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown) &&
-            (Screen.orientation == ScreenOrientation.Landscape))
+            (Screen.orientation == ScreenOrientation.Portrait))
         {
             Screen.orientation = ScreenOrientation.PortraitUpsideDown;
         }
