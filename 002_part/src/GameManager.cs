@@ -961,7 +961,8 @@ public class GameManager : MonoBehaviour
 
 	void ReceivedPushNotification()
 	{
-		LocalPlayer.ApplyReward(GServeManager.Instance.PushNotificationHandler.NotificationReward);
+		if (GServeManager.Instance != null)
+			LocalPlayer.ApplyReward(GServeManager.Instance.PushNotificationHandler.NotificationReward);
 		PopupManager.Instance.ClosePopup();
 	}
 }
