@@ -65,19 +65,26 @@ public class StoreTests
         GameAnalytics.DispatchFlurryEvents();
         Game.Tap("HUD/TicketsButton");
 
-        // Two exchanges of a ticket for coins queue the tickets spent (summed) and the current tickets (replaced); a
-        // minute after the last, each name is sent once with the player id and its count, and the queue is empty.
+        // Exchanges of a ticket for coins queue the tickets spent (summed) and the current tickets (replaced); two tries
+        // with no ticket left queue the lack of funds (no values), their popups cancelled. A minute after the last,
+        // each name is sent once with the player id and its count, and the queue is empty.
         string log = Game.Log(() =>
         {
-            Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
-            Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
+            for (int i = 0; i < 5; i++)
+                Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
+            for (int i = 0; i < 2; i++)
+            {
+                Game.Input("tap ShopMenu/Shop/ScrollList/TicketsToCoins");
+                Game.Tap("Popup(Clone)/ButtonTwo");
+            }
             Game.Frames((int)(59 / Game.Step));
         });
         Assert.Contains("CFlurry: LogEvent HARD_TO_SOFT_CURRENCY", log);
         Assert.DoesNotContain("SPENT_HARD_CURRENCY", log);
         log = Game.Log(() => Game.Frames((int)(2 / Game.Step)));
-        Assert.Matches(@"CFlurry: LogEvent SPENT_HARD_CURRENCY HardCurrency=2 PlayerID=\d+ Count=2\n", log);
-        Assert.Matches(@"CFlurry: LogEvent CUR_HARDCURRENCY HardCurrency=" + Tickets() + @" PlayerID=\d+ Count=1\n", log);
+        Assert.Matches(@"CFlurry: LogEvent SPENT_HARD_CURRENCY HardCurrency=5 PlayerID=\d+ Count=5\n", log);
+        Assert.Matches(@"CFlurry: LogEvent CUR_HARDCURRENCY HardCurrency=0 PlayerID=\d+ Count=1\n", log);
+        Assert.Matches(@"CFlurry: LogEvent INSUFFICIENT_FUNDS_BUY_OPTION PlayerID=\d+ Count=2\n", log);
         Assert.DoesNotContain("Count=", Game.Log(() => Game.Frames(1)));
     }
 
