@@ -551,8 +551,6 @@ public class GameManager : MonoBehaviour
             }
 			
 			StartAnalytics();
-			GameAnalytics.LogEvent("SESSION_START", test, test1, 1, true);
-			GameAnalytics.LogEvent("APP_START", test, test1, 1);
 			
             if (GameManager.Instance != null && GameManager.Instance.NotificationsManager != null)
                 NotificationsManager.ClearNotifications();
@@ -679,7 +677,7 @@ public class GameManager : MonoBehaviour
     private void Update()
     {
         if ((Input.deviceOrientation == DeviceOrientation.PortraitUpsideDown) &&
-            (Screen.orientation == ScreenOrientation.Landscape))
+            (Screen.orientation == ScreenOrientation.Portrait))
         {
             Screen.orientation = ScreenOrientation.PortraitUpsideDown;
         }
@@ -963,7 +961,8 @@ public class GameManager : MonoBehaviour
 
 	void ReceivedPushNotification()
 	{
-		LocalPlayer.ApplyReward(GServeManager.Instance.PushNotificationHandler.NotificationReward);
+		if (GServeManager.Instance != null)
+			LocalPlayer.ApplyReward(GServeManager.Instance.PushNotificationHandler.NotificationReward);
 		PopupManager.Instance.ClosePopup();
 	}
 }
