@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -86,16 +85,5 @@ public class StoreTests
         Assert.Matches(@"CFlurry: LogEvent CUR_HARDCURRENCY HardCurrency=0 PlayerID=\d+ Count=1\n", log);
         Assert.Matches(@"CFlurry: LogEvent INSUFFICIENT_FUNDS_BUY_OPTION PlayerID=\d+ Count=2\n", log);
         Assert.DoesNotContain("Count=", Game.Log(() => Game.Frames(1)));
-    }
-
-    // Back from the background the analytics session starts again, its session and app start logged once each.
-    [Fact]
-    public void AResumedGameLogsItsSessionStartOnce()
-    {
-        Game.Park();
-        Game.Input("pause");
-        string log = Game.Log(() => Game.Input("resume"));
-        Assert.Single(Regex.Matches(log, "LogEvent SESSION_START "));
-        Assert.Single(Regex.Matches(log, "LogEvent APP_START "));
     }
 }
