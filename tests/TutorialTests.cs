@@ -39,8 +39,8 @@ public class TutorialTests
         Game.TapOn(GameObject.Find("MainGrid/" + building));
     }
 
-    // A new game: notifications answered, the welcome popup closed.
-    static void NewGame()
+    // A new game: notifications answered, the welcome popup closed; authored, if given, changes the steps before.
+    static void NewGame(System.Action authored = null)
     {
         Game.Start("Bootstrap");
         Assert.True(Game.Until(() => UIManager.Tap("Popup(Clone)/ButtonOne")));
@@ -49,6 +49,8 @@ public class TutorialTests
         Assert.Equal("Welcome", State);
         Assert.Equal("", EnabledHud());
         Game.Frames(8);
+        if (authored != null)
+            authored();
         Game.Tap("Popup(Clone)/ButtonOne");
         Assert.Equal("First text and enable shop icon", State);
     }
@@ -191,5 +193,38 @@ public class TutorialTests
         Assert.Equal("", EnabledHud());
         Assert.Equal(10, GameManager.Instance.TimeMultiplier);
         AwaitState("Ring Toss open", 4);
+    }
+
+    [Fact]
+    public void ASkippedTutorialGivesBackEveryButtonAndTheZoom()
+    {
+        NewGame();
+        Tutorial.SkipTutorial();
+        Game.Frames(2);
+        Assert.False(Tutorial.RunningTutorial);
+        Assert.True(Game.Enabled("HUD/FriendsButton"));
+        Game.Input("pinch 480 300 100 300");
+        Game.Frames(30);
+        Assert.Equal(3, Camera.main.orthographicSize, 2);
+    }
+
+    [Fact]
+    public void AStepWhoseNamedObjectsAreMissingStillRunsAndAdvances()
+    {
+        // The arrow linked to a placeable not built yet is placed at its offset; the step also advances on a tap on the
+        // Ring Toss, not built yet, and the shop's own method is the script to invoke at the step's end.
+        NewGame(() =>
+        {
+            TutorialAction arrow = Tutorial._states[1]._actions[5];
+            arrow._linkToPlaceable = true;
+            arrow._positionRelativeTo = "MainGrid/RingToss(Clone)";
+            TutorialAction toss = new TutorialAction { _actionType = ActionType.ActionChangeStateOnClick, _targetName = "RingToss(Clone)" };
+            Tutorial._states[1]._actions = Tutorial._states[1]._actions.Concat(new[] { toss }).ToArray();
+        });
+        Assert.Equal(new Vector3(0, 60, -10), GameObject.Find("TutorialArrow(Clone)").transform.position);
+        Tutorial.SetScript(GameObject.Find("HUD").GetComponent<HudManager>());
+        Tutorial.SetScriptMethod("OpenShop");
+        Game.Tap("HUD/ShopButton");
+        Assert.Equal("Shop menu, select CT", State);
     }
 }

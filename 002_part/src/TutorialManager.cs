@@ -106,12 +106,20 @@ public class TutorialAction
 				break;
 
 			case ActionType.ActionCreate:
+				if (target == null)
+				{
+					break;
+				}
+
 				GameObject newObject = Object.Instantiate(target) as GameObject;
 				
 				if (_childOf != string.Empty)
 				{
 					GameObject o = GameObject.Find(_childOf);
-					newObject.transform.parent = o.transform;
+					if (o != null)
+					{
+						newObject.transform.parent = o.transform;
+					}
 					TutorialManager.Instance.RemoveFromPool.Add(newObject);
 				}
 
@@ -132,7 +140,7 @@ public class TutorialAction
 						position = go.transform.position;
 					}
 					
-					if (_linkToPlaceable == true)
+					if (_linkToPlaceable == true && go != null)
 					{
 						Transform anchor = go.transform.FindChild("UIAnchor");
 						SpriteRoot sr = anchor.GetComponent<SpriteRoot>();
@@ -217,7 +225,8 @@ public class TutorialAction
 
 					if (target != null)
 					{
-						target = target.transform.FindChild(targetMap[1]).gameObject;
+						Transform child = target.transform.FindChild(targetMap[1]);
+						target = child != null ? child.gameObject : null;
 					}
 				}
 				else
@@ -276,14 +285,20 @@ public class TutorialAction
 				break;
 
 			case ActionType.ActionHideBalloon:
-				BehaviorBaseControl bcontrol = target.GetComponent<BehaviorBaseControl>();
-				bcontrol.HideBalloon = true;
-				bcontrol.OnHideUI();
+				if (target!=null)
+				{
+					BehaviorBaseControl bcontrol = target.GetComponent<BehaviorBaseControl>();
+					bcontrol.HideBalloon = true;
+					bcontrol.OnHideUI();
+				}
 				break;
 
 			case ActionType.ActionShowBalloon:
-				BehaviorBaseControl bcontrol1 = target.GetComponent<BehaviorBaseControl>();
-				bcontrol1.HideBalloon = false;
+				if (target!=null)
+				{
+					BehaviorBaseControl bcontrol1 = target.GetComponent<BehaviorBaseControl>();
+					bcontrol1.HideBalloon = false;
+				}
 				break;
 	
 			case ActionType.ActionChangeSpeed:
@@ -715,7 +730,7 @@ public class TutorialManager : MonoBehaviour
 							target = GameObject.Find(actions[i]._targetName);
 						}
 
-						UIButton button = target.GetComponent<UIButton>();
+						UIButton button = target != null ? target.GetComponent<UIButton>() : null;
 
 						if (button != null)
 						{
@@ -793,6 +808,7 @@ public class TutorialManager : MonoBehaviour
 			if (changeState)
 			{
 				ChangeState();
+				break;
 			}
 		}
 	}
@@ -1051,7 +1067,10 @@ public class TutorialManager : MonoBehaviour
 			return;
 		}
 
-		_messageBar.HideMessage();
+		if (_messageBar)
+		{
+			_messageBar.HideMessage();
+		}
 
 		_states[_currentState].DestroyObjects();
 
@@ -1067,6 +1086,8 @@ public class TutorialManager : MonoBehaviour
 		GameManager.Instance.TutorialEnabled = false;
 
 		EnableAll();
+
+		Camera.mainCamera.GetComponent<CameraController>().ZoomEnabled = true;
 
 		if (_popupTip != null)
 		{
