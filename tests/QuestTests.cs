@@ -119,6 +119,27 @@ public class QuestTests
         Assert.Equal(0, Q("Flower Garden").CurrentEventCount);
     }
 
+    [Fact]
+    public void AQuestPopupWithoutAnXpLabelOrACancelButtonShowsItsCoins()
+    {
+        Game.Park();
+        QuestPopupControl reward = QuestManager.Instance._popups[5].PopupWindow.GetComponent<QuestPopupControl>();
+        reward._rewardLabelXp = null;
+        reward._buttonCancel = null;
+        Await("Word", "Welcome");
+        Game.Input("tap QuestPopupWord(Clone)/ButtonOne");
+        Await("Reach", "Flower Garden");
+        Game.Input("tap QuestPopupReach(Clone)/ButtonOne");
+        string log = Game.Log(() =>
+        {
+            Game.Buy("Decorations", "FlowerBed", 33.5f, 28.5f);
+            Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonCancel");
+            Await("Reward", "Flower Garden");
+        });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal("50", Game.Text("QuestPopupReward(Clone)/Reward/Soft"));
+    }
+
     // A park at level 2 with Clown Delivery's send popup on screen.
     static LocalPlayer SendPopup()
     {

@@ -73,6 +73,7 @@ public class Quest
 		if((int)_questType < 0 || (int)_questType >= 12)
 		{
 			Debug.LogWarning("Quest disabled: quest type is wrong: " + _questType);
+			return false;
 		}
 
 		return true;

@@ -118,7 +118,7 @@ public class QuestPopupControl : MonoBehaviour {
                     GameObject iconTest = _rewardLabelSoft.transform.parent.FindChild("IconSoft").gameObject;
                     if (iconTest != null)
                     {
-                        GameObject iconSrc = _rewardLabelXp.transform.parent.FindChild("IconXP").gameObject;
+                        GameObject iconSrc = _rewardLabelXp != null ? _rewardLabelXp.transform.parent.FindChild("IconXP").gameObject : null;
                         Vector3 pos = Vector3.zero;
                         if (iconSrc != null)
                         {
@@ -184,7 +184,7 @@ public class QuestPopupControl : MonoBehaviour {
             _buttonTwo.methodToInvoke = popupInfo.ButtonTwoMethodToInvoke;
         }
 
-        if (popupInfo.ButtonCancelScriptToInvoke != null)
+        if (popupInfo.ButtonCancelScriptToInvoke != null && _buttonCancel != null)
         {
             _buttonCancel.scriptWithMethodToInvoke = popupInfo.ButtonCancelScriptToInvoke;
             _buttonCancel.methodToInvoke = popupInfo.ButtonCancelMethodToInvoke;
@@ -197,12 +197,12 @@ public class QuestPopupControl : MonoBehaviour {
 
         // Button placement Offset
         int numButtons = 0;
-        if (_buttonOne != null)
+        if (popupInfo.ButtonOneLabel != null)
         {
             numButtons++;
         }
 
-        if (_buttonTwo != null)
+        if (popupInfo.ButtonTwoLabel != null)
         {
             numButtons++;
         }
