@@ -196,12 +196,15 @@ public class TutorialTests
     }
 
     [Fact]
-    public void ASkippedTutorialGivesBackEveryButtonAndTheZoom()
+    public void ASkippedTutorialGivesBackEveryButtonTheZoomAndTheGameSpeed()
     {
         NewGame();
+        BuyFromShop("RingToss", 24.5f, 26.5f);
+        Assert.Equal(10, GameManager.Instance.TimeMultiplier);
         Tutorial.SkipTutorial();
         Game.Frames(2);
         Assert.False(Tutorial.RunningTutorial);
+        Assert.Equal(1, GameManager.Instance.TimeMultiplier);
         Assert.True(Game.Enabled("HUD/FriendsButton"));
         Game.Input("pinch 480 300 100 300");
         Game.Frames(30);

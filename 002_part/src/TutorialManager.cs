@@ -1084,6 +1084,7 @@ public class TutorialManager : MonoBehaviour
 		_runTutorial = false;
 
 		GameManager.Instance.TutorialEnabled = false;
+		GameManager.Instance.TimeMultiplier = 1;
 
 		EnableAll();
 
