@@ -402,9 +402,9 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 						// set the various information labels
 						participantSlotHandler.RewardCoinsText.Text = _simultaneousBehavior.TotalReward[i].SoftCurrency.ToString();
 						participantSlotHandler.RewardXpText.Text = _simultaneousBehavior.TotalReward[i].Xp.ToString();
-						participantSlotHandler.TimeLeftText.Text = Utils.FormattedTimeSpan(_simultaneousBehavior.CurrentRemaining);
+						participantSlotHandler.TimeLeftText.Text = Utils.FormattedTimeSpan(_simultaneousBehavior.SlotRemaining[i]);
 						// set the progress bar value
-						participantSlotHandler.ProgressBar.Value = _simultaneousBehavior.CurrentPercentage;
+						participantSlotHandler.ProgressBar.Value = _simultaneousBehavior.SlotPercentage[i];
 						
 						// set the TOTAL cost to accelerate production
 						bannerHandler.AccelerateButtons[i].gameObject.transform.Find("TicketsCost").GetComponent<SpriteText>().Text = _simultaneousBehavior.TotalCostToAccelerateProduction[i].HardCurrency.ToString();
@@ -1165,7 +1165,7 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 		performerBalloonControl.SetArrowPosition(closestSlot);
 		
 		performerBalloonControl.SetDiscTexture(_simultaneousBehavior.ProductionRecipeSlots[closestSlot].ThumbImagePrefab);
-		performerBalloonControl.UpdateProgressBar(_simultaneousBehavior.SlotPercentage[slot]);				
+		performerBalloonControl.UpdateProgressBar(_simultaneousBehavior.SlotPercentage[closestSlot]);				
 	}
 	
 	// delegate called when production is completed
