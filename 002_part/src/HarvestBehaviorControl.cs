@@ -181,7 +181,7 @@ public class HarvestBehaviorControl : BehaviorBaseControl
 						curArrow.name = TutorialManager.Instance._arrowPrefab.name;
 						curArrow.transform.parent = button.transform;
 						curArrow.transform.localPosition = new Vector3(-66f,0f,-15f);
-						curArrow.transform.localRotation = new Quaternion(0f,0f,90f,0f);
+						curArrow.transform.localRotation = Quaternion.Euler(0f,0f,90f);
 					}
 					
 				}

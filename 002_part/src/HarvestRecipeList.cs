@@ -30,7 +30,7 @@ public class HarvestRecipeList : ScriptableObject, IEnumerable<HarvestRecipe>
                     if (recipe.Name == null || recipe.Name == string.Empty)
                     {
                         Debug.LogError("Unnamed recipe found");
-                        break;
+                        continue;
                     }
 
                     try
