@@ -397,6 +397,12 @@ public class HarvestBehavior : BehaviorBase{
 					break;
 				}					
 			}
+			
+			// the recipe is gone: wait for a new one
+			if(_productionRecipe == null)
+			{
+				_productionState = ProductionState.None;
+			}
 		}
 		
 		_collectStartTime = SaveUtils.LoadDateTime(saveObject["CollectStartTime"]);
