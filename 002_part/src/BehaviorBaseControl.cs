@@ -93,6 +93,7 @@ public class BehaviorBaseControl : MonoBehaviour, IPointerEventHandler
 		   GameManager.Instance.NotificationsManager != null)
 		{
 			GameManager.Instance.NotificationsManager.Remove(_notification);
+			_notification = null;
 		}
 	}
 	
