@@ -135,13 +135,12 @@ public class LevelUpRewardHandler : MonoBehaviour
         {
             HarvestRecipe[] recipes = performer.ProductionRecipeSlots;
             int count = recipes.Length;
+            foreach(HarvestRecipe recipe in recipes) { if (recipe == null) count--; }
             
             foreach(HarvestRecipe recipe in recipes)
             {
                 if (recipe == null )
                 {
-                    count--;
-                    
                     // Break the loop when not enough recipes to process
                     if (count < 1)
                     {
