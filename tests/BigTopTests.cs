@@ -86,6 +86,16 @@ public class BigTopTests
         Assert.Equal(new[] { 80, 20 }, Paid(coins, xp));
         Assert.Equal(SequentialHarvestBehavior.ProductionState.WaitingRecipes, show.CurrentProductionState);
         Assert.Equal(1, (int)Game.Saved("SideShowTent", "SequentialHarvestBehavior")["NumberOfCycles"]);
+
+        // Played through without a speed-up, the show ends with its last act.
+        Game.TapOn(tent);
+        Game.Tap(Banner + "/Slots/Slot0/IdleInfo");
+        Game.Tap(FirstAct);
+        Game.Tap(Banner + "/PerformShowButton");
+        Game.Speed(61);
+        Assert.True(Game.Until(() => show.CurrentProductionState == SequentialHarvestBehavior.ProductionState.WaitingCollect));
+        Assert.Equal(1f, show.CurrentRecipePercentage);
+        Assert.Equal(1, (int)Game.Saved("SideShowTent", "SequentialHarvestBehavior")["NumProducedSlots"]);
     }
 
     [Fact]

@@ -303,6 +303,15 @@ public class SequentialHarvestBehavior : BehaviorBase
       elapsed = GameManager.Instance.CurrentTime - _productionStartTime;
     }
 
+    // The last recipe ends with the production
+    if(!_accelerateProduction && _numProducedSlots < _numFilledSlots)
+    {
+      CurrentRecipePercentage = 1.0f;
+      CurrentRecipeRemaining = System.TimeSpan.Zero;
+      BroadcastMessage("OnProductionRecipeCompleted", _curProductionSlot, SendMessageOptions.DontRequireReceiver);
+      ++_numProducedSlots;
+    }
+
     BroadcastMessage("OnProductionCompleted", SendMessageOptions.DontRequireReceiver);
     StartWaitCollect();
   }
