@@ -98,6 +98,9 @@ public class CameraController : MonoBehaviour, IPointerEventHandler
 
             case PointerEvent.Type.Tap:
             case PointerEvent.Type.Release:
+                // the finger still pressed takes the first slot
+                if (_numPressedPointers == 2 && _pressedPointersId[0] == pointerEvent.Id)
+                    _pressedPointersId[0] = _pressedPointersId[1];
                 _numPressedPointers--;
                 if (_numPressedPointers < 0)
                     _numPressedPointers = 0;
