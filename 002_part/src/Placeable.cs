@@ -155,7 +155,7 @@ public class Placeable : MonoBehaviour, ISaveable
 		_transform = transform;
 	}
 
-    void OnDisabled()
+    void OnDisable()
     {
         Remove();
     }
