@@ -103,6 +103,29 @@ public class PlacingTests
     }
 
     [Fact]
+    public void APlacementNoLongerPaidForLeavesTheTilesFreeAndLogsNoPurchase()
+    {
+        Game.Park();
+        Game.Shop("Decorations", "FlowerBed");
+        GameObject bed = SceneManager.Instance.CurrentPlaceableObject;
+        Vector3 free = new Vector3(33.5f, 0, 28.5f);
+        Game.Drag(bed.transform.position, free);
+
+        // The coins are spent before the confirm: the bed is not bought.
+        Cost all = new Cost(false);
+        all.SoftCurrency = Player.SoftCurrency;
+        Assert.True(Player.ApplyCost(all));
+        string log = Game.Log(() => Game.Input("tap NewPlacementBalloon(Clone)/Body/ButtonConfirm"));
+        Assert.Contains("Can't buy item FlowerBed", log);
+        Assert.DoesNotContain("BUY_ITEM", log);
+        Assert.DoesNotContain("PURCHASE_SUCC", log);
+        Assert.False(SceneManager.Instance.Placing);
+        Assert.Equal(2, Count("FlowerBed"));
+        Assert.Null(TileAt(free).Placeable);
+        Assert.Equal(TileFlags.None, TileAt(free).Flags);
+    }
+
+    [Fact]
     public void RedesignMovesABuildingAndSellsItButNotOneThatCantBeSold()
     {
         Game.Park();

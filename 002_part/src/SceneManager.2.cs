@@ -755,6 +755,7 @@ public class SceneManager : MonoBehaviour
 						// Can't buy, get rid of it
 						Debug.Log("Can't buy item " + itemData.Name + ", destroying placeble");
 						Destroy(placeableObj);
+						break;
 					}
 					
 					// analytics
@@ -964,6 +965,7 @@ public class SceneManager : MonoBehaviour
 						// Can't buy, get rid of it
 						Debug.Log("Can't buy item " + itemData.Name + ", destroying placeble");
 						Destroy(placeableObj);
+						break;
 					}
 				
 					// analytics
