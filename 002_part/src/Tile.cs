@@ -28,6 +28,10 @@ public class Tile : GridPathfinder.IPathTile
 				{
 					_flagsRefCount[i] = 0;
 				}
+				else if (_flagsRefCount[i] == 0)
+				{
+					_flagsRefCount[i] = 1;
+				}
 			}
 		}
 	}
@@ -51,7 +55,7 @@ public class Tile : GridPathfinder.IPathTile
 		{
 			for (int i = 0; i < 4; ++i)
 			{
-				if ((flags & (TileFlags)(1 << i)) != 0)
+				if ((flags & (TileFlags)(1 << i)) != 0 && _flagsRefCount[i] > 0)
 				{
 					--_flagsRefCount[i];
 					
