@@ -72,8 +72,10 @@ public class Cost
 
     public static Cost operator +(Cost c1, Cost c2)
     {
-        c1.Add(c2);
+        Cost sum = new Cost(false);
+        sum.Add(c1);
+        sum.Add(c2);
 
-        return c1;
+        return sum;
     }
 }
