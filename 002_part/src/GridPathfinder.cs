@@ -95,13 +95,14 @@ public abstract class GridPathfinder
     /// </summary>
     public void CancelSearches()
     {
-        // Every waiting request is answered with a null path and ReachedTarget false before the
-        // queue is emptied.
-        foreach (SearchParams sp in _searchQueue)
+        // Every waiting request leaves the queue and is answered with a null path and ReachedTarget
+        // false; a search that a callback queues stays queued.
+        List<SearchParams> waiting = new List<SearchParams>(_searchQueue);
+        _searchQueue.Clear();
+        foreach (SearchParams sp in waiting)
         {
             sp.ResultCallback(new SearchResult(null, false));
         }
-        _searchQueue.Clear();
 
         // Process takes the running search off the queue when it starts, so it is not covered by
         // the loop above and needs its own callback.
