@@ -99,7 +99,7 @@ public class PlaceableAnimatedChild : MonoBehaviour
 			
 			// and calculate the current animation frame
 			float curFrameTemp = normalized * (_anim.clip.length * _anim.clip.frameRate);
-			if (curFrameTemp != _curFrame)
+			if ((int)curFrameTemp - 1 != _curFrame)
 			{
 				// now update our current sprite animation frame
 				_curFrame = (int)curFrameTemp - 1;
