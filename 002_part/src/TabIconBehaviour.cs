@@ -4,6 +4,7 @@ public class TabIconBehaviour : MonoBehaviour
 {
 	public UIPanelTab tabParent;
 	private PackedSprite packedSprite;
+	private bool open;
 	// Use this for initialization
 	void Start () 
 	{
@@ -15,11 +16,14 @@ public class TabIconBehaviour : MonoBehaviour
 	{
 		if(tabParent.panel == tabParent.panelManager.CurrentPanel)	
 		{
-			packedSprite.PlayAnimInReverse(0);
+			if(!open)
+				packedSprite.PlayAnimInReverse(0);
+			open = true;
 			tabParent.SetState(UIPanelTab.State.Open);
 		}
 		else
 		{
+			open = false;
 			packedSprite.SetCurFrame(0);
 			tabParent.SetState(UIPanelTab.State.Closed);
 		}
