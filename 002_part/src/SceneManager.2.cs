@@ -53,6 +53,7 @@ public class SceneManager : MonoBehaviour
 	private int _uiCameraCullingMask;
 	private Texture2D _fadeTexture;
 	private float _fadeTime;
+	private int _fadeFrame;
 	private Scene _scene;	
 	
 	private bool _isLocalPlayerScene;
@@ -286,7 +287,11 @@ public class SceneManager : MonoBehaviour
 			GUI.color = new Color(1.0f, 1.0f, 1.0f, alpha);
 			GUI.depth = -1000;
 			GUI.DrawTexture(new Rect(0.0f, 0.0f, Screen.width, Screen.height), _fadeTexture);
-			_fadeTime += Time.deltaTime;
+			// OnGUI runs several times a frame: the fade advances once a frame
+			if (_fadeFrame != Time.frameCount) {
+				_fadeFrame = Time.frameCount;
+				_fadeTime += Time.deltaTime;
+			}
 		}
 	}
 	
