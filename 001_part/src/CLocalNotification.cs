@@ -26,8 +26,8 @@ public class CLocalNotification
         // Both times are whole seconds from DateTime.Ticks, and their difference is the delay; a
         // fire time 90 s ahead gives about 90. A past date gives a negative delay. Because the
         // comparison is with DateTime.Now, fireDateTime should be local time.
-        long iFireTimeInSec = fireDateTime.Ticks / TimeSpan.TicksPerSecond * 1;
-        long iCurrentTimeInSec = DateTime.Now.Ticks / TimeSpan.TicksPerSecond * 1;
+        long iFireTimeInSec = fireDateTime.Ticks / TimeSpan.TicksPerSecond;
+        long iCurrentTimeInSec = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
         
         LocalNotification_ScheduleNotification(iFireTimeInSec - iCurrentTimeInSec, alertText, alertAction, soundfileName, launchImage);
     }
