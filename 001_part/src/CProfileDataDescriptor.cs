@@ -68,7 +68,7 @@ public class CProfileDataDescriptor : CSaveRestoreInterface
         resetData();
 
         string key = getTokenNameFor(ABFLAG);
-        if (attributes.ContainsKey((object)key))
+        if (attributes.ContainsKey(key))
         {
             m_abFlag = ((CNGSAttribute)attributes[key]).getVal_int32();
         }
