@@ -963,18 +963,18 @@ public class CProfileManager : CNGSServerObject
 
 	public void HandleResponseSaveToServer(bool success)
 	{
-		int[] collectionTypePointers = GetCollectionTypesCache();
+		int[] collectionTypes = GetCollectionTypesCache();
 		
-		ArrayList attributesToSave = new ArrayList();
-		ArrayList tempBuffer = new ArrayList();
+		ArrayList savedCollectionTypes = new ArrayList();
+		ArrayList failedCollectionTypes = new ArrayList();
 		
 		if(success)
 		{
-			for(int i=0; i<collectionTypePointers.Length; i++)
+			for(int i=0; i<collectionTypes.Length; i++)
 			{
-				attributesToSave.Add(collectionTypePointers[i]);
+				savedCollectionTypes.Add(collectionTypes[i]);
 				
-				CSaveRestoreInterface gameData = GetGameData(collectionTypePointers[i], GameDataSource.GDS_MEMORY);
+				CSaveRestoreInterface gameData = GetGameData(collectionTypes[i], GameDataSource.GDS_MEMORY);
 				gameData.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_SERVER);
 				// switch file backed and save back to file system
 				if(gameData.getFile() != null && gameData is CProfileDataDescriptor)
@@ -985,10 +985,10 @@ public class CProfileManager : CNGSServerObject
 				if(!saveToFileSystem(gameData))
 				{
 					// handle error
-					tempBuffer.Add(collectionTypePointers[i]);
+					failedCollectionTypes.Add(collectionTypes[i]);
 				}
 				
-				m_runningCollectionTypes.Remove(collectionTypePointers[i]);
+				m_runningCollectionTypes.Remove(collectionTypes[i]);
 			}
 		}
 		if(success)
