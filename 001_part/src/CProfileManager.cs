@@ -1497,32 +1497,32 @@ public class CProfileManager : CNGSServerObject
 		CSaveRestoreInterface downloadFile = (CSaveRestoreInterface)downloadFiles[CNGSContentManager.GetCurrentFileName()];
 		if(downloadFile == null)
 			return;
-		CSaveRestoreInterface downloadFileDescriptor = GetGameData(downloadFile.getCollectionType(), GameDataSource.GDS_SERVER);
-		CSaveRestoreInterface localFileDescriptor = GetGameData(downloadFile.getCollectionType(), GameDataSource.GDS_MEMORY);
+		CSaveRestoreInterface serverFile = GetGameData(downloadFile.getCollectionType(), GameDataSource.GDS_SERVER);
+		CSaveRestoreInterface localFile = GetGameData(downloadFile.getCollectionType(), GameDataSource.GDS_MEMORY);
 		
 		if(downloadFile.getBackingStoreType() == CNGSConst.BackingStoreType.BST_FILE)
 		{
 
 			string fileName = CNGSContentManager.GetCurrentFileName();
 			fileName = fileName.Substring(0, fileName.Length-2);
-			if(fileName.Equals(downloadFileDescriptor.getFileName()))
+			if(fileName.Equals(serverFile.getFileName()))
 			{
 				if(!success)
 				{
-					downloadFileDescriptor.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_LOCAL);
+					serverFile.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_LOCAL);
 				}
 				else
 				{
-					downloadFileDescriptor.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_SERVER);
+					serverFile.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_SERVER);
 					Hashtable cacheData = GetAttributesCache();
-					downloadFileDescriptor.setAllData(cacheData);
+					serverFile.setAllData(cacheData);
 
-					if(downloadFile == localFileDescriptor)
+					if(downloadFile == localFile)
 					{
-						// if downloadfile = localfiledescriptor, it means load from server
-						localFileDescriptor.copyAllData(downloadFileDescriptor);
-						localFileDescriptor.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_SERVER);
-						saveToFileSystem(localFileDescriptor);
+						// if downloadfile = localfile, it means load from server
+						localFile.copyAllData(serverFile);
+						localFile.setDataSaveStatus(CSaveRestoreInterface.ProfileDataSaveStatus.PDSS_SERVER);
+						saveToFileSystem(localFile);
 					}
 				}
 			}
@@ -1531,11 +1531,11 @@ public class CProfileManager : CNGSServerObject
 		if(m_runningCollectionTypes.Count == 0)
 		{
 			loadSaveEnd();
-			if(downloadFile == localFileDescriptor || !success)
+			if(downloadFile == localFile || !success)
 			{
 				CNGS.Handler.HandleProfileLoaded(success, m_requestedCollectionTypes);
 			}
-			else if(downloadFile == downloadFileDescriptor)
+			else if(downloadFile == serverFile)
 			{
 				// server data exists, handle conflict
 				
