@@ -162,8 +162,7 @@ public abstract class CSaveRestoreInterface
 		string version = getTokenNameFor(VERSION);
 		string bst =  getTokenNameFor(BACKINGSTORE);
 		
-		CNGSAttribute collAttr;
-		collAttr = new CNGSAttribute(coll, m_collectionType, m_collectionType);
+		CNGSAttribute collAttr = new CNGSAttribute(coll, m_collectionType, m_collectionType);
 		CNGSAttribute statusAttr = new CNGSAttribute(datastatus, (int)m_dataSaveStatus, m_collectionType);
 		CNGSAttribute versionAttr = new CNGSAttribute(version, m_version, m_collectionType);
 		CNGSAttribute bstAttr = new CNGSAttribute(bst, (int)m_bstBackingStoreType, m_collectionType);
