@@ -226,12 +226,7 @@ public class CNGSOfferManager
     /// </returns>
     /// <param name='snType'>
     /// The social network type to send this invitation.<br />
-    /// Can be one of the following: <br />
-    /// (0)    CNGSConst.SocialNetworkType.SN_NONE<br />
-    /// (0x1)  CNGSConst.SocialNetworkType.SN_FACEBOOK<br />
-    /// (0x2)  CNGSConst.SocialNetworkType.SN_TWITTER<br />
-    /// (0x3)  CNGSConst.SocialNetworkType.SN_GPLUS<br />
-    /// (0x4)  CNGSConst.SocialNetworkType.SN_MAX<br />
+    /// A value of CNGSConst.SocialNetworkType as an int, e.g. (int)CNGSConst.SocialNetworkType.FACEBOOK.<br />
     /// </param>
     /// <param name='snID'>
     /// The social network ID to send this invitation to. E.g: twitter @handle, facebook id, etc.<br />
@@ -282,12 +277,7 @@ public class CNGSOfferManager
     /// </returns>
     /// <param name='snType'>
     /// The social network type to send this invitation.<br />
-    /// Can be one of the following: <br />
-    /// (0)    CNGSConst.SocialNetworkType.SN_NONE<br />
-    /// (0x1)  CNGSConst.SocialNetworkType.SN_FACEBOOK<br />
-    /// (0x2)  CNGSConst.SocialNetworkType.SN_TWITTER<br />
-    /// (0x3)  CNGSConst.SocialNetworkType.SN_GPLUS<br />
-    /// (0x4)  CNGSConst.SocialNetworkType.SN_MAX<br />
+    /// A value of CNGSConst.SocialNetworkType as an int, e.g. (int)CNGSConst.SocialNetworkType.FACEBOOK.<br />
     /// </param>
     /// <param name='snID'>
     /// The social network ID to send this invitation to. E.g: twitter @handle, facebook id, etc.<br />
@@ -344,12 +334,7 @@ public class CNGSOfferManager
     /// </returns>
     /// <param name='snType'>
     /// The social network type to send this invitation.<br />
-    /// Can be one of the following: <br />
-    /// (0)    CNGSConst.SocialNetworkType.SN_NONE<br />
-    /// (0x1)  CNGSConst.SocialNetworkType.SN_FACEBOOK<br />
-    /// (0x2)  CNGSConst.SocialNetworkType.SN_TWITTER<br />
-    /// (0x3)  CNGSConst.SocialNetworkType.SN_GPLUS<br />
-    /// (0x4)  CNGSConst.SocialNetworkType.SN_MAX<br />
+    /// A value of CNGSConst.SocialNetworkType as an int, e.g. (int)CNGSConst.SocialNetworkType.FACEBOOK.<br />
     /// </param>
     /// <param name='snID'>
     /// The social network ID to send this invitation to. E.g: twitter @handle, facebook id, etc.<br />
@@ -407,12 +392,7 @@ public class CNGSOfferManager
     /// </returns>
     /// <param name='snType'>
     /// The social network type to send this invitation later.<br />
-    /// Can be one of the following: <br />
-    /// (0)    CNGSConst.SocialNetworkType.SN_NONE<br />
-    /// (0x1)  CNGSConst.SocialNetworkType.SN_FACEBOOK<br />
-    /// (0x2)  CNGSConst.SocialNetworkType.SN_TWITTER<br />
-    /// (0x3)  CNGSConst.SocialNetworkType.SN_GPLUS<br />
-    /// (0x4)  CNGSConst.SocialNetworkType.SN_MAX<br />
+    /// A value of CNGSConst.SocialNetworkType as an int, e.g. (int)CNGSConst.SocialNetworkType.FACEBOOK.<br />
     /// </param>
     /// <param name='snID'>
     /// The social network ID to send this invitation to later. E.g: twitter @handle, facebook id, etc.<br />
@@ -431,12 +411,7 @@ public class CNGSOfferManager
     /// </summary>
     /// <param name='snType'>
     /// The social network type to unqueue the queue invitation.<br />
-    /// Can be one of the following: <br />
-    /// (0)    CNGSConst.SocialNetworkType.SN_NONE<br />
-    /// (0x1)  CNGSConst.SocialNetworkType.SN_FACEBOOK<br />
-    /// (0x2)  CNGSConst.SocialNetworkType.SN_TWITTER<br />
-    /// (0x3)  CNGSConst.SocialNetworkType.SN_GPLUS<br />
-    /// (0x4)  CNGSConst.SocialNetworkType.SN_MAX<br />
+    /// A value of CNGSConst.SocialNetworkType as an int, e.g. (int)CNGSConst.SocialNetworkType.FACEBOOK.<br />
     /// </param>
     /// <param name='snID'>
     /// The social network ID to unqueue the queue invitation for. E.g: twitter @handle, facebook id, etc.<br />
