@@ -40,14 +40,14 @@ public class SomeUIScript : MonoBehaviour
 
     void OnGUI()
     {
-        string str;
+        string testButtonText;
         if( m_testAds )
         {
-            str = "Test enabled";
+            testButtonText = "Test enabled";
         }
         else 
         {
-            str = "Test disabled";
+            testButtonText = "Test disabled";
         }
 
         // Each press shows the current slot's position and then advances. Presses go top-left,
@@ -86,7 +86,7 @@ public class SomeUIScript : MonoBehaviour
         }
 
         // The label shows the test state worked out above.
-        if (GUI.Button(new Rect(10, 160, 250, 40), str))
+        if (GUI.Button(new Rect(10, 160, 250, 40), testButtonText))
         {   
             // Destroy runs before the flag change and Init, so the layer restarts with the new
             // testing value.
