@@ -28,15 +28,15 @@ public class SimpleDialogBox : SimpleGuiLayer
 		GUI.skin.label.normal.textColor = Color.white;
 		int left = Screen.width >> 2;
 		int top = Screen.height >> 2;
-		GUI.Box(new Rect((float)left, (float)top, (float)(Screen.width >> 1), (float)(Screen.height >> 1)), this.title);
+		GUI.Box(new Rect(left, top, Screen.width >> 1, Screen.height >> 1), this.title);
 		int labelY = (top >> 1) + top;
-		GUI.Label(new Rect((float)left, (float)labelY, (float)(Screen.width >> 1), (float)top), this.message);
+		GUI.Label(new Rect(left, labelY, Screen.width >> 1, top), this.message);
 		int buttonHeight = top >> 2;
 		int buttonY = labelY + top + (buttonHeight >> 1);
 		if (this.buttonLeft != null && this.buttonRight == null)
 		{
 			int buttonX = (left >> 1) + left + (left >> 2);
-			if (GUI.Button(new Rect((float)buttonX, (float)buttonY, (float)(left >> 1), (float)buttonHeight), this.buttonLeft))
+			if (GUI.Button(new Rect(buttonX, buttonY, left >> 1, buttonHeight), this.buttonLeft))
 			{
 				if (this.callback != null)
 				{
@@ -48,7 +48,7 @@ public class SimpleDialogBox : SimpleGuiLayer
 		else if (this.buttonLeft != null)
 		{
 			int buttonX = (left >> 1) + left - 10;
-			if (GUI.Button(new Rect((float)buttonX, (float)buttonY, (float)(left >> 1), (float)buttonHeight), this.buttonLeft))
+			if (GUI.Button(new Rect(buttonX, buttonY, left >> 1, buttonHeight), this.buttonLeft))
 			{
 				if (this.callback != null)
 				{
@@ -57,7 +57,7 @@ public class SimpleDialogBox : SimpleGuiLayer
 				base.Destory();
 			}
 			buttonX += 20;
-			if (GUI.Button(new Rect((float)(buttonX + (left >> 1)), (float)buttonY, (float)(left >> 1), (float)buttonHeight), this.buttonRight))
+			if (GUI.Button(new Rect(buttonX + (left >> 1), buttonY, left >> 1, buttonHeight), this.buttonRight))
 			{
 				if (this.callback != null)
 				{
