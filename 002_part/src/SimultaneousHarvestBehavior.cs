@@ -498,7 +498,7 @@ public class SimultaneousHarvestBehavior : BehaviorBase
 
 		while (elapsed < _totalTime[slot])
 		{
-			_slotPercentage[slot] = Mathf.Clamp01((float)Utils.TimeSpanPercent(elapsed, _totalTime[slot]));
+			_slotPercentage[slot] = Mathf.Clamp01(Utils.TimeSpanPercent(elapsed, _totalTime[slot]));
 			_slotRemaining[slot] = _totalTime[slot] - elapsed;
 
 			if (_accelerateProduction[slot])
