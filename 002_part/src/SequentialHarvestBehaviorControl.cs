@@ -473,7 +473,7 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 			handler.Button.AddInputDelegate(OnSelectAttraction);
 			
 			// Test if we have requirements for this item
-			if((int)GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) == (int)Requirements.CheckResult.Success 
+			if(GameManager.Instance.LocalPlayer.CheckRequirements(recipe.Requirements) == Requirements.CheckResult.Success 
 				&& !TutorialManager.Instance.RunningTutorial)
 			{
 				Utils.RecurseComponents<SpriteRoot>(handler.LockedInfo.gameObject,delegate(SpriteRoot sprite) {
