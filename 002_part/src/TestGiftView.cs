@@ -46,7 +46,7 @@ public class TestGiftView : SimpleGuiLayer
             long msgId = messageQueue.GetMessageId(i);
             long evType = messageQueue.GetEnvelopeType(i);
             long senderId = messageQueue.GetSenderId(i);
-            CNGSMessageQueue.MsgSubType msgType = (CNGSMessageQueue.MsgSubType)messageQueue.GetMessageSubType(i);
+            CNGSMessageQueue.MsgSubType msgType = messageQueue.GetMessageSubType(i);
             string msgText = messageQueue.GetMessageText(i);          
             String nick = messageQueue.GetSenderNickname(i);
             
