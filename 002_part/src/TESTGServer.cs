@@ -201,17 +201,17 @@ public class TESTGServer : MonoBehaviour {
 		if (tabIndex == 0)
 		{
 			// Notification Messages
-			GUI.Box (new Rect(355, 885 - 20 * (int)notifier.notifyMessageCount, Screen.width-355, 20 * (int)notifier.notifyMessageCount+40), "Logs");
+			GUI.Box (new Rect(355, 885 - 20 * notifier.notifyMessageCount, Screen.width-355, 20 * notifier.notifyMessageCount+40), "Logs");
 			// The log is a ring buffer: drawing starts at the newest index and steps back one slot
 			// at a time, wrapping modulo the count. With count 5 and notifyMsgIndex 3 the order is
 			// 3, 2, 1, 0, 4. The newest message sits lowest at y 880 and older ones rise 20 pixels
 			// each. When the count is 0 the loop body never runs, so the modulo by zero is never
 			// reached.
-			int index = (int)notifier.notifyMsgIndex;
+			int index = notifier.notifyMsgIndex;
 			for (int i = 0; i < notifier.notifyMessageCount; ++i)
 			{
 				GUI.Label (new Rect(360, 880-20*i, Screen.width, 30), notifier.notifyMessage[index]);
-				index = (index + (int)notifier.notifyMessageCount -1) % ((int)notifier.notifyMessageCount);
+				index = (index + notifier.notifyMessageCount -1) % notifier.notifyMessageCount;
 			}
 			GUI.Label (new Rect(360, 900, Screen.width, 30), "...");
 			
@@ -362,7 +362,7 @@ public class TESTGServer : MonoBehaviour {
 		}
 		
 		// Queued List
-		int count = (int)CNGSDirectFileDownload.GetRequestsCount(CNGSDirectFileDownload.RequestList.REQUEST_LIST_QUEUED);
+		int count = CNGSDirectFileDownload.GetRequestsCount(CNGSDirectFileDownload.RequestList.REQUEST_LIST_QUEUED);
 
 		GUI.Box (new Rect(30, 410, 270, 300), "Queued List");
 		// Content height is 50 pixels per request, so rows drawn at i*50 with 40-pixel buttons
@@ -378,7 +378,7 @@ public class TESTGServer : MonoBehaviour {
 		GUI.EndScrollView();
 		
 		// Completed List
-		count = (int)CNGSDirectFileDownload.GetRequestsCount(CNGSDirectFileDownload.RequestList.REQUEST_LIST_COMPLETED);
+		count = CNGSDirectFileDownload.GetRequestsCount(CNGSDirectFileDownload.RequestList.REQUEST_LIST_COMPLETED);
 
 		GUI.Box (new Rect(320, 410, 270, 300), "Completed List");
 		scrollRequestsPosition2 = GUI.BeginScrollView(new Rect(330, 450, 250, 250), scrollRequestsPosition2, new Rect(0,0, 200 , (50*count)));
@@ -434,7 +434,7 @@ public class TESTGServer : MonoBehaviour {
 		// the queue holds them.
 		CNGSMessageQueue queue = CNGS.LocalUser.GetMessageQueue();
 		
-		int count = (int)queue.GetNumMessagesToProcess();
+		int count = queue.GetNumMessagesToProcess();
 		for (int i=0;i<count;++i)
 		{
 			long msgId = queue.GetMessageId(i);
