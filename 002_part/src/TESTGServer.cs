@@ -673,7 +673,7 @@ public class TESTGServer : MonoBehaviour {
 		tempLevel = GUI.TextField (new Rect(200, 540, 200, 30), tempLevel, 50);
 
 		GUI.Label (new Rect(100, 580, Screen.width, 30), "Score:");
-		tmepScore = GUI.TextField (new Rect(200, 580, 200, 30), tmepScore, 50);
+		tempScore = GUI.TextField (new Rect(200, 580, 200, 30), tempScore, 50);
 		
 		// These three lines show the working copy and the local and server copies registered in
 		// Awake, each with its save status, so the effect of a load or save can be compared.
@@ -706,10 +706,10 @@ public class TESTGServer : MonoBehaviour {
 				tempLevel = "0";
 			}
 			try {
-				attributeData.m_score = Convert.ToInt32(tmepScore);
+				attributeData.m_score = Convert.ToInt32(tempScore);
 			} catch {
 				attributeData.m_score = 0;
-				tmepScore = "0";
+				tempScore = "0";
 			}
 
 			// The local-only save is not gated by dataTestProccessing and does not set it.
@@ -726,10 +726,10 @@ public class TESTGServer : MonoBehaviour {
 				tempLevel = "0";
 			}
 			try {
-				attributeData.m_score = Convert.ToInt32(tmepScore);
+				attributeData.m_score = Convert.ToInt32(tempScore);
 			} catch {
 				attributeData.m_score = 0;
-				tmepScore = "0";
+				tempScore = "0";
 			}
 			
 			if (!notifier.dataTestProccessing)
@@ -1264,7 +1264,7 @@ public class TESTGServer : MonoBehaviour {
 	
 	// ProfileData
 	string tempLevel = string.Empty;
-	string tmepScore = string.Empty;
+	string tempScore = string.Empty;
 	
 	// Friend Picture
 	private Hashtable friendPicHash = new Hashtable();
