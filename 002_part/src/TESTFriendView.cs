@@ -86,11 +86,11 @@ public class TESTFriendView : SimpleGuiLayer
 			GUI.skin.verticalScrollbar.fixedWidth = 30f;	
 			GUI.skin.verticalScrollbarThumb.fixedWidth = 30f;
 
-			int frientCount = friendList.Size();
+			int friendCount = friendList.Size();
 			scrollPosition = GUI.BeginScrollView(new Rect(80, 100, Screen.width-160, Screen.height-200), scrollPosition, 
-				 								 new Rect(0, 0, Screen.width-250, frientCount*50));
+				 								 new Rect(0, 0, Screen.width-250, friendCount*50));
 			GUI.skin.label.alignment = TextAnchor.UpperLeft;
-			for(int i=0; i<frientCount; i++)
+			for(int i=0; i<friendCount; i++)
 			{
 				CNGSRemoteUser friend = friendList.GetElementAt(i);
 				string fbUID = friend.GetIDForSocialNetwork(CNGSConst.SocialNetworkType.FACEBOOK);
