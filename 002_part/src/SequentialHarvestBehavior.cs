@@ -426,8 +426,8 @@ public class SequentialHarvestBehavior : BehaviorBase
     base.Load(saveObject, document);
 
     int i = 0;
-    var rewardsObj = (SaveArray)saveObject["ProductionRecipeSlots"];
-    foreach(SaveString slot in rewardsObj)
+    var slotsObj = (SaveArray)saveObject["ProductionRecipeSlots"];
+    foreach(SaveString slot in slotsObj)
     {
       // Only numProductionSlots can be loaded
       if (i < _numProductionSlots)
