@@ -497,11 +497,11 @@ public class TutorialManager : MonoBehaviour
 	//-------------------------------------------------------------------------
 	private void ShowBalloon()
 	{
-		GameObject caneSpawn = GameObject.Find("MainGrid/Bigtop(Clone)");
+		GameObject bigTop = GameObject.Find("MainGrid/Bigtop(Clone)");
 
-		if (caneSpawn != null)
+		if (bigTop != null)
 		{
-			BehaviorBaseControl bcontrol = caneSpawn.GetComponent<BehaviorBaseControl>();
+			BehaviorBaseControl bcontrol = bigTop.GetComponent<BehaviorBaseControl>();
 			bcontrol.HideBalloon = false;
 		}
 	}
@@ -509,11 +509,11 @@ public class TutorialManager : MonoBehaviour
 	//-------------------------------------------------------------------------
 	private void HideBalloon()
 	{
-		GameObject caneSpawn = GameObject.Find("MainGrid/Bigtop(Clone)");
+		GameObject bigTop = GameObject.Find("MainGrid/Bigtop(Clone)");
 
-		if (caneSpawn != null)
+		if (bigTop != null)
 		{
-			BehaviorBaseControl bcontrol = caneSpawn.GetComponent<BehaviorBaseControl>();
+			BehaviorBaseControl bcontrol = bigTop.GetComponent<BehaviorBaseControl>();
 			bcontrol.HideBalloon = true;
 			bcontrol.OnHideUI();
 		}
