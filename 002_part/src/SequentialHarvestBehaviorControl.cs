@@ -229,12 +229,12 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 			ParticipantSlotHandler slot = bannerHandler.ParticipantSlots[i].GetComponent<ParticipantSlotHandler>();
 			
 			// Fill Click delegates
-			UIButton idleInfoButton = slot.ActiveInfo.gameObject.GetComponent<UIButton>();
-			idleInfoButton.data = i;
-			idleInfoButton.AddInputDelegate(OnSelectSlot);
-			UIButton activeInfoButton = slot.IdleInfo.gameObject.GetComponent<UIButton>();
+			UIButton activeInfoButton = slot.ActiveInfo.gameObject.GetComponent<UIButton>();
 			activeInfoButton.data = i;
 			activeInfoButton.AddInputDelegate(OnSelectSlot);
+			UIButton idleInfoButton = slot.IdleInfo.gameObject.GetComponent<UIButton>();
+			idleInfoButton.data = i;
+			idleInfoButton.AddInputDelegate(OnSelectSlot);
 			UIButton activeInfoButtonBg = (slot.ActiveInfo.gameObject.transform.FindChild("background")).GetComponent<UIButton>();
 			activeInfoButtonBg.data = i;
 			activeInfoButtonBg.AddInputDelegate(OnSelectSlot);
@@ -379,11 +379,11 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 				bannerHandler.LineUpText.gameObject.SetActiveRecursively(false);
 			}
 			
-			UIButton UpButton = bannerHandler.BuyTicketsButton.gameObject.GetComponent<UIButton>();
-			if (UpButton)
+			UIButton buyTicketsButton = bannerHandler.BuyTicketsButton.gameObject.GetComponent<UIButton>();
+			if (buyTicketsButton)
 			{
-				UpButton.methodToInvoke = "GoToTicketOffice";
-				UpButton.scriptWithMethodToInvoke = this;
+				buyTicketsButton.methodToInvoke = "GoToTicketOffice";
+				buyTicketsButton.scriptWithMethodToInvoke = this;
 			}
 			
 			
@@ -399,11 +399,11 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 			
 			bannerHandler.InfoShowBase.gameObject.SetActiveRecursively(false);
 			
-			UIButton UpButton = bannerHandler.BuyTicketsButton.gameObject.GetComponent<UIButton>();
-			if (UpButton)
+			UIButton buyTicketsButton = bannerHandler.BuyTicketsButton.gameObject.GetComponent<UIButton>();
+			if (buyTicketsButton)
 			{
-				UpButton.methodToInvoke = "GoToTicketOffice";
-				UpButton.scriptWithMethodToInvoke = this;
+				buyTicketsButton.methodToInvoke = "GoToTicketOffice";
+				buyTicketsButton.scriptWithMethodToInvoke = this;
 			}
 		}
 	}
@@ -770,9 +770,9 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 		}
 
 		GameObject firework = (GameObject) GameObject.Instantiate( _fireworksPrefab );
-		Vector3 firworkPos = firework.transform.localPosition;
+		Vector3 fireworkPos = firework.transform.localPosition;
 		firework.transform.parent = _balloonAnchor.transform;
-		firework.transform.localPosition = firworkPos;
+		firework.transform.localPosition = fireworkPos;
 
 		GameObject.Destroy( firework, 4.0f );
 	}
