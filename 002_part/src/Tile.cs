@@ -3,7 +3,7 @@ using UnityEngine;
 public class Tile : GridPathfinder.IPathTile
 {
 	private TileFlags _flags;
-	private byte[] _flagsRefCount = new byte[4];
+	private byte[] _flagsRefCount = new byte[(int)TileFlags.NumFlags];
 	
 	public Tile(Grid owner, int x, int y)
 	{
@@ -22,7 +22,7 @@ public class Tile : GridPathfinder.IPathTile
 		{
 			_flags = value;
 			
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < (int)TileFlags.NumFlags; ++i)
 			{
 				if ((_flags & (TileFlags)(1 << i)) == 0)
 				{
@@ -38,7 +38,7 @@ public class Tile : GridPathfinder.IPathTile
 	
 	public void AddFlags(TileFlags flags)
 	{
-		for (int i = 0; i < 4; ++i)
+		for (int i = 0; i < (int)TileFlags.NumFlags; ++i)
 		{
 			if ((flags & (TileFlags)(1 << i)) != 0)
 			{
@@ -53,7 +53,7 @@ public class Tile : GridPathfinder.IPathTile
 	{
 		if ((_flags & flags) != 0) // There is at least one flags
 		{
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < (int)TileFlags.NumFlags; ++i)
 			{
 				if ((flags & (TileFlags)(1 << i)) != 0 && _flagsRefCount[i] > 0)
 				{
