@@ -10,7 +10,7 @@ public class TESTCustomNotificationHandler : CNotificationHandler
     public bool loadAllFriendsData;
     public bool contentProccessing;
 
-    public bool[] loginState = new bool[6];
+    public bool[] loginState = new bool[(int)CNGSConst.SocialNetworkType.COUNT];
     public string[] loginMessage = new string[] { "idle","idle","idle","idle","idle","idle"}; 
 
     public string[] notifyMessage =  new string[10] {"","","","","","","","","",""};
@@ -226,12 +226,12 @@ public class TESTCustomNotificationHandler : CNotificationHandler
                 msgString = msgString+"Name: "+attributeData.m_data1.m_name+"\n";
                 msgString = msgString+"Level: "+attributeData.m_data1.m_level+"\n";
                 msgString = msgString+"Score: "+attributeData.m_data1.m_score;
-                attributeData.state = 2; //<[ loaded
+                attributeData.state = (int)TESTFriendAttributeData.ProccessState.STATE_LOADED; //<[ loaded
             }
             else
             {
                 msgString = msgString+"Error in LoadFriendData: "+friend.GetNickName();
-                attributeData.state = 3;//<[ error state
+                attributeData.state = (int)TESTFriendAttributeData.ProccessState.STATE_PROCESS_FAILED;//<[ error state
             }
         }
         else
