@@ -18,7 +18,7 @@ public class TESTNotificationHandler : CNotificationHandler
 	/// <summary>
 	/// Network type number used for the Game Center authentication checks and login steps below.
 	/// </summary>
-	private const int SOCIAL_NETWORK_GAME_CENTER = 5;
+	private const int SOCIAL_NETWORK_GAME_CENTER = (int)CNGSConst.SocialNetworkType.GAMECENTER;
 
     #region Profile Management handling
 	
