@@ -550,9 +550,9 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 			// get the tag value, first make sure we have something to check
 			for(int i = 0; i < _simultaneousBehavior.NumProductionSlots; ++i)
 			{
-				HarvestRecipe currentSlot = _simultaneousBehavior.ProductionRecipeSlots[i];
+				HarvestRecipe recipeInSlot = _simultaneousBehavior.ProductionRecipeSlots[i];
 				// if a slot is currently assigned this recipe, increment the value flagging the number of participans currently in use
-				if (recipe == currentSlot)
+				if (recipe == recipeInSlot)
 				{
 					numParticipantsInUse++;
 				}
