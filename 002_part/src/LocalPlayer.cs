@@ -167,7 +167,7 @@ public class LocalPlayer : Player
 
             if (GServeManager.Instance != null)
             {
-                values[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+                values[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
             }
             else
             {
