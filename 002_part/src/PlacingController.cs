@@ -440,8 +440,8 @@ public class PlacingController : MonoBehaviour, IPointerEventHandler
 				{
 					Tile allocTile = _placeable.Grid.GetTile(proj.GridPos);
 					
-					if ((allocTile.Flags & (TileFlags)tileSet.RequiredFlags) == (TileFlags)tileSet.RequiredFlags &&
-						(allocTile.Flags & (TileFlags)tileSet.ExcludedFlags) == 0)
+					if ((allocTile.Flags & tileSet.RequiredFlags) == tileSet.RequiredFlags &&
+						(allocTile.Flags & tileSet.ExcludedFlags) == 0)
 					{
 						tileVisual.SetState(TileVisual.State.Valid);
 					}
