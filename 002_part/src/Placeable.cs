@@ -340,8 +340,8 @@ public class Placeable : MonoBehaviour, ISaveable
         // placed saves a default state.
         saveObject["Position"] = SaveUtils.SaveVector3(_placedState.Position);
         saveObject["Rotation"] = SaveUtils.SaveEnum(_placedState.Rotation);
-        saveObject["FlippedX"] = (SaveValue)_placedState.FlippedX;
-        saveObject["FlippedY"] = (SaveValue)_placedState.FlippedY;
+        saveObject["FlippedX"] = _placedState.FlippedX;
+        saveObject["FlippedY"] = _placedState.FlippedY;
     }
 
     /// <summary>
