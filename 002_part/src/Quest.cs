@@ -70,7 +70,7 @@ public class Quest
 			return false;
 		}
 		
-		if((int)_questType < 0 || (int)_questType >= 12)
+		if((int)_questType < 0 || (int)_questType >= (int)QuestType.NumberOfQuest)
 		{
 			Debug.LogWarning("Quest disabled: quest type is wrong: " + _questType);
 			return false;
@@ -113,7 +113,7 @@ public class Quest
 	}
 
 	/// <summary>
-	/// Update has no case for None or Finished, so a quest in either state stays where it is.
+	/// Update does nothing for None or Finished, so a quest in either state stays where it is.
 	/// </summary>
 	public enum QuestStates
 	{
