@@ -413,12 +413,12 @@ public class QuestManager : MonoBehaviour
 	private void StartShowWordPopup(Quest quest)
 	{
 		QuestPopupInfo popupInfo = new QuestPopupInfo();
-		popupInfo.QuestTypeID = 1;
+		popupInfo.QuestTypeID = (int)QuestPopupWindowType.word;
 		_popWindowType = QuestPopupWindowType.word;
 		popupInfo.Title = quest.QuestName;
 		popupInfo.Message = quest.Description;
 
-		popupInfo.IconOneID = 1;
+		popupInfo.IconOneID = (int)WindowIconType.Word;
 
 		popupInfo.RewardLabelSoft = null;
 		popupInfo.RewardLabelXp = null;
@@ -462,7 +462,7 @@ public class QuestManager : MonoBehaviour
 		if(quest.checkFinished())
 		{
 			Debug.Log("[DEBUG]: QuestManager::SartShowReachPopup - quest finished");
-			popupInfo.QuestTypeID = 5;
+			popupInfo.QuestTypeID = (int)QuestPopupWindowType.reward;
 			_popWindowType = QuestPopupWindowType.reward;
 
 			popupInfo.ButtonOneScriptToInvoke = this;
@@ -471,7 +471,7 @@ public class QuestManager : MonoBehaviour
 			popupInfo.ButtonCancelScriptToInvoke = this;
 			popupInfo.ButtonCancelMethodToInvoke = "CloseRewardPopup";
 		}else{
-			popupInfo.QuestTypeID = 2;
+			popupInfo.QuestTypeID = (int)QuestPopupWindowType.reach;
 			_popWindowType = QuestPopupWindowType.reach;
 
 			popupInfo.ButtonOneLabel = "OK";
@@ -500,7 +500,7 @@ public class QuestManager : MonoBehaviour
 		{
 			if(quest.checkFinished())  //resoult
 			{
-				popupInfo.QuestTypeID = 5; //reward window type
+				popupInfo.QuestTypeID = (int)QuestPopupWindowType.reward;
 				_popWindowType = QuestPopupWindowType.reward;
 				popupInfo.Message = quest.Description;
 				popupInfo.ButtonOneScriptToInvoke = this;
@@ -508,7 +508,7 @@ public class QuestManager : MonoBehaviour
 				popupInfo.ButtonOneMethodToInvoke = "CloseRewardPopup";
 				
 			}else{
-				popupInfo.QuestTypeID = 4;
+				popupInfo.QuestTypeID = (int)QuestPopupWindowType.sending;
 				_popWindowType = QuestPopupWindowType.sending;
 				popupInfo.Message = null;
 				popupInfo.SendingMessage = quest.SendingDescription;
@@ -524,7 +524,7 @@ public class QuestManager : MonoBehaviour
 				popupInfo.ButtonCancelMethodToInvoke = "CloseUnfinishedPopup";
 			}
 		}else{
-			popupInfo.QuestTypeID = 3;
+			popupInfo.QuestTypeID = (int)QuestPopupWindowType.send;
 			_popWindowType = QuestPopupWindowType.send;
 			popupInfo.Message = quest.Description;
 			
@@ -633,7 +633,7 @@ public class QuestManager : MonoBehaviour
 		popupInfo.RewardLabelSoft = quest.QuestReward.SoftCurrency.ToString();
 		popupInfo.RewardLabelXp = quest.QuestReward.Xp.ToString();
 		
-		popupInfo.QuestTypeID = 5; //reward window type
+		popupInfo.QuestTypeID = (int)QuestPopupWindowType.reward;
 		_popWindowType = QuestPopupWindowType.reward;
 		popupInfo.Message = quest.Description;
 		popupInfo.ButtonOneScriptToInvoke = this;
