@@ -167,12 +167,10 @@ public class SaveDocument : IBinarizable
             using (FileStream file = File.OpenRead(fullFilename))
             {                
                 // read the signature
-                byte[] biggerThanTag = new byte[4];
-                file.Read(biggerThanTag, 0, 4);
-                byte[] binaryTagByte = BinaryTag;
-                bool is_equal = biggerThanTag.SequenceEqual(binaryTagByte);
+                byte[] tag = new byte[4];
+                file.Read(tag, 0, 4);
 
-                if (!is_equal)
+                if (!tag.SequenceEqual(BinaryTag))
                 {
                     return null;
                 }
