@@ -1,6 +1,4 @@
 using System.IO;
-using System.Linq;
-using Enumerable = System.Linq.Enumerable;
 
 public class SaveBool : SaveValue, IBinarizable
 {
