@@ -323,9 +323,7 @@ public class QuestManager : MonoBehaviour
 	public bool RemoveTag(string tag)
 	{
 		
-		bool result = true;
-		result = _tags.Remove(tag);
-		return result;
+		return _tags.Remove(tag);
 	}
 
 
