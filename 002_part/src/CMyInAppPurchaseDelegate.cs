@@ -127,7 +127,7 @@ public class CMyInAppPurchaseDelegate : ICInAppPurchaseDelegate
          }
          else
          {
-            Debug.Log("Internal IAduct() succedded, but thP error? BuyProere is NOT transaction actually");
+            Debug.Log("Internal IAP error? BuyProduct() succedded, but there is NOT transaction actually");
             ShopMenu.Instance.ShowPopupBuyIAPFailed();
          }
          
