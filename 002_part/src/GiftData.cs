@@ -1,11 +1,9 @@
-using WELBELIXMessageQueue = CNGSMessageQueue;
-
 public class GiftData 
 {
 
     public bool accepted;
 	public long senderId;
-	public WELBELIXMessageQueue.MsgSubType msgType;
+	public CNGSMessageQueue.MsgSubType msgType;
 	public string msgText;
 	public long softCurrencyQuantity;
 	public long hardCurrencyQuantity;
@@ -16,7 +14,7 @@ public class GiftData
 	public GiftData() {
         accepted = false;
         senderId = -1;
-        msgType = WELBELIXMessageQueue.MsgSubType.goldenTicket;
+        msgType = CNGSMessageQueue.MsgSubType.goldenTicket;
 		msgText = string.Empty;
 		softCurrencyQuantity = 0;
 		hardCurrencyQuantity = 0;
