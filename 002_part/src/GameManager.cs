@@ -368,24 +368,24 @@ public class GameManager : MonoBehaviour
         if (!_sessionRunning)
             return false;
 
-		string[] test = {"PlayerID"};
-		string[] test1 = new string[1];
+		string[] paramKeys = {"PlayerID"};
+		string[] paramValues = new string[1];
 		if (GServeManager.Instance != null)
-			test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test1[0] = 0.ToString();
-		GameAnalytics.LogEvent("STARTED_LOAD", test, test1, 1, true);
+			paramValues[0] = 0.ToString();
+		GameAnalytics.LogEvent("STARTED_LOAD", paramKeys, paramValues, 1, true);
 		
         SaveDocument document = SaveDocument.Load(SaveFilename);
 
         if (document != null)
         {
             Load(document.Root, document);
-			GameAnalytics.EndTimedEvent("STARTED_LOAD", test, test1, 1);
+			GameAnalytics.EndTimedEvent("STARTED_LOAD", paramKeys, paramValues, 1);
             return true;
         }
 		
-		GameAnalytics.LogEvent("FAILED_TO_LOAD", test, test1, 1, false);
+		GameAnalytics.LogEvent("FAILED_TO_LOAD", paramKeys, paramValues, 1, false);
 
         return false;
     }
@@ -509,12 +509,12 @@ public class GameManager : MonoBehaviour
 
     public void OnApplicationPause(bool pause)
     {
-		string[] test = {"PlayerID"};
-		string[] test1 = new string[1];
+		string[] paramKeys = {"PlayerID"};
+		string[] paramValues = new string[1];
 		if (GServeManager.Instance != null)
-			test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test1[0] = 0.ToString();
+			paramValues[0] = 0.ToString();
 		
         if (pause)
         {
@@ -523,8 +523,8 @@ public class GameManager : MonoBehaviour
 			
             CNGS.Pause();
 			
-			GameAnalytics.EndTimedEvent("SESSION_START", test, test1, 1);
-			GameAnalytics.LogEvent("APP_STOP", test, test1, 1);
+			GameAnalytics.EndTimedEvent("SESSION_START", paramKeys, paramValues, 1);
+			GameAnalytics.LogEvent("APP_STOP", paramKeys, paramValues, 1);
 			
             if (GameManager.Instance != null && GameManager.Instance.NotificationsManager != null && PushNotificationsEnabled && LocalPlayer != null)
             {
@@ -782,14 +782,14 @@ public class GameManager : MonoBehaviour
 
     private void OnLocalPlayerLevelUp(object sender, LocalPlayer.LevelUpEventArgs levelUpEventArgs)
     {
-		string[] test = {"PlayerID", "PlayerLevel"};
-		string[] test1 = new string[2];
+		string[] paramKeys = {"PlayerID", "PlayerLevel"};
+		string[] paramValues = new string[2];
 		if (GServeManager.Instance != null)
-			test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test1[0] = 0.ToString();
-		test1[1] = Instance.LocalPlayer.Level.ToString();
-		GameAnalytics.LogEvent("LEVEL_UP", test, test1, 2, false);
+			paramValues[0] = 0.ToString();
+		paramValues[1] = Instance.LocalPlayer.Level.ToString();
+		GameAnalytics.LogEvent("LEVEL_UP", paramKeys, paramValues, 2, false);
         if (PopupManager.Instance)
         {
             PopupManager.Instance.ShowLevelUp(levelUpEventArgs);
@@ -805,26 +805,26 @@ public class GameManager : MonoBehaviour
 			
 			if (itemData.Cost.HardCurrency > 0 && itemData.CurrencyExchangeData.SoftCurrency > 0)
 			{
-				string[] test = {"PlayerID", "PlayerLevel"};
-				string[] test1 = new string[2];
+				string[] paramKeys = {"PlayerID", "PlayerLevel"};
+				string[] paramValues = new string[2];
 				if (GServeManager.Instance != null)
-					test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 				else
-					test1[0] = 0.ToString();
-				test1[1] = LocalPlayer.Level.ToString();
-				GameAnalytics.LogEvent("HARD_TO_SOFT_CURRENCY", test, test1, 2, false);
+					paramValues[0] = 0.ToString();
+				paramValues[1] = LocalPlayer.Level.ToString();
+				GameAnalytics.LogEvent("HARD_TO_SOFT_CURRENCY", paramKeys, paramValues, 2, false);
 			}
 			else if (itemData.CurrencyExchangeData.HardCurrency > 0)
 			{
-				string[] test = {"PlayerID", "ItemID", "HardCurrency"};
-				string[] test1 = new string[3];
+				string[] paramKeys = {"PlayerID", "ItemID", "HardCurrency"};
+				string[] paramValues = new string[3];
 				if (GServeManager.Instance != null)
-					test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 				else
-					test1[0] = 0.ToString();
-				test1[1] = itemData.Name;
-				test1[2] = itemData.CurrencyExchangeData.HardCurrency.ToString();
-				GameAnalytics.LogEvent("BUY_HARD_CURRENCY_SUCCESS", test, test1, 3, false);
+					paramValues[0] = 0.ToString();
+				paramValues[1] = itemData.Name;
+				paramValues[2] = itemData.CurrencyExchangeData.HardCurrency.ToString();
+				GameAnalytics.LogEvent("BUY_HARD_CURRENCY_SUCCESS", paramKeys, paramValues, 3, false);
 			}
             Save();
             return true;
@@ -883,47 +883,47 @@ public class GameManager : MonoBehaviour
 			GameAnalytics.SetPlayerID(((CNGSUser)GServeManager.Instance.LocalUser).GetClientID());
 		else
 			GameAnalytics.SetPlayerID(0);
-		string[] test = {"PlayerID"};
-		string[] test1 = new string[1];
+		string[] sessionKeys = {"PlayerID"};
+		string[] sessionValues = new string[1];
 		if (GServeManager.Instance != null)
-			test1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			sessionValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test1[0] = 0.ToString();
-		GameAnalytics.LogEvent("SESSION_START", test, test1, 1, true);
-		GameAnalytics.LogEvent("APP_START", test, test1, 1);
-		string[] test2 = {"PlayerID", "DeviceID"};
-		string[] test3 = new string[2];
+			sessionValues[0] = 0.ToString();
+		GameAnalytics.LogEvent("SESSION_START", sessionKeys, sessionValues, 1, true);
+		GameAnalytics.LogEvent("APP_START", sessionKeys, sessionValues, 1);
+		string[] deviceKeys = {"PlayerID", "DeviceID"};
+		string[] deviceValues = new string[2];
 		if (GServeManager.Instance != null)
-			test3[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			deviceValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test3[0] = 0.ToString();
-		test3[1] = iPhoneSettings.uniqueIdentifier;
-		GameAnalytics.LogEvent("DEVICE_IDENTIFICATION", test2, test3, 2, false);
-		GameAnalytics.SetUserID(test3[1]);
-		string[] test4 = {"PlayerID", "Version"};
-		string[] test5 = new string[2];
+			deviceValues[0] = 0.ToString();
+		deviceValues[1] = iPhoneSettings.uniqueIdentifier;
+		GameAnalytics.LogEvent("DEVICE_IDENTIFICATION", deviceKeys, deviceValues, 2, false);
+		GameAnalytics.SetUserID(deviceValues[1]);
+		string[] hardwareKeys = {"PlayerID", "Version"};
+		string[] hardwareValues = new string[2];
 		if (GServeManager.Instance != null)
-			test5[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			hardwareValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test5[0] = 0.ToString();
-		test5[1] = iPhoneSettings.generation.ToString();
-		GameAnalytics.LogEvent("HARDWARE_VERSION", test4, test5, 2);
-		string[] test6 = {"PlayerID", "Version"};
-		string[] test7 = new string[2];
+			hardwareValues[0] = 0.ToString();
+		hardwareValues[1] = iPhoneSettings.generation.ToString();
+		GameAnalytics.LogEvent("HARDWARE_VERSION", hardwareKeys, hardwareValues, 2);
+		string[] osKeys = {"PlayerID", "Version"};
+		string[] osValues = new string[2];
 		if (GServeManager.Instance != null)
-			test7[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			osValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test7[0] = 0.ToString();
-		test7[1] = SystemInfo.operatingSystem;
-		GameAnalytics.LogEvent("IOS_VERSION", test6, test7, 2);
-		string[] test8 = {"PlayerID", "Key"};
-		string[] test9 = new string[2];
+			osValues[0] = 0.ToString();
+		osValues[1] = SystemInfo.operatingSystem;
+		GameAnalytics.LogEvent("IOS_VERSION", osKeys, osValues, 2);
+		string[] appKeyKeys = {"PlayerID", "Key"};
+		string[] appKeyValues = new string[2];
 		if (GServeManager.Instance != null)
-			test9[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			appKeyValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
 		else
-			test9[0] = 0.ToString();
-		test9[1] = "YOUR_ANALYTICS_APP_KEY";
-		GameAnalytics.LogEvent("APPLICATION_KEY", test8, test9, 2);
+			appKeyValues[0] = 0.ToString();
+		appKeyValues[1] = "YOUR_ANALYTICS_APP_KEY";
+		GameAnalytics.LogEvent("APPLICATION_KEY", appKeyKeys, appKeyValues, 2);
 	}
 
 	void StopAnalytics()
