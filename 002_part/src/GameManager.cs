@@ -371,7 +371,7 @@ public class GameManager : MonoBehaviour
 		string[] paramKeys = {"PlayerID"};
 		string[] paramValues = new string[1];
 		if (GServeManager.Instance != null)
-			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			paramValues[0] = 0.ToString();
 		GameAnalytics.LogEvent("STARTED_LOAD", paramKeys, paramValues, 1, true);
@@ -512,7 +512,7 @@ public class GameManager : MonoBehaviour
 		string[] paramKeys = {"PlayerID"};
 		string[] paramValues = new string[1];
 		if (GServeManager.Instance != null)
-			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			paramValues[0] = 0.ToString();
 		
@@ -785,7 +785,7 @@ public class GameManager : MonoBehaviour
 		string[] paramKeys = {"PlayerID", "PlayerLevel"};
 		string[] paramValues = new string[2];
 		if (GServeManager.Instance != null)
-			paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			paramValues[0] = 0.ToString();
 		paramValues[1] = Instance.LocalPlayer.Level.ToString();
@@ -808,7 +808,7 @@ public class GameManager : MonoBehaviour
 				string[] paramKeys = {"PlayerID", "PlayerLevel"};
 				string[] paramValues = new string[2];
 				if (GServeManager.Instance != null)
-					paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 				else
 					paramValues[0] = 0.ToString();
 				paramValues[1] = LocalPlayer.Level.ToString();
@@ -819,7 +819,7 @@ public class GameManager : MonoBehaviour
 				string[] paramKeys = {"PlayerID", "ItemID", "HardCurrency"};
 				string[] paramValues = new string[3];
 				if (GServeManager.Instance != null)
-					paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 				else
 					paramValues[0] = 0.ToString();
 				paramValues[1] = itemData.Name;
@@ -880,13 +880,13 @@ public class GameManager : MonoBehaviour
 		GameAnalytics.SetSessionReportsOnCloseEnabled(true);
 		GameAnalytics.SetEventLoggingEnabled(true);
 		if (GServeManager.Instance != null)
-			GameAnalytics.SetPlayerID(((CNGSUser)GServeManager.Instance.LocalUser).GetClientID());
+			GameAnalytics.SetPlayerID(GServeManager.Instance.LocalUser.GetClientID());
 		else
 			GameAnalytics.SetPlayerID(0);
 		string[] sessionKeys = {"PlayerID"};
 		string[] sessionValues = new string[1];
 		if (GServeManager.Instance != null)
-			sessionValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			sessionValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			sessionValues[0] = 0.ToString();
 		GameAnalytics.LogEvent("SESSION_START", sessionKeys, sessionValues, 1, true);
@@ -894,7 +894,7 @@ public class GameManager : MonoBehaviour
 		string[] deviceKeys = {"PlayerID", "DeviceID"};
 		string[] deviceValues = new string[2];
 		if (GServeManager.Instance != null)
-			deviceValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			deviceValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			deviceValues[0] = 0.ToString();
 		deviceValues[1] = iPhoneSettings.uniqueIdentifier;
@@ -903,7 +903,7 @@ public class GameManager : MonoBehaviour
 		string[] hardwareKeys = {"PlayerID", "Version"};
 		string[] hardwareValues = new string[2];
 		if (GServeManager.Instance != null)
-			hardwareValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			hardwareValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			hardwareValues[0] = 0.ToString();
 		hardwareValues[1] = iPhoneSettings.generation.ToString();
@@ -911,7 +911,7 @@ public class GameManager : MonoBehaviour
 		string[] osKeys = {"PlayerID", "Version"};
 		string[] osValues = new string[2];
 		if (GServeManager.Instance != null)
-			osValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			osValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			osValues[0] = 0.ToString();
 		osValues[1] = SystemInfo.operatingSystem;
@@ -919,7 +919,7 @@ public class GameManager : MonoBehaviour
 		string[] appKeyKeys = {"PlayerID", "Key"};
 		string[] appKeyValues = new string[2];
 		if (GServeManager.Instance != null)
-			appKeyValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			appKeyValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 		else
 			appKeyValues[0] = 0.ToString();
 		appKeyValues[1] = "YOUR_ANALYTICS_APP_KEY";
