@@ -112,8 +112,8 @@ public class BehaviorBase : MonoBehaviour, ISaveable
 			case BuildingState.Ready:
 				if(_breakConditions.NumberOfCycles != 0)
 				{
-					int num =_numberOfCycles - _lastBrokenCycle;
-					if(num >= _breakConditions.NumberOfCycles)
+					int cyclesSinceBreak =_numberOfCycles - _lastBrokenCycle;
+					if(cyclesSinceBreak >= _breakConditions.NumberOfCycles)
 					{
 						StartWaitRepair();
 						return true;
