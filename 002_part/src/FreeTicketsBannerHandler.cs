@@ -35,9 +35,9 @@ public class FreeTicketsBannerHandler : MonoBehaviour
             GameAnalytics.LogEvent("OPEN_WATCH_VIDEO", paramKeys, paramValues, 1);		
 			
 			AdColonyControllerScript adController = GameObject.Find("AdColonyController").GetComponent<AdColonyControllerScript>();
-			int award = 1; //Magic Number: Currency award for watching a video
+			int videoSlot = 1; // the AdColony slot whose video gives the award
 			 
-			if(adController.CanWatchVideoAndGetAward(award))
+			if(adController.CanWatchVideoAndGetAward(videoSlot))
 			{
 				adController.PlayVideoForAward();
 			}
