@@ -1,7 +1,7 @@
 public class GServeCustomNotificationHandler : CNotificationHandler
 {
-	private const int NetworkGameCenter = 5;
-	private const int NetworkFacebook = 2;
+	private const int NetworkGameCenter = (int)CNGSConst.SocialNetworkType.GAMECENTER;
+	private const int NetworkFacebook = (int)CNGSConst.SocialNetworkType.FACEBOOK;
 
 	public override bool HandleInitializeZenmetorOffers(bool success, int errorCode)
 	{
