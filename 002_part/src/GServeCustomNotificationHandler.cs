@@ -395,7 +395,7 @@ public class GServeCustomNotificationHandler : CNotificationHandler
 
 	public override bool HandleReceivePushNotification(bool gameLaunchedByNotification, string notificatonText)
 	{
-		UnityEngine.Debug.Log("GServerRemotePushNotificationHandler::HandleReceivePushNotification");
+		UnityEngine.Debug.Log("GServeCustomNotificationHandler::HandleReceivePushNotification");
 		
 		GServeManager.Instance.PushNotificationHandler = new GServerRemotePushNotificationHandler(gameLaunchedByNotification);
 		GServeManager.Instance.PushNotificationHandler.HandleNotificationText(notificatonText);
