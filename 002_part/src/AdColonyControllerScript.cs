@@ -138,7 +138,7 @@ public class AdColonyControllerScript : MonoBehaviour
 		
 		GameManager.Instance.LocalPlayer.ApplyReward(reward);
 		
-		var music = GameObject.Find("Music").GetComponent<AudioSource>();;
+		var music = GameObject.Find("Music").GetComponent<AudioSource>();
 
 		if (_wasSoundPlaying) {
 			music.Play();

@@ -229,7 +229,7 @@ public class Character : MonoBehaviour
                         {
                             distanceCovered += Time.deltaTime;
                             fractionOfJourney = distanceCovered / time;
-                            position = Vector3.Lerp(start, end, fractionOfJourney); ;
+                            position = Vector3.Lerp(start, end, fractionOfJourney);
                             position -= plane.normal * plane.GetDistanceToPoint(position);
 
                             newDirection = Vector3.right;

@@ -16,7 +16,7 @@ public class GServeGiftData {
         senderId = -1;
         nickName = string.Empty;
         msgType = CNGSMessageQueue.MsgSubType.kMsgText;
-        msgText = string.Empty;;
+        msgText = string.Empty;
         softCurrencyQuantity = 0;
         hardCurrencyQuantity = 0;
         experienceQuantity = 0;
