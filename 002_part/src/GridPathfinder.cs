@@ -117,7 +117,7 @@ public abstract class GridPathfinder
     }
 
     /// <summary>
-    /// Do a search to find a path to an end tile. Return null if no path is found.
+    /// Do a search to find a path to an end tile. The result's Path is null if no path is found.
     /// </summary>
     public SearchResult Search(int startX, int startY, int endX, int endY, SearchOptions options, SearchDirections directions)
     {
