@@ -49,11 +49,11 @@ public class GServeLocalUserData : CSaveRestoreInterface {
         CNGSAttribute deviceID = new CNGSAttribute(deviceIDName, _deviceID, false, m_collectionType);
         CNGSAttribute level    = new CNGSAttribute(levelName, _level, m_collectionType);
         CNGSAttribute xp       = new CNGSAttribute(xpName, _xp, m_collectionType);
-        CNGSAttribute data     = new CNGSAttribute(bigTopTentIDName, _bigTopTentID, m_collectionType);
+        CNGSAttribute bigTopTentID = new CNGSAttribute(bigTopTentIDName, _bigTopTentID, m_collectionType);
         attributes.Add(deviceID);
         attributes.Add(level);
         attributes.Add(xp);
-        attributes.Add(data);
+        attributes.Add(bigTopTentID);
     }
 
     // Restoration of saved data
@@ -79,9 +79,9 @@ public class GServeLocalUserData : CSaveRestoreInterface {
             dataNotFound();
         }
         if (attributes.ContainsKey(bigTopTentIDName)) {
-            CNGSAttribute scoreAttribute = (CNGSAttribute)attributes[bigTopTentIDName];
+            CNGSAttribute bigTopTentIDAttribute = (CNGSAttribute)attributes[bigTopTentIDName];
             // Only an int32 value can be read here; any other data type (such as a SCORE) is handled as a 0, no tent.
-            if (scoreAttribute.getDataType() != CNGSAttribute.DataType.INT32) {
+            if (bigTopTentIDAttribute.getDataType() != CNGSAttribute.DataType.INT32) {
                 _bigTopTentID = 0;
             } else {
                 _bigTopTentID = ((CNGSAttribute)attributes[bigTopTentIDName]).getVal_int32();
