@@ -573,7 +573,7 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 					string[] paramNames1 = {"PlayerID", "Recipe"};
 					string[] paramValues1 = new string[2];
 					if(GServeManager.Instance != null){
-						paramValues1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+						paramValues1[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 					}else{
 						paramValues1[0] = "0";
 					}
@@ -608,7 +608,7 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 				string[] paramValues1 = new string[6];
 				
 				if(GServeManager.Instance != null){
-					paramValues1[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues1[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 				}else{
 					paramValues1[0] = "0";
 				}
@@ -636,7 +636,7 @@ public class SequentialHarvestBehaviorControl : BehaviorBaseControl {
 				string[] paramNames = {"PlayerID", "PlaceableID", "PlayerLevel"};
 				string[] paramValues = new string[3];
 				if(GServeManager.Instance != null){
-					paramValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					paramValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 				}else{
 					paramValues[0] = "0";
 				}

@@ -856,7 +856,7 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 				// might not be signed in, so PlayerID might be null
 				if (GServeManager.Instance != null)
 				{
-					parameterValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+					parameterValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 				}
 				else
 				{
@@ -905,7 +905,7 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 			
 			if (GServeManager.Instance != null)
 			{
-				parameterValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+				parameterValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 			}
 			else
 			{
@@ -953,7 +953,7 @@ public class SimultaneousHarvestBehaviorControl : BehaviorBaseControl
 			
 			if (GServeManager.Instance != null)
 			{
-				parameterValues[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+				parameterValues[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 			}
 			else
 			{

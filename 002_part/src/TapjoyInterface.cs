@@ -380,7 +380,7 @@ public class TapjoyInterface : MonoBehaviour
 		if(GServeManager.Instance != null)
 		{
 			
-			values[0] = ((CNGSUser)GServeManager.Instance.LocalUser).GetClientID().ToString();
+			values[0] = GServeManager.Instance.LocalUser.GetClientID().ToString();
 			
 		}
 		else
