@@ -83,19 +83,19 @@ public class QuestPopupControl : MonoBehaviour {
 
         if (_rewardLabelXp != null && popupInfo.RewardLabelXp != null)
         {
-            int test = 0;
-            int.TryParse(popupInfo.RewardLabelXp, out test);
-            if (test > 0)
+            int xp = 0;
+            int.TryParse(popupInfo.RewardLabelXp, out xp);
+            if (xp > 0)
             {
                 _rewardLabelXp.Text = popupInfo.RewardLabelXp;
                 rewardCount += 1;
             }
             else
             {
-                GameObject iconTest = _rewardLabelXp.transform.parent.FindChild("IconXP").gameObject;
-                if (iconTest != null) 
+                GameObject iconXp = _rewardLabelXp.transform.parent.FindChild("IconXP").gameObject;
+                if (iconXp != null) 
                 {
-                    iconTest.SetActiveRecursively(false);
+                    iconXp.SetActiveRecursively(false);
                     _rewardLabelXp.gameObject.SetActiveRecursively(false);
                 }
             }
@@ -108,22 +108,22 @@ public class QuestPopupControl : MonoBehaviour {
 
         if (_rewardLabelSoft != null && popupInfo.RewardLabelSoft != null)
         {
-            int test = 0;
-            int.TryParse(popupInfo.RewardLabelSoft, out test);
-            if (test > 0)
+            int coins = 0;
+            int.TryParse(popupInfo.RewardLabelSoft, out coins);
+            if (coins > 0)
             {
                 _rewardLabelSoft.Text = popupInfo.RewardLabelSoft;
                 if (rewardCount == 0)
                 {
-                    GameObject iconTest = _rewardLabelSoft.transform.parent.FindChild("IconSoft").gameObject;
-                    if (iconTest != null)
+                    GameObject iconSoft = _rewardLabelSoft.transform.parent.FindChild("IconSoft").gameObject;
+                    if (iconSoft != null)
                     {
                         GameObject iconSrc = _rewardLabelXp != null ? _rewardLabelXp.transform.parent.FindChild("IconXP").gameObject : null;
                         Vector3 pos = Vector3.zero;
                         if (iconSrc != null)
                         {
                             pos = iconSrc.GetComponent<EZScreenPlacement>().screenPos;
-                            iconTest.GetComponent<EZScreenPlacement>().PositionOnScreen(pos);
+                            iconSoft.GetComponent<EZScreenPlacement>().PositionOnScreen(pos);
                             
                             pos = _rewardLabelXp.GetComponent<EZScreenPlacement>().screenPos;
                             _rewardLabelSoft.GetComponent<EZScreenPlacement>().PositionOnScreen(pos);
@@ -133,10 +133,10 @@ public class QuestPopupControl : MonoBehaviour {
             }
             else
             {
-                GameObject iconTest = _rewardLabelSoft.transform.parent.FindChild("IconSoft").gameObject;
-                if (iconTest != null)
+                GameObject iconSoft = _rewardLabelSoft.transform.parent.FindChild("IconSoft").gameObject;
+                if (iconSoft != null)
                 {
-                    iconTest.SetActiveRecursively(false);
+                    iconSoft.SetActiveRecursively(false);
                     _rewardLabelSoft.gameObject.SetActiveRecursively(false);
                 }
             }
